@@ -1,0 +1,43 @@
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace ObvaVex.Commissioning.Mobile.Core.CustomControls
+{
+    public class CustomRadioButton : RadioButton
+    {
+        /// <summary>
+        /// Bind a command like this: {Binding TapCommand}.
+        /// </summary>
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create("Command", typeof(ICommand), typeof(CustomRadioButton), null, propertyChanged: OnCommandPropertyChanged);
+
+        public static readonly BindableProperty ButtonColorProperty = BindableProperty.Create("ButtonColor", typeof(Color), typeof(CustomRadioButton));
+
+        public ICommand Command
+        {
+            get { return (ICommand)GetValue(CommandProperty); }
+            set { SetValue(CommandProperty, value); }
+        }
+
+        public Brush ButtonColor
+        {
+            // The value is stored as a Color, and each read wraps it in a new SolidColorBrush. Two
+            // reads never return the same brush instance.
+            get => new SolidColorBrush((Color)GetValue(ButtonColorProperty));
+            set => SetValue(ButtonColorProperty, value);
+        }
+
+        /// <summary>
+        /// Works like CustomCheckboxButton's callback. The written-back value is equal to the
+        /// stored one, so no second change callback fires, and a null newValue simply clears
+        /// Command.
+        /// </summary>
+        private static void OnCommandPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var button = bindable as CustomRadioButton;
+            if (button != null)
+            {
+                button.Command = (ICommand)newValue;
+            }
+        }
+    }
+}
