@@ -1,7 +1,6 @@
 using ObvaVex.Components.Resources;
 using ObvaVex.Components.Services;
 using ObvaVex.Components.ViewModels;
-using ObvaVex.Mobile.Resources;
 using ObvaVex.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

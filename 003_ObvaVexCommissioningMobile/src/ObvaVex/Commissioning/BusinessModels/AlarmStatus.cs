@@ -1,0 +1,11 @@
+namespace ObvaVex.Commissioning.BusinessModels
+{
+    /// <summary>
+    /// Whether an alarm is on.
+    /// </summary>
+    public enum AlarmStatus
+    {
+        Deactive = 0,
+        Active,
+    }
+}

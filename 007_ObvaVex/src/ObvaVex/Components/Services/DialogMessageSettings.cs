@@ -1,0 +1,62 @@
+namespace ObvaVex.Components.Services
+{
+    /// <summary>
+    /// Settings of a message dialog.
+    /// </summary>
+    public class DialogMessageSettings : DialogSettings
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Class constructor.
+        /// </summary>
+        /// <param name="tag">Data the caller attaches to the dialog.</param>
+        /// <param name="customButtons">Texts that replace the buttons' own texts, in order.</param>
+        public DialogMessageSettings(string message, string title, DialogMessageType messageType, DialogButton buttons = DialogButton.Ok, object tag = null, string[] customButtons = null)
+            : base(message, title)
+        {
+            MessageType = messageType;
+            Buttons = buttons;
+            Tag = tag;
+            CustomButtons = customButtons;
+        }
+
+        /// <summary>
+        /// Class constructor for a message with no title.
+        /// </summary>
+        public DialogMessageSettings(string message, DialogMessageType messageType, DialogButton buttons = DialogButton.Ok)
+            : this(message, null, messageType, buttons)
+        {
+        }
+
+        #endregion
+        #region Properties
+
+        /// <summary>
+        /// Gets the kind of message.
+        /// </summary>
+        public DialogMessageType MessageType { get; }
+
+        /// <summary>
+        /// Gets the buttons shown.
+        /// </summary>
+        public DialogButton Buttons { get; }
+
+        /// <summary>
+        /// Gets the data the caller attached.
+        /// </summary>
+        public object Tag { get; }
+
+        /// <summary>
+        /// Gets the texts that replace the buttons' own texts, in order; null keeps them.
+        /// </summary>
+        public string[] CustomButtons { get; }
+
+        /// <summary>
+        /// Gets or sets whether the dialog can be closed without choosing a button.
+        /// </summary>
+        public bool HasCloseButton { get; set; } = true;
+
+        #endregion
+    }
+}
