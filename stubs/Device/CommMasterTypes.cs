@@ -214,7 +214,7 @@ namespace ObvaVex.Communication
             private readonly Func<object> read;
 
             /// <summary>Initializes a new instance reading the details through <paramref name="read" />.</summary>
-            public DevInfo(Func<object> read) => this.read = read;
+            internal DevInfo(Func<object> read) => this.read = read;
 
             /// <summary>Gets the details for an identity: <see cref="HWMoreInfoSim" />, <see cref="HWMoreInfoStd" />, or null when not connected.</summary>
             public object GetConfig(DeviceID id) => id == null ? null : this.read();
