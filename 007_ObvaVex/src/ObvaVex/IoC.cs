@@ -8,8 +8,8 @@ namespace ObvaVex
     /// <summary>
     /// The application's service container. Services are registered explicitly, or found by scanning the
     /// program's assemblies: an interface or abstract class resolves to the single concrete class that
-    /// implements it (one instance for the whole program), and a concrete class is built through its
-    /// constructor, its parameters resolved in turn.
+    /// implements it (one instance for the whole program), or to null when none does; a concrete class is
+    /// built through its constructor, its parameters resolved in turn.
     /// </summary>
     public sealed class IoC
     {
@@ -81,7 +81,10 @@ namespace ObvaVex
                 }
 
                 if (type.IsInterface || type.IsAbstract)
-                    return singletons[type] = Shared(FindImplementation(type));
+                {
+                    var implementation = FindImplementation(type);
+                    return implementation == null ? null : singletons[type] = Shared(implementation);
+                }
 
                 return Create(type);
             }
@@ -107,7 +110,7 @@ namespace ObvaVex
                 if (candidates.Count > 1)
                     throw new InvalidOperationException($"{service.FullName} has several implementations: {string.Join(", ", candidates.Select(t => t.FullName))}");
             }
-            throw new InvalidOperationException($"No implementation of {service.FullName} is registered or found.");
+            return null;
         }
 
         private object Create(Type type)
