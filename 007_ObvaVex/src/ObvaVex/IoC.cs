@@ -63,6 +63,11 @@ namespace ObvaVex
         public T Resolve<T>() => (T)Resolve(typeof(T));
 
         /// <summary>
+        /// Resolves a service of a type known at run time, as one of its base types.
+        /// </summary>
+        public T Resolve<T>(Type type) => (T)Resolve(type);
+
+        /// <summary>
         /// Resolves a service.
         /// </summary>
         public object Resolve(Type type)
