@@ -12,7 +12,7 @@ namespace ObvaVex.Commissioning.ViewModels
     /// The workspace of the connected device: its active profile of parameters, its active alarms and its
     /// alarm log.
     /// </summary>
-    public abstract class WorkspaceDesignerViewModel : NotificableEntity
+    public abstract partial class WorkspaceDesignerViewModel : NotificableEntity
     {
         #region Attributes
 
