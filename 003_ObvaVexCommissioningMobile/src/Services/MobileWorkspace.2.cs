@@ -98,7 +98,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                     string position = pos.Latitude.ToString() + "|" + pos.Longitude.ToString();
                     // Adds to the caller's list, so the position row persists in deviceInfo after
                     // this call.
-                    deviceInfo.Add(new UI.ViewModels.InfoViewModel.InfoAdapter(ApplicaStrings.Position, position));
+                    deviceInfo.Add(new UI.ViewModels.InfoViewModel.InfoAdapter(ApplicaStrings.Position, position, null, null));
                     positionSet = true;
                 }
             }

@@ -183,7 +183,7 @@ namespace ObvaVex.Commissioning.Mobile.Utils
     /// Remove all invalid characters
     /// </summary>
     /// <param name="nameToCheck">The string to check</param>
-    public static string RemoveInvalidCharacters(string nameToCheck)
+    public static string RemoveInvalidCharacters(this string nameToCheck)
     {
       // Both invalid file-name and invalid path characters are stripped; null input returns an
       // empty string.

@@ -123,7 +123,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             {
                 await ApplicationUtils.UploadDeviceSystemErrors();
                 await ApplicationUtils.UploadCrashLogs();
-                if (await ApplicationUtils.CheckForCloudUpdates(showIfFound: false))
+                if (await ApplicationUtils.CheckForCloudUpdates(skipCheck: false))
                 {
                     IoC.Instance.Resolve<INotificationService>()?.Notify(
                         title: ApplicaStrings.UpdateAvailable,

@@ -168,7 +168,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             // place.
             MobileWorkspace.VisibleParameters.ListChanged += VisibleParameters_ListChanged;
 
-            _ = MobileWorkspace.ShowNotifyFirmware();
+            MobileWorkspace.ShowNotifyFirmware();
         }
 
         ~VariableListViewModel()
