@@ -96,6 +96,20 @@ namespace ObvaVex
         }
 
         /// <summary>
+        /// Resolves every implementation of a service found in the scanned assemblies, each the one instance shared
+        /// by every service it is found for.
+        /// </summary>
+        public IEnumerable<T> ResolveAll<T>()
+        {
+            lock (syncRoot)
+            {
+                return assemblies.SelectMany(a => a.GetTypes())
+                    .Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && typeof(T).IsAssignableFrom(t))
+                    .Distinct().Select(t => (T)Shared(t)).ToList();
+            }
+        }
+
+        /// <summary>
         /// Gets the one instance of an implementation, shared by every service it is found for.
         /// </summary>
         private object Shared(Type implementation)
