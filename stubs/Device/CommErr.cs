@@ -27,6 +27,8 @@ namespace ObvaVex.Communication
                 case Err.NotFound: return "Not found in the controller";
                 case Err.PermissionDenied: return "Download permission denied";
                 case Err.FileError: return "File error";
+                case Err.AccessDenied: return "Access denied";
+                case Err.Timeout: return "No answer (timeout)";
                 default: return "Error " + (int)err;
             }
         }

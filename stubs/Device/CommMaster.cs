@@ -9,7 +9,7 @@ namespace ObvaVex.Communication
     /// <summary>
     /// The link to a simulated controller.
     /// </summary>
-    public class CommMaster : ICommMaster
+    public partial class CommMaster : ICommMaster
     {
         #region [Fields]
 

@@ -8,7 +8,7 @@ namespace ObvaVex.Communication
     /// <summary>
     /// Data types of the controller link.
     /// </summary>
-    public class CommMasterTypes
+    public partial class CommMasterTypes
     {
         #region [Enums]
 

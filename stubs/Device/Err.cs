@@ -31,6 +31,12 @@ namespace ObvaVex.Communication
         PermissionDenied,
 
         /// <summary>A local file could not be read.</summary>
-        FileError
+        FileError,
+
+        /// <summary>The controller refused to change a read-only value.</summary>
+        AccessDenied,
+
+        /// <summary>No answer came in time.</summary>
+        Timeout
     }
 }

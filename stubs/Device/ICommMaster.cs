@@ -84,6 +84,43 @@ namespace ObvaVex.Communication
         /// <summary>Downloads an application file, reporting each step to the settings' callback.</summary>
         string FullDownloadProcedure(CommMasterTypes.FullDownloadSettings settings);
 
+        /// <summary>Reads the parameters the application describes.</summary>
+        string GetParameterDefinitions(out CommMasterTypes.ParameterDefinition[] parameters);
+
+        /// <summary>Reads bytes of the controller's memory.</summary>
+        string ReadMemory(uint address, int length, out byte[] data);
+
+        /// <summary>Writes bytes of the controller's memory; refused (AccessDenied) on a read-only parameter.</summary>
+        string WriteMemory(uint address, byte[] data);
+
+        /// <summary>Reads the alarms on, as the events that turned them on.</summary>
+        string GetActiveAlarms(out CommMasterTypes.AlarmEvent[] alarms);
+
+        /// <summary>Reads the alarm log, oldest first.</summary>
+        string GetAlarmLog(out CommMasterTypes.AlarmEvent[] log);
+
+        /// <summary>Resets an alarm, or every alarm when code is null.</summary>
+        string ResetAlarm(int? code);
+
+        /// <summary>Clears the alarm log.</summary>
+        string WipeAlarmLog();
+
+        /// <summary>Reads a file of the controller (NotFound when it has none of that name).</summary>
+        string ReadFile(string name, out byte[] data);
+
+        /// <summary>Reads the OEM info.</summary>
+        string ReadOemInfo(out CommMasterTypes.OemInfo info);
+
+        /// <summary>Writes the OEM info.</summary>
+        string WriteOemInfo(CommMasterTypes.OemInfo info);
+
+        /// <summary>Sends a Modbus request and receives the response frame (Timeout when no slave answers).</summary>
+        string ModbusRequest(byte slave, byte function, byte[] data, int timeoutMs, out byte[] response);
+
+        /// <summary>Flashes a bootloader or firmware image, which takes the version given.</summary>
+        /// <param name="onTransfer">Progress of the transfer in bytes (done, total); OpCancelled cancels.</param>
+        string UpdateFirmware(CommMasterTypes.FirmwareKinds kind, uint version, byte[] image, Func<int, int, Err> onTransfer);
+
         #endregion
     }
 }

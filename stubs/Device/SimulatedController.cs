@@ -10,7 +10,7 @@ namespace ObvaVex.Communication
     /// One controller simulated in memory, reachable over TCP on localhost at its port. Lock <see cref="SyncRoot" />
     /// when changing it while a master may use it.
     /// </summary>
-    public class SimulatedController
+    public partial class SimulatedController
     {
         #region [Fields]
 
