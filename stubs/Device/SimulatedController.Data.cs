@@ -136,7 +136,8 @@ namespace ObvaVex.Communication
         }
 
         /// <summary>
-        /// Answers a Modbus request addressed to it: the response frame, or null when another slave is addressed or
+        /// Answers a Modbus request addressed to it (or to 0, as its link is point-to-point): the response frame, or
+        /// null when another slave is addressed or
         /// the function is not supported (no answer, as on a bus).
         /// </summary>
         internal byte[] AnswerModbus(byte slave, byte function, byte[] data)
