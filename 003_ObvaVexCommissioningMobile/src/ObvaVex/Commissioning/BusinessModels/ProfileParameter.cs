@@ -3,7 +3,8 @@ using ObvaVex.Targeting;
 namespace ObvaVex.Commissioning.BusinessModels
 {
     /// <summary>
-    /// A parameter as a profile shows it; its value is the parameter's own.
+    /// A parameter as a profile shows it; its value, value read and watch are the parameter's own, and so
+    /// are its change notifications.
     /// </summary>
     public class ProfileParameter : Parameter
     {
@@ -21,6 +22,10 @@ namespace ObvaVex.Commissioning.BusinessModels
             ReadOnly = parameter.ReadOnly;
             Min = parameter.Min;
             Max = parameter.Max;
+            Unity = parameter.Unity;
+            States = parameter.States;
+            Attributes = parameter.Attributes;
+            parameter.PropertyChanged += (sender, e) => OnPropertyChanged(e.PropertyName);
         }
 
         #endregion
@@ -35,13 +40,21 @@ namespace ObvaVex.Commissioning.BusinessModels
         public override string Value
         {
             get => Parameter.Value;
-            set
-            {
-                if (Parameter.Value == value)
-                    return;
-                Parameter.Value = value;
-                OnPropertyChanged();
-            }
+            set => Parameter.Value = value;
+        }
+
+        /// <inheritdoc />
+        public override string OldValue
+        {
+            get => Parameter.OldValue;
+            set => Parameter.OldValue = value;
+        }
+
+        /// <inheritdoc />
+        public override Watch Watch
+        {
+            get => Parameter.Watch;
+            set => Parameter.Watch = value;
         }
 
         #endregion
@@ -56,7 +69,7 @@ namespace ObvaVex.Commissioning.BusinessModels
             if (propertyName != nameof(Value))
                 return null;
             return DataTypeConverter.TryParseValue(Value, DataKind, out var value)
-                ?? DataTypeConverter.ValidateValue(value, DataKind, Min?.Value, Max?.Value, int.MaxValue);
+                ?? DataTypeConverter.ValidateValue(value, DataKind, Min?.Value, Max?.Value, Watch?.Capacity ?? int.MaxValue);
         }
 
         #endregion
