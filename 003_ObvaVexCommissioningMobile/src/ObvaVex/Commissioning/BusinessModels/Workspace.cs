@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ObvaVex.Commissioning.DataModels;
 using ObvaVex.Data.DataModels;
+using ObvaVex.Targeting;
 
 namespace ObvaVex.Commissioning.BusinessModels
 {
@@ -32,6 +33,6 @@ namespace ObvaVex.Commissioning.BusinessModels
         /// <summary>
         /// Gets or sets the texts, by language.
         /// </summary>
-        public InternationalizationData Labels { get; set; } = new InternationalizationData();
+        public InternationalizationData Labels { get; set; } = new InternationalizationData { Languages = new LanguageData[0] };
     }
 }
