@@ -33,15 +33,7 @@ namespace ObvaVex.Commissioning.BusinessModels
         /// </summary>
         public Parameter(ParameterData data)
         {
-            Name = data.Name;
-            Description = data.Description;
-            DataKind = data.DataKind;
-            ReadOnly = data.ReadOnly;
-            Min = data.Min;
-            Max = data.Max;
-            Unity = data.Unity;
-            States = data.States;
-            Attributes = new List<ParameterAttributes>(data.Attributes);
+            CopyDefinition(data);
             Watch = data.Watch;
             Value = OldValue = data.Value;
         }
@@ -183,6 +175,23 @@ namespace ObvaVex.Commissioning.BusinessModels
                 default:
                     return v.STRING;
             }
+        }
+
+        /// <summary>
+        /// Takes another parameter's definition: name, description, type, access, limits, unit, states and
+        /// attributes.
+        /// </summary>
+        protected void CopyDefinition(Parameter source)
+        {
+            Name = source.Name;
+            Description = source.Description;
+            DataKind = source.DataKind;
+            ReadOnly = source.ReadOnly;
+            Min = source.Min;
+            Max = source.Max;
+            Unity = source.Unity;
+            States = source.States;
+            Attributes = new List<ParameterAttributes>(source.Attributes);
         }
 
         /// <summary>

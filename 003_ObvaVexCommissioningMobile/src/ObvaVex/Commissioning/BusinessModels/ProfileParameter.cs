@@ -16,15 +16,7 @@ namespace ObvaVex.Commissioning.BusinessModels
         public ProfileParameter(Parameter parameter)
         {
             Parameter = parameter;
-            Name = parameter.Name;
-            Description = parameter.Description;
-            DataKind = parameter.DataKind;
-            ReadOnly = parameter.ReadOnly;
-            Min = parameter.Min;
-            Max = parameter.Max;
-            Unity = parameter.Unity;
-            States = parameter.States;
-            Attributes = parameter.Attributes;
+            CopyDefinition(parameter);
             parameter.PropertyChanged += (sender, e) => OnPropertyChanged(e.PropertyName);
         }
 
