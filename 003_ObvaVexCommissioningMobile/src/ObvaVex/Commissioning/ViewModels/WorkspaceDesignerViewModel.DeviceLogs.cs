@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using ObvaVex.Commissioning.BusinessModels;
 using ObvaVex.Commissioning.DataModels;
 using ObvaVex.Commissioning.Mobile;
 using ObvaVex.Commissioning.Mobile.Services;
@@ -20,6 +21,14 @@ namespace ObvaVex.Commissioning.ViewModels
     /// </summary>
     public abstract partial class WorkspaceDesignerViewModel
     {
+        #region Reports
+
+        /// <summary>
+        /// Writes the report of programming a parameter into <see cref="ReportLog"/>.
+        /// </summary>
+        protected abstract ProgrammingReportInfo CreateProgrammingReport(Parameter parameter, ParameterInfo commissioningParameter, eOperationResult result);
+
+        #endregion
         #region Device logs
 
         /// <summary>

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using CsvHelper;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
@@ -63,6 +64,15 @@ namespace ObvaVex.Commissioning.ViewModels
         /// Gets or sets the optional parts of the compiled application of the device.
         /// </summary>
         public IEnumerable<IsaSection> SpecificIsaSections { get; set; } = new List<IsaSection>();
+
+        #endregion
+        #region Reports
+
+        /// <summary>
+        /// Writes the report of a change to a parameter into <see cref="ReportLog"/>.
+        /// </summary>
+        /// <returns>The report, or null when the parameter is not the application's.</returns>
+        protected abstract Task<ParameterReportInfo> CreateParameterReport(Parameter parameter);
 
         #endregion
         #region Alarms
