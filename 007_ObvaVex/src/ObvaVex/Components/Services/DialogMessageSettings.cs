@@ -1,3 +1,5 @@
+using System;
+
 namespace ObvaVex.Components.Services
 {
     /// <summary>
@@ -19,6 +21,24 @@ namespace ObvaVex.Components.Services
             Buttons = buttons;
             Tag = tag;
             CustomButtons = customButtons;
+        }
+
+        /// <summary>
+        /// Class constructor for a message whose buttons run actions.
+        /// </summary>
+        /// <param name="buttonActions">The action run by each button, in the buttons' order; a null one only closes.</param>
+        public DialogMessageSettings(string message, string title, Action[] buttonActions, DialogMessageType messageType, DialogButton buttons = DialogButton.Ok)
+            : this(message, title, messageType, buttons)
+        {
+            ButtonActions = buttonActions;
+        }
+
+        /// <summary>
+        /// Class constructor for an information with no title.
+        /// </summary>
+        public DialogMessageSettings(string message)
+            : this(message, null, DialogMessageType.Information)
+        {
         }
 
         /// <summary>
@@ -51,6 +71,11 @@ namespace ObvaVex.Components.Services
         /// Gets the texts that replace the buttons' own texts, in order; null keeps them.
         /// </summary>
         public string[] CustomButtons { get; }
+
+        /// <summary>
+        /// Gets the action run by each button, in the buttons' order; null when the buttons only answer.
+        /// </summary>
+        public Action[] ButtonActions { get; }
 
         /// <summary>
         /// Gets or sets whether the dialog can be closed without choosing a button.

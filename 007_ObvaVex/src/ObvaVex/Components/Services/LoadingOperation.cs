@@ -18,6 +18,7 @@ namespace ObvaVex.Components.Services
         private bool cancelable;
         private bool isCanceled;
         private bool isCompleted;
+        private bool hidden;
         private string progressFormat;
 
         #endregion
@@ -78,6 +79,11 @@ namespace ObvaVex.Components.Services
         /// Gets or sets whether the operation was canceled.
         /// </summary>
         public bool IsCanceled { get => isCanceled; set => SetProperty(ref isCanceled, value); }
+
+        /// <summary>
+        /// Gets or sets whether the operation runs with no overlay shown, while its screen shows its own progress.
+        /// </summary>
+        public bool Hidden { get => hidden; set => SetProperty(ref hidden, value); }
 
         /// <summary>
         /// Gets or sets whether the operation has ended.
