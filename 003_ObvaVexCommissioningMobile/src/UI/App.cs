@@ -1,0 +1,47 @@
+using System.ComponentModel;
+using System.Linq;
+using ObvaVex.Commissioning.Mobile.Services;
+using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using ObvaVex.Commissioning.Mobile.UI.Views;
+using ObvaVex.Commissioning.ViewModels;
+using Xamarin.Forms;
+
+namespace ObvaVex.Commissioning.Mobile.UI
+{
+    /// <summary>
+    /// The commissioning app: the side menu, with the screens in its detail, starting on the home screen.
+    /// </summary>
+    public class App : Application
+    {
+        /// <summary>
+        /// Class constructor: builds the side menu and opens the home screen (the landing screen on start).
+        /// </summary>
+        public App()
+        {
+            MasterPageViewModel = IoC.Instance.Resolve<MasterPageViewModel>();
+            MainPage = new FlyoutPage
+            {
+                Flyout = new MasterPageView(MasterPageViewModel),
+                Detail = new NavigationPage(new ContentPage()),
+            };
+            if (IoC.Instance.Resolve<WorkspaceDesignerViewModel>() is MobileWorkspace workspace)
+                workspace.PropertyChanged += Workspace_PropertyChanged;
+            MasterPageViewModel.HomeViewModelFactory()?.Appear();
+        }
+
+        /// <summary>
+        /// Gets the view model of the side menu.
+        /// </summary>
+        public MasterPageViewModel MasterPageViewModel { get; }
+
+        /// <summary>
+        /// Opens the home screen again once the first monitoring pass completes, so the loading screen gives way to the dynamic one.
+        /// </summary>
+        private void Workspace_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(MobileWorkspace.FirstMonitoringCompleted) && ((MobileWorkspace)sender).FirstMonitoringCompleted
+                && ((MainPage as FlyoutPage)?.Detail?.Navigation.NavigationStack.LastOrDefault()?.BindingContext is LoadingUIViewModel))
+                MasterPageViewModel.HomeViewModelFactory()?.Appear();
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using ObvaVex.Commissioning.DataModels;
+using ObvaVex.Commissioning.Mobile.Resources;
+using ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses;
+using Xamarin.Forms;
+
+namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
+{
+    /// <summary>
+    /// The manuals of the connected device's package.
+    /// </summary>
+    public class ManualsListViewModel : BaseMobileNavigableViewModel
+    {
+        /// <summary>
+        /// Class constructor.
+        /// </summary>
+        public ManualsListViewModel()
+        {
+            PageTitle = ApplicaStrings.Manuals;
+        }
+
+        /// <summary>
+        /// Opens a manual with the phone's viewer: a file, or a web address.
+        /// </summary>
+        public static void ExecuteOpenPDF(ManualAdapter manual)
+        {
+            Device.OpenUri(manual.Manual.Type == Manual.ManualType.Url ? new Uri(manual.Manual.Path) : new Uri("file://" + manual.Manual.Path));
+        }
+
+        /// <summary>
+        /// A manual as the list shows it.
+        /// </summary>
+        public class ManualAdapter
+        {
+            /// <summary>
+            /// Class constructor.
+            /// </summary>
+            public ManualAdapter(Manual manual)
+            {
+                Manual = manual;
+            }
+
+            /// <summary>Gets the manual.</summary>
+            public Manual Manual { get; }
+
+            /// <summary>Gets the name shown.</summary>
+            public string Name => Manual.Name;
+        }
+    }
+}
