@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ObvaVex.Commissioning.ViewModels;
 using ObvaVex.Components.Services;
+using ObvaVex.Targeting;
 using Pribero.Compiler.DataModel;
 
 namespace ObvaVex.Commissioning.Mobile.CompilerServices

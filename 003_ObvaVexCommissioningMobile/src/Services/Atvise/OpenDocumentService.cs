@@ -7,7 +7,6 @@ using ObvaVex.Commissioning.DataModels;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels;
 using ObvaVex.Commissioning.ViewModels;
 using ObvaVex.Commissioning.WebServices.Atvise.DataModels.Request;
-using ObvaVex.Commissioning.WebServices.Atvise.Events.EventArgs;
 using ObvaVex.Commissioning.WebServices.Atvise.Services;
 using ObvaVex.Utils;
 using Newtonsoft.Json;

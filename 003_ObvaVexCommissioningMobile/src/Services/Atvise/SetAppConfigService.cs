@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using ObvaVex.Commissioning.ViewModels;
 using ObvaVex.Commissioning.WebServices.Atvise.DataModels.Request;
-using ObvaVex.Commissioning.WebServices.Atvise.Events.EventArgs;
 using ObvaVex.Commissioning.WebServices.Atvise.Services;
 
 namespace ObvaVex.Commissioning.Mobile.Services.Atvise

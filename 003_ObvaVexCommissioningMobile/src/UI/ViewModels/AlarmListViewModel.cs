@@ -1,7 +1,4 @@
-using GalaSoft.MvvmLight;
 using ObvaVex.Commissioning.BusinessModels;
-using ObvaVex.Commissioning.Extensions;
-using ObvaVex.Commissioning.Mobile.Drawing;
 using ObvaVex.Commissioning.Mobile.Services.Contracts;
 using ObvaVex.Commissioning.Mobile.Utils;
 using ObvaVex.Commissioning.Mobile.Resources;
@@ -13,10 +10,7 @@ using ObvaVex.Components;
 using ObvaVex.Components.Commands;
 using ObvaVex.Components.Entities;
 using ObvaVex.Components.Services;
-using ObvaVex.Modbus.Commands;
-using ObvaVex.Modbus.Enumerations;
 using ObvaVex.Targeting;
-using ObvaVex.Targeting.Structures;
 using ObvaVex.Utils;
 using NPOI.SS.Formula.Functions;
 using NPOI.XSSF.UserModel;
@@ -35,7 +29,6 @@ using Xamarin.Forms.PlatformConfiguration.WindowsSpecific;
 using ObvaVex.Commissioning.Services.Contracts;
 using ObvaVex.Commissioning.Resources;
 using ObvaVex.Commissioning.Utils;
-using ObvaVex.Commissioning.ViewModels.DataModel;
 
 namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 {

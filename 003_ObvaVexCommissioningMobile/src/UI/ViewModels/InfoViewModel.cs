@@ -14,9 +14,7 @@ using ObvaVex.Components;
 using ObvaVex.Components.Commands;
 using ObvaVex.Components.Services;
 using ObvaVex.Components.ViewModels;
-using ObvaVex.Core.Utils;
 using ObvaVex.Mobile.Contracts;
-using ObvaVex.Mobile.Controls;
 using ObvaVex.Targeting;
 using ObvaVex.Utils;
 using System;
@@ -25,7 +23,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Xamarin.CommunityToolkit.Behaviors;
 using Xamarin.Forms;
 
 namespace ObvaVex.Commissioning.Mobile.UI.ViewModels

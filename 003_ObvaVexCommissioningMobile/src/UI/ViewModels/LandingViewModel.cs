@@ -18,7 +18,6 @@ using ObvaVex.Commissioning.Mobile.Utils;
 using Xamarin.Essentials;
 using Newtonsoft.Json;
 using ObvaVex.Commissioning.Mobile.Services;
-using Acr.Settings;
 using ObvaVex.Commissioning.Services;
 using ObvaVex.Commissioning.Services.Contracts;
 using ObvaVex.Commissioning.Mobile.Services.Contracts;

@@ -1,12 +1,9 @@
-using GalaSoft.MvvmLight.Messaging;
 using ObvaVex.Commissioning.Mobile.Armilla;
-using ObvaVex.Commissioning.Mobile.Messages;
 using ObvaVex.Commissioning.Mobile.Resources;
 using ObvaVex.Commissioning.Mobile.ViewModels.DataModel;
 using ObvaVex.Commissioning.Mobile.Services;
 using ObvaVex.Commissioning.Mobile.UI.Models;
 using ObvaVex.Commissioning.ViewModels;
-using ObvaVex.Commissioning.Mobile.Views.Main;
 using ObvaVex.Commissioning.Resources;
 using ObvaVex.Commissioning.Utils;
 using ObvaVex.Components.Commands;
@@ -21,11 +18,8 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Net;
 using System.Net.Http;
-using ObvaVex.DataContracts;
-using ObvaVex.Commissioning.ViewModels.ModbusDesigner;
 using ObvaVex.Communication.Modbus;
 using ObvaVex.Targeting;
-using ObvaVex.Components.ISC;
 using System.Runtime.InteropServices.ComTypes;
 
 namespace ObvaVex.Commissioning.Mobile.UI.ViewModels

@@ -34,6 +34,14 @@ namespace ObvaVex.Utils
         }
 
         /// <summary>
+        /// Writes records as a CSV file.
+        /// </summary>
+        public static void ToCsv<T>(IEnumerable<T> records, string path, CsvConfiguration configuration)
+        {
+            File.WriteAllText(path, ToCsv(records, configuration), new UTF8Encoding(false));
+        }
+
+        /// <summary>
         /// Writes records as UTF-8 CSV, with a header, to a stream that stays open.
         /// </summary>
         public static void ToCsv<T>(IEnumerable<T> records, Stream stream)

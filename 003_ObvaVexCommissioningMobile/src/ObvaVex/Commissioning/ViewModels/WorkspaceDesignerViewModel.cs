@@ -78,6 +78,11 @@ namespace ObvaVex.Commissioning.ViewModels
         public virtual void WipeHistory() => alarmsHistory.Clear();
 
         /// <summary>
+        /// Gets the languages the workspace's texts can be shown in.
+        /// </summary>
+        public virtual IEnumerable<LanguageInfo> OnLanguageRequested() => Enumerable.Empty<LanguageInfo>();
+
+        /// <summary>
         /// Turns an alarm off and logs the event.
         /// </summary>
         private void Reset(Alarm alarm)

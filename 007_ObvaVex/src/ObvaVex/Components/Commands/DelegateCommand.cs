@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Input;
 
 namespace ObvaVex.Components.Commands
@@ -38,5 +39,34 @@ namespace ObvaVex.Components.Commands
         /// Tells the bound controls that CanExecute may have changed.
         /// </summary>
         public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>
+    /// A command that runs an action with the command's parameter, converted to T (a XAML parameter comes
+    /// as text).
+    /// </summary>
+    public class DelegateCommand<T> : ICommand
+    {
+        private readonly Action<T> execute;
+
+        /// <summary>
+        /// Class constructor.
+        /// </summary>
+        public DelegateCommand(Action<T> execute)
+        {
+            this.execute = execute;
+        }
+
+        /// <inheritdoc />
+        public event EventHandler CanExecuteChanged;
+
+        /// <inheritdoc />
+        public bool CanExecute(object parameter) => true;
+
+        /// <inheritdoc />
+        public void Execute(object parameter)
+        {
+            execute(parameter is T value || parameter == null ? (T)parameter : (T)Convert.ChangeType(parameter, typeof(T), CultureInfo.InvariantCulture));
+        }
     }
 }
