@@ -18,8 +18,8 @@ namespace ObvaVex.Targeting
         }
 
         /// <summary>
-        /// Class constructor of a variable of the device's tables. Its place in the device (displacement,
-        /// bit, address, size), access, comment key and alarm code are not kept: nothing reads them.
+        /// Class constructor of a variable of the device's tables. Its displacement, bit, size, access,
+        /// comment key and alarm code are not kept: nothing reads them.
         /// </summary>
         /// <param name="min">The lowest value; with max, no limits unless min is below max.</param>
         /// <param name="dataType">A <see cref="Targeting.DataKind"/> value.</param>
@@ -39,6 +39,7 @@ namespace ObvaVex.Targeting
             CurrentUnity = currentUnity;
             DataKind = (DataKind)dataType;
             Attributes = attributes;
+            Address = (uint)address;
         }
 
         #endregion
@@ -53,6 +54,11 @@ namespace ObvaVex.Targeting
         /// Gets or sets the description.
         /// </summary>
         public string Description { get; set; }
+
+        /// <summary>
+        /// Gets or sets where the value is in the device's memory.
+        /// </summary>
+        public uint Address { get; set; }
 
         /// <summary>
         /// Gets or sets the value.

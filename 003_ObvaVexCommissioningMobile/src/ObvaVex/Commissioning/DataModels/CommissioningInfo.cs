@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using ObvaVex.Communication;
 using ObvaVex.Targeting;
 
 namespace ObvaVex.Commissioning.DataModels
@@ -22,7 +23,7 @@ namespace ObvaVex.Commissioning.DataModels
         /// <summary>
         /// Gets or sets how the application is reached.
         /// </summary>
-        public CommunicationInfo Communication { get; set; } = new CommunicationInfo();
+        public ICommMaster Communication { get; set; }
 
         /// <summary>
         /// Gets the parameter of a name, or null.

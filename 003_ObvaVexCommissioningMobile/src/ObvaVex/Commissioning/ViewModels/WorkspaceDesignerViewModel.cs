@@ -26,7 +26,7 @@ namespace ObvaVex.Commissioning.ViewModels
         /// </summary>
         protected readonly List<Alarm> alarmsHistory = new List<Alarm>();
 
-        private Profile activeProfile = new Profile(null, Enumerable.Empty<ProfileParameter>());
+        private Profile activeProfile = WorkspaceManagerViewModel.NoProfile;
 
         #endregion
         #region Properties
