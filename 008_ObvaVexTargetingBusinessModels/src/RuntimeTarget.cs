@@ -12,7 +12,6 @@ namespace ObvaVex.Targeting.BusinessModels
     using ObvaVex.Communication;
     using ObvaVex.Targeting.Resources;
     using ObvaVex.Components.Commands;
-    using ObvaVex.Components.Resources;
     using ObvaVex.Components.ViewModels;
     using ObvaVex.Components.Services;
     using ObvaVex.Services;

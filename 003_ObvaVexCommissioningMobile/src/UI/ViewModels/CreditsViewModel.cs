@@ -1,5 +1,5 @@
 using ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses;
-using ObvaVex.Components.Resources;
+using ObvaVex.Components;
 
 namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 {

@@ -19,6 +19,25 @@ namespace ObvaVex.Utils
         }
 
         /// <summary>
+        /// Runs asynchronous work in the background after a delay.
+        /// </summary>
+        /// <param name="milliseconds">The delay.</param>
+        /// <param name="name">The name the work is logged under.</param>
+        public static Task DoActionDelayed(int milliseconds, Func<Task> action, string name = null)
+        {
+            return DoAction(async () =>
+            {
+                await Task.Delay(milliseconds);
+                await action();
+            }, name);
+        }
+
+        /// <summary>
+        /// Gets a task that ends after a delay.
+        /// </summary>
+        public static Task Delay(int milliseconds) => Task.Delay(milliseconds);
+
+        /// <summary>
         /// Runs asynchronous work in the background.
         /// </summary>
         /// <param name="name">The name the work is logged under.</param>

@@ -27,6 +27,11 @@ namespace ObvaVex.Targeting
         #endregion
         #region Properties
 
+        /// <summary>
+        /// Gets the OEM's id.
+        /// </summary>
+        public OemId OemID => new OemId(info.OemID);
+
         /// <summary>Gets the own OEM id.</summary>
         public OemId OV_OemID => new OemId(info.OV_OemID);
 

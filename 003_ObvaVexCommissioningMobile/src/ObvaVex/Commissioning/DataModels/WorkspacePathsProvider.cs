@@ -66,6 +66,11 @@ namespace ObvaVex.Commissioning.DataModels
         /// <summary>Gets the setup wizard's pages.</summary>
         public string WizardPath => PathUtils.Combine(WizardFolder, "wizard.xml");
 
+        /// <summary>
+        /// Gets the folder of the package's web displays.
+        /// </summary>
+        public string WebFolder => PathUtils.Combine(RootFolder, "Web");
+
         #endregion
     }
 }

@@ -88,8 +88,18 @@ namespace ObvaVex.Commissioning.ViewModels
         /// </summary>
         public IEnumerable<LanguageInfo> AvailableLanguages => Workspace.Labels?.Languages?.Select(l => new LanguageInfo(l.Name)) ?? Enumerable.Empty<LanguageInfo>();
 
+        /// <summary>
+        /// Gets whether the user signed in as a developer.
+        /// </summary>
+        public bool IsDeveloperUser => RegistryService.TryGetValue("LoggedAsDeveloper", out bool developer, false) && developer;
+
         #endregion
         #region Methods
+
+        /// <summary>
+        /// Gets a configuration name that does not exist yet.
+        /// </summary>
+        public abstract string GenerateDefaultConfigurationName();
 
         /// <summary>
         /// Reports an error by its text key, in the diagnostic log.

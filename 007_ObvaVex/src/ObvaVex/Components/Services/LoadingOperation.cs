@@ -27,14 +27,16 @@ namespace ObvaVex.Components.Services
         /// <summary>
         /// Class constructor.
         /// </summary>
-        /// <param name="showDelay">Milliseconds to wait before the operation is shown, so short work shows nothing.</param>
-        /// <param name="total">The progress total; a negative one shows no progress.</param>
-        public LoadingOperation(string title, string message, int showDelay = 0, double total = -1)
+        /// <param name="bodyText">The message.</param>
+        /// <param name="titleText">The title.</param>
+        /// <param name="currentStep">The progress.</param>
+        /// <param name="totalSteps">The progress total; a negative one shows no progress.</param>
+        public LoadingOperation(string bodyText, string titleText, int currentStep = 0, int totalSteps = -1)
         {
-            Title = title;
-            this.message = message;
-            ShowDelay = showDelay;
-            this.total = total;
+            message = bodyText;
+            Title = titleText;
+            progress = currentStep;
+            total = totalSteps;
         }
 
         #endregion
@@ -46,9 +48,9 @@ namespace ObvaVex.Components.Services
         public string Title { get; }
 
         /// <summary>
-        /// Gets the milliseconds to wait before the operation is shown.
+        /// Gets or sets whether the progress is unknown, so none is shown.
         /// </summary>
-        public int ShowDelay { get; }
+        public bool Indeterminate { get; set; }
 
         /// <summary>
         /// Gets or sets the message.

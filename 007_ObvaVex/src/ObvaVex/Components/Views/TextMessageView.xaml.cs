@@ -1,4 +1,3 @@
-using ObvaVex.Components.Resources;
 using ObvaVex.Components.Services;
 using ObvaVex.Components.ViewModels;
 using ObvaVex.Utils;
