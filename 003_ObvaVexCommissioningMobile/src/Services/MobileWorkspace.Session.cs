@@ -387,7 +387,9 @@ namespace ObvaVex.Commissioning.Mobile.Services
 
             var oemId = TargetOemInfo.OV_OemID.IsValid() ? TargetOemInfo.OV_OemID : TargetOemInfo.OemID;
             var machineCode = TargetOemInfo.OV_OemID.IsValid() ? TargetOemInfo.OV_MachineCode : TargetOemInfo.MachineCode;
-            LoadWorkspace(new WorkspacePathsProvider(oemId.ToString(), machineCode, ApplicationInfo?.Version), definitions.Values.Select(d =>
+            // A device with no OEM info or application info is known by its family and firmware version.
+            var paths = new WorkspacePathsProvider(oemId.ToString(), string.IsNullOrEmpty(machineCode) ? CurrentTarget.DevFamily : machineCode, ApplicationInfo?.Version ?? CurrentTarget.DevFwVer);
+            LoadWorkspace(paths, definitions.Values.Select(d =>
             {
                 var data = Define(d.Name, d.Description, KindOf(d), d.ReadOnly, d.Min, d.Max, d.Unit);
                 data.Watch = new Watch(KindOf(d) == DataKind.String ? d.Size : int.MaxValue, () => ReadValue(d));

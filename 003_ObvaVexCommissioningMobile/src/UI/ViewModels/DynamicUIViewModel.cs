@@ -4,7 +4,7 @@ using ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses;
 namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 {
     /// <summary>
-    /// The device's web display, served by the local web server from the workspace's package.
+    /// The device's web displays, served by the local web server from the package's web folder.
     /// </summary>
     public class DynamicUIViewModel : WebContentViewModel
     {
@@ -14,6 +14,16 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         public DynamicUIViewModel()
         {
             PageTitle = ApplicaStrings.ConfigurationWizard;
+            SetRootFolder(MobileWorkspace.Paths?.WebFolder);
+        }
+
+        /// <summary>
+        /// Shows the displays, starting the local web server.
+        /// </summary>
+        public override void Initialize()
+        {
+            base.Initialize();
+            LocalServersManager.Start();
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using ObvaVex.Commissioning.DataModels;
+using ObvaVex.Utils;
 using System.IO;
 using System.Net;
 using System.Threading.Tasks;
@@ -28,9 +30,10 @@ namespace ObvaVex.Commissioning.WebServices
         #region Properties
 
         /// <summary>
-        /// Gets or sets the port the server listens on; a change applies at the next start.
+        /// Gets the port the server listens on: [LOCALSERVER] Port in the settings INI, else <see cref="DefaultPort"/>.
         /// </summary>
-        public static int Port { get; set; } = DefaultPort;
+        public static int Port => new INIFile(File.Exists(WorkspacePathsProvider.ApplicationSettingsPath) ? WorkspacePathsProvider.ApplicationSettingsPath : null)
+            .GetField("LOCALSERVER", "Port", DefaultPort);
 
         /// <summary>
         /// Gets or sets the folder of the static files served.
