@@ -4,8 +4,10 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using ObvaVex.CloudServices;
 using ObvaVex.Commissioning.Mobile.Resources;
+using ObvaVex.Commissioning.Mobile.Services;
 using ObvaVex.Commissioning.Mobile.Utils;
 using ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses;
+using ObvaVex.Commissioning.ViewModels;
 using ObvaVex.Components.Services;
 
 namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
@@ -35,6 +37,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             var registry = IoC.Instance.Resolve<IRegistryService>();
             await DownloadAndCache(registry, $"feed/{ApplicationConstants.AppName}-news.json", FeedKey);
             await DownloadAndCache(registry, "feed/broadcast-news.json", BroadcastKey);
+            (IoC.Instance.Resolve<WorkspaceDesignerViewModel>() as MobileWorkspace)?.NotifyNewsChanged();
         }
 
         /// <summary>
