@@ -103,9 +103,7 @@ namespace ObvaVex
         {
             lock (syncRoot)
             {
-                return assemblies.SelectMany(a => a.GetTypes())
-                    .Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && typeof(T).IsAssignableFrom(t))
-                    .Distinct().Select(t => (T)Shared(t)).ToList();
+                return assemblies.SelectMany(a => Implementations(typeof(T), a)).Distinct().Select(t => (T)Shared(t)).ToList();
             }
         }
 
@@ -119,11 +117,16 @@ namespace ObvaVex
             return instance;
         }
 
+        private static IEnumerable<Type> Implementations(Type service, Assembly assembly)
+        {
+            return assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && service.IsAssignableFrom(t));
+        }
+
         private Type FindImplementation(Type service)
         {
             foreach (var assembly in assemblies)
             {
-                var candidates = assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && service.IsAssignableFrom(t)).ToList();
+                var candidates = Implementations(service, assembly).ToList();
                 if (candidates.Count == 1)
                     return candidates[0];
                 if (candidates.Count > 1)
