@@ -60,6 +60,16 @@ namespace ObvaVex.Commissioning.ViewModels
         /// </summary>
         protected void GenerateLogsFile(string path, DeviceLogs logs)
         {
+            WriteTable(path, CommissioningStrings.Logs, new[] { "TimeStamp", nameof(LogItem.LogType), nameof(LogItem.LogName), nameof(LogItem.Value) },
+                GroupLogs(logs).SelectMany(g => g.AssociatedLogs.Select(l => new[] { g.Timestamp.ToLocalTime().ToString(LogTimeFormat, CultureInfo.InvariantCulture), l.LogType.ToString(CultureInfo.InvariantCulture), l.LogName, l.Value })));
+        }
+
+        /// <summary>
+        /// Gets a device's log entries grouped by time, in time order; variables are named from the cache of
+        /// the log-variables table, or by their index.
+        /// </summary>
+        public IEnumerable<LogsForTimestamp> GroupLogs(DeviceLogs logs)
+        {
             List<LogVarTEntry> vars = LoadListVarLog()?.ToList() ?? new List<LogVarTEntry>();
             string DataName(int id) => id < vars.Count ? vars[id].Name : id.ToString(CultureInfo.InvariantCulture);
             string FrameName(int position) => vars.FirstOrDefault(v => v.DisplacementImplicit == position)?.Name ?? position.ToString(CultureInfo.InvariantCulture);
@@ -69,11 +79,18 @@ namespace ObvaVex.Commissioning.ViewModels
                 .Concat(logs.Alarms.Select(e => (e.TimeStamp, Item(LogItem.EventLog, e.ID.ToString(CultureInfo.InvariantCulture), e.EventType))))
                 .Concat(logs.DataLog.Select(d => (d.TimeStamp, Item(LogItem.DataLog, DataName(d.Id), d.Value))))
                 .Concat(logs.Frames.SelectMany(f => f.Values.Select((v, i) => (f.TimeStamp, Item(LogItem.FrameLog, FrameName(i), v)))));
-            IEnumerable<LogsForTimestamp> groups = items.GroupBy(i => i.Item1).OrderBy(g => g.Key)
-                .Select(g => new LogsForTimestamp { Timestamp = g.Key, AssociatedLogs = g.Select(i => i.Item2).ToList() });
+            return items.GroupBy(i => i.Item1).OrderBy(g => g.Key)
+                .Select(g => new LogsForTimestamp { Timestamp = g.Key, AssociatedLogs = g.Select(i => i.Item2).ToList() }).ToList();
+        }
 
-            WriteTable(path, CommissioningStrings.Logs, new[] { "TimeStamp", nameof(LogItem.LogType), nameof(LogItem.LogName), nameof(LogItem.Value) },
-                groups.SelectMany(g => g.AssociatedLogs.Select(l => new[] { g.Timestamp.ToLocalTime().ToString(LogTimeFormat, CultureInfo.InvariantCulture), l.LogType.ToString(CultureInfo.InvariantCulture), l.LogName, l.Value })));
+        /// <summary>
+        /// Gets the connected device's logs, read from it now, or else those kept for it; null when there are none.
+        /// </summary>
+        public async Task<DeviceLogs> ReadDeviceLogsAsync(LoadingOperation operation)
+        {
+            if (CurrentTarget?.OnLine == true)
+                await RetrieveLogsFromDevice(operation);
+            return CurrentTarget?.OnLine == true ? datalogs : await RetrieveStoredLogsForDeviceAsync(DeviceInfo?.SerialNumber);
         }
 
         /// <summary>
