@@ -18,6 +18,8 @@ namespace ObvaVex.Commissioning.Mobile.UI
         /// </summary>
         public App()
         {
+            foreach ((string key, string hex) in new[] { ("TextColor", "#212121"), ("PrimaryBackgroundColor", "#FFFFFF"), ("SecondaryBackgroundColor", "#F2F2F2"), ("PrimaryLineColor", "#808080"), ("SecondaryLineColor", "#C8C8C8") })
+                Resources["Export_" + key] = Color.FromHex(hex);
             MasterPageViewModel = IoC.Instance.Resolve<MasterPageViewModel>();
             MainPage = new FlyoutPage
             {
