@@ -17,7 +17,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
         public string ApplicationDataDirectory => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
 
         /// <inheritdoc />
-        public string AssemblyVersion => Assembly.GetEntryAssembly().GetName().Version.ToString();
+        public virtual string AssemblyVersion => Assembly.GetEntryAssembly().GetName().Version.ToString();
 
         /// <inheritdoc />
         /// <remarks>On when a debugger is attached.</remarks>

@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using Android.App;
-using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using Rendarel.UI;
 using Firebase;

@@ -1,6 +1,9 @@
-// Stand-in for Mono.Android's Android.Content types that the app uses: contexts, intents and the manifest's
-// attributes.
+// Stand-in for Mono.Android's Android.Content types that the app uses: contexts, intents, the package manager and the
+// manifest's attributes. The app's package is described by the AndroidManifest.xml packaged with it (beside its assembly).
 using System;
+using System.IO;
+using System.Xml.Linq;
+using Android.Content.PM;
 
 namespace Android.Content
 {
@@ -9,6 +12,15 @@ namespace Android.Content
     /// </summary>
     public abstract class Context
     {
+        /// <summary>
+        /// Gets the app's package name, from its manifest.
+        /// </summary>
+        public string PackageName => PackageManager.Manifest.Attribute("package")?.Value;
+
+        /// <summary>
+        /// Gets the package manager.
+        /// </summary>
+        public PackageManager PackageManager { get; } = new PackageManager();
     }
 
     /// <summary>
@@ -53,6 +65,41 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
+    /// <summary>
+    /// Tells the facts of the installed packages: here, the app's own.
+    /// </summary>
+    public class PackageManager
+    {
+        private static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
+
+        internal XElement Manifest => XElement.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"));
+
+        /// <summary>
+        /// Gets the facts of a package.
+        /// </summary>
+        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) => new PackageInfo { VersionName = Manifest.Attribute(android + "versionName")?.Value };
+    }
+
+    /// <summary>
+    /// The facts of a package.
+    /// </summary>
+    public class PackageInfo
+    {
+        /// <summary>
+        /// Gets the package's version, as its users see it.
+        /// </summary>
+        public string VersionName { get; internal set; }
+    }
+
+    /// <summary>
+    /// What GetPackageInfo also reads.
+    /// </summary>
+    [Flags]
+    public enum PackageInfoFlags
+    {
+        None = 0,
+    }
+
     /// <summary>
     /// How an activity is launched.
     /// </summary>
