@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ObvaVex.Commissioning.Mobile.Services.Contracts;
@@ -72,8 +71,8 @@ namespace ObvaVex.Commissioning.Mobile.Services
             var entry = new EntryInputData(settings.DefaultValue, settings.Hint, settings.InputType) { IsTextSelected = settings.IsTextSelected };
             var viewModel = new RequestMultipleInputViewModel(settings.Message, settings.Title, new List<EntryInputData> { entry }, new ManualResetEvent(false));
             Wait(viewModel, viewModel.ManualResetEvent);
-            // The page fills the result only when the user confirms.
-            return viewModel.Result.FirstOrDefault();
+            // The page fills the result only when the user confirms; an entry left empty answers an empty text.
+            return viewModel.Result.Count > 0 ? viewModel.Result[0] ?? string.Empty : null;
         }
 
         /// <inheritdoc />
