@@ -14,7 +14,8 @@ namespace ObvaVex.Commissioning.Mobile.UI
     public class App : Application
     {
         /// <summary>
-        /// Class constructor: builds the side menu and opens the home screen (the landing screen on start).
+        /// Class constructor: builds the side menu and opens the home screen (the landing screen on start), after the first
+        /// setup until the user accepts its disclaimer.
         /// </summary>
         public App()
         {
@@ -28,7 +29,7 @@ namespace ObvaVex.Commissioning.Mobile.UI
             };
             if (IoC.Instance.Resolve<WorkspaceDesignerViewModel>() is MobileWorkspace workspace)
                 workspace.PropertyChanged += Workspace_PropertyChanged;
-            MasterPageViewModel.HomeViewModelFactory()?.Appear();
+            (SetupViewModel.IsNeeded ? MasterPageViewModel.SetupViewModelFactory() : MasterPageViewModel.HomeViewModelFactory())?.Appear();
         }
 
         /// <summary>
@@ -43,7 +44,7 @@ namespace ObvaVex.Commissioning.Mobile.UI
         {
             if (e.PropertyName == nameof(MobileWorkspace.FirstMonitoringCompleted) && ((MobileWorkspace)sender).FirstMonitoringCompleted
                 && ((MainPage as FlyoutPage)?.Detail?.Navigation.NavigationStack.LastOrDefault()?.BindingContext is LoadingUIViewModel))
-                MasterPageViewModel.HomeViewModelFactory()?.Appear();
+                (SetupViewModel.IsNeeded ? MasterPageViewModel.SetupViewModelFactory() : MasterPageViewModel.HomeViewModelFactory())?.Appear();
         }
     }
 }

@@ -5,11 +5,19 @@ using Xamarin.Forms;
 namespace ObvaVex.Commissioning.Mobile.UI.Views
 {
     /// <summary>
-    /// The landing page: when it shows, the landing screen runs its start-up work; the page is busy
+    /// The landing page, showing what the app is doing: when it shows, the landing screen runs its start-up work; the page is busy
     /// while it connects to the last device.
     /// </summary>
     public class LandingView : ContentPage
     {
+        /// <summary>
+        /// Class constructor: the page is titled by the landing screen's text.
+        /// </summary>
+        public LandingView()
+        {
+            SetBinding(TitleProperty, new Binding(nameof(LandingViewModel.Text)));
+        }
+
         /// <inheritdoc />
         protected override void OnAppearing()
         {

@@ -4,7 +4,7 @@ using Xamarin.Forms;
 namespace ObvaVex.Commissioning.Mobile.UI.Views
 {
     /// <summary>
-    /// The side menu: its title and subtitle, and its entries; tapping one opens its screen.
+    /// The side menu: its title (the app's name until a device gives one) and subtitle, and its entries; tapping one opens its screen.
     /// </summary>
     public class MasterPageView : ContentPage
     {
@@ -14,7 +14,10 @@ namespace ObvaVex.Commissioning.Mobile.UI.Views
         public MasterPageView(MasterPageViewModel viewModel)
         {
             BindingContext = viewModel;
-            SetBinding(TitleProperty, new Binding(nameof(MasterPageViewModel.Title)));
+            // Xamarin.Forms wants a title on the side menu: the app's name until a device gives one.
+            void ShowTitle() => Title = string.IsNullOrEmpty(viewModel.Title) ? ApplicationConstants.AppName : viewModel.Title;
+            ShowTitle();
+            viewModel.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(MasterPageViewModel.Title)) ShowTitle(); };
             var subtitle = new Label();
             subtitle.SetBinding(Label.TextProperty, new Binding(nameof(MasterPageViewModel.Subtitle)));
             var items = new ListView { ItemTemplate = new DataTemplate(typeof(TextCell)) };

@@ -1,8 +1,11 @@
 // Stand-in for Xamarin.Forms' Android platform (Xamarin.Forms.Platform.Android): it lets Xamarin.Forms run for real on
-// the main thread, but draws nothing; as each page appears, its title is written to standard output instead.
+// the main thread, but draws nothing: as each page appears, its title and buttons are written to standard output
+// instead, and a button is tapped by typing its text.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -105,18 +108,43 @@ namespace Xamarin.Forms
 namespace Xamarin.Forms.Platform.Android
 {
     /// <summary>
-    /// The activity that shows a Xamarin.Forms application.
+    /// The activity that shows a Xamarin.Forms application. The screen is the terminal: as each titled page appears,
+    /// its title and its buttons are written; a line typed with a button's text taps that button on the page shown.
     /// </summary>
     public class FormsAppCompatActivity : Activity
     {
         /// <summary>
-        /// Shows the application: its main page appears, and each page's title is written as it appears.
+        /// Shows the application: its main page appears, then the pages it opens.
         /// </summary>
         protected void LoadApplication(Application application)
         {
             Application.Current = application;
-            application.PageAppearing += (sender, page) => Console.WriteLine(page.Title);
+            application.PageAppearing += (sender, page) =>
+            {
+                if (!string.IsNullOrEmpty(page.Title))
+                    Console.WriteLine(page.Title + string.Concat(Buttons(page).Select(b => $" [{b.Text}]")));
+            };
             application.MainPage?.SendAppearing();
+            new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null)
+                {
+                    string text = line.Trim();
+                    MainLooper.Instance.Post(_ => Buttons(Shown(application)).FirstOrDefault(b => string.Equals(b.Text, text, StringComparison.OrdinalIgnoreCase))?.SendClicked(), null);
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        private static Page Shown(Application application)
+        {
+            var main = application.MainPage;
+            return main.Navigation.ModalStack.LastOrDefault() ?? ((main as FlyoutPage)?.Detail ?? main).Navigation.NavigationStack.LastOrDefault();
+        }
+
+        private static IEnumerable<Button> Buttons(Element element)
+        {
+            return element == null ? Enumerable.Empty<Button>() : ((IElementController)element).LogicalChildren.SelectMany(child => child is Button button ? new[] { button } : Buttons(child));
         }
     }
 }
