@@ -1,6 +1,7 @@
 // Stand-in for the controller's communication library: the controller link, served by a SimulatedController in
-// memory. Only TCP to "localhost" or "127.0.0.1" reaches a controller (the one at that port); every other host and
-// every other link type fails with an error text. It makes no network calls at all.
+// memory. Only TCP to "localhost" or "127.0.0.1" (the controller at that port) and Serial or Usb on
+// SimulatedController.SerialPort (the default one) reach a controller; every other host, port and link type fails
+// with an error text. It makes no network calls at all.
 namespace ObvaVex.Communication
 {
     using System;
@@ -121,22 +122,34 @@ namespace ObvaVex.Communication
                 return string.Empty;
             }
 
-            if (this.CommType != CommMasterTypes.CommTypes.TCP)
+            SimulatedController reached;
+            if (this.SerialConfiguration != null)
             {
-                return Error(Err.ConnectionFailed, $"no {this.CommType} controller exists in the simulation; use TCP to localhost");
-            }
+                if (this.SerialConfiguration.ComPort != SimulatedController.SerialPort)
+                {
+                    return Error(Err.ConnectionFailed, $"no controller answers on {this.SerialConfiguration.ComPort} (the simulation serves {SimulatedController.SerialPort})");
+                }
 
-            var host = this.TcpConfiguration.HostName ?? string.Empty;
-            var port = this.TcpConfiguration.HostPort;
-            if (!string.Equals(host, "localhost", StringComparison.OrdinalIgnoreCase) && host != "127.0.0.1")
-            {
-                return Error(Err.ConnectionFailed, $"host '{host}' is not reachable (the simulation serves localhost only)");
+                reached = SimulatedController.Default;
             }
-
-            var reached = SimulatedController.Find(port);
-            if (reached == null)
+            else if (this.CommType != CommMasterTypes.CommTypes.TCP)
             {
-                return Error(Err.ConnectionFailed, $"no controller answers on {host}:{port}");
+                return Error(Err.ConnectionFailed, $"no {this.CommType} controller exists in the simulation; use TCP to localhost or {SimulatedController.SerialPort}");
+            }
+            else
+            {
+                var host = this.TcpConfiguration.HostName ?? string.Empty;
+                var port = this.TcpConfiguration.HostPort;
+                if (!string.Equals(host, "localhost", StringComparison.OrdinalIgnoreCase) && host != "127.0.0.1")
+                {
+                    return Error(Err.ConnectionFailed, $"host '{host}' is not reachable (the simulation serves localhost only)");
+                }
+
+                reached = SimulatedController.Find(port);
+                if (reached == null)
+                {
+                    return Error(Err.ConnectionFailed, $"no controller answers on {host}:{port}");
+                }
             }
 
             lock (reached.SyncRoot)

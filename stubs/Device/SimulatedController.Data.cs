@@ -1,5 +1,6 @@
 // Stand-in for the controller's communication library: what the simulated controller holds besides its application:
-// parameter values in memory, alarms and their log, files, OEM info, clock and firmware.
+// parameter values in memory, alarms and their log, files, OEM info, clock and firmware; and the default application,
+// read from the data file PC-Simulator.json embedded in this assembly.
 namespace ObvaVex.Communication
 {
     using System;
@@ -7,6 +8,7 @@ namespace ObvaVex.Communication
     using System.Globalization;
     using System.Linq;
     using System.Text;
+    using System.Text.Json;
     using ObvaVex.Communication.Modbus;
 
     /// <summary>
@@ -14,6 +16,16 @@ namespace ObvaVex.Communication
     /// </summary>
     public partial class SimulatedController
     {
+        #region [Fields]
+
+        /// <summary>The name of the parameter that reads the controller clock as text.</summary>
+        private const string ClockParameter = "Clock";
+
+        /// <summary>The text format of the controller clock.</summary>
+        private const string ClockFormat = "yyyy-MM-ddTHH:mm:ss";
+
+        #endregion
+
         #region [Properties]
 
         /// <summary>Gets the memory, byte by address; a byte never written reads 0.</summary>
@@ -56,11 +68,16 @@ namespace ObvaVex.Communication
 
         #region [Methods]
 
-        /// <summary>Reads bytes of memory.</summary>
+        /// <summary>Reads bytes of memory; the Clock parameter, if defined, holds the controller clock as text.</summary>
         public byte[] ReadMemory(uint address, int length)
         {
             lock (this.SyncRoot)
             {
+                foreach (var clock in this.Parameters.Where(p => p.Name == ClockParameter))
+                {
+                    this.Store(clock, this.Clock.ToString(ClockFormat, CultureInfo.InvariantCulture));
+                }
+
                 return Enumerable.Range(0, length).Select(i => this.MemoryBytes.TryGetValue(address + (uint)i, out var b) ? b : (byte)0).ToArray();
             }
         }
@@ -154,7 +171,7 @@ namespace ObvaVex.Communication
                     case ModbusFrame.ReportSlaveId:
                         return ModbusFrame.Build(this.ModbusSlave, function, new byte[] { this.ModbusSlave, this.ApplicationRunning ? (byte)0xFF : (byte)0x00 });
                     case ModbusFrame.ReadDateTime:
-                        return ModbusFrame.Build(this.ModbusSlave, function, Encoding.ASCII.GetBytes(this.Clock.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)));
+                        return ModbusFrame.Build(this.ModbusSlave, function, Encoding.ASCII.GetBytes(this.Clock.ToString(ClockFormat, CultureInfo.InvariantCulture)));
                     case ModbusFrame.ReadLog:
                         var offset = (data[0] << 24) | (data[1] << 16) | (data[2] << 8) | data[3];
                         var size = Math.Max(0, Math.Min((data[4] << 8) | data[5], this.LegacyLog.Length - offset));
@@ -165,8 +182,105 @@ namespace ObvaVex.Communication
             }
         }
 
+        /// <summary>
+        /// Loads the default application from PC-Simulator.json: signature, OEM info, parameters and their values,
+        /// alarm names and log (an alarm whose last event is on stays on), blocks and files, both given as text.
+        /// </summary>
+        private void LoadDefaultApplication()
+        {
+            ApplicationData app;
+            using (var stream = typeof(SimulatedController).Assembly.GetManifestResourceStream("PC-Simulator.json"))
+            {
+                app = JsonSerializer.Deserialize<ApplicationData>(stream);
+            }
+
+            this.Signature = app.Signature;
+            this.OemInfo = app.OemInfo;
+            this.Parameters.AddRange(app.Parameters);
+            foreach (var p in app.Parameters.Where(p => app.Values.ContainsKey(p.Name)))
+            {
+                this.Store(p, app.Values[p.Name]);
+            }
+
+            foreach (var alarm in app.Alarms)
+            {
+                this.AlarmNames[alarm.Key] = alarm.Value;
+            }
+
+            foreach (var e in app.AlarmLog)
+            {
+                e.Name = this.AlarmNames[e.Code];
+                this.AlarmLog.Add(e);
+                if (e.Active)
+                {
+                    this.ActiveAlarms[e.Code] = e.TimeStamp;
+                }
+                else
+                {
+                    this.ActiveAlarms.Remove(e.Code);
+                }
+            }
+
+            foreach (var block in app.Blocks)
+            {
+                this.Blocks[(block.Code, block.Subcode)] = Encoding.UTF8.GetBytes(block.Text);
+            }
+
+            foreach (var file in app.Files)
+            {
+                this.Files[file.Key] = Encoding.UTF8.GetBytes(file.Value);
+            }
+        }
+
+        /// <summary>Stores a value given as text in memory, laid out as the parameter's data type; text is cut or zero-padded to its size.</summary>
+        private void Store(CommMasterTypes.ParameterDefinition p, string value)
+        {
+            byte[] bytes;
+            switch (p.DataType)
+            {
+                case "BOOL": bytes = new[] { bool.Parse(value) ? (byte)1 : (byte)0 }; break;
+                case "INT": bytes = BitConverter.GetBytes(short.Parse(value, CultureInfo.InvariantCulture)); break;
+                case "DINT": bytes = BitConverter.GetBytes(int.Parse(value, CultureInfo.InvariantCulture)); break;
+                case "FLOAT": bytes = BitConverter.GetBytes(float.Parse(value, CultureInfo.InvariantCulture)); break;
+                default:
+                    bytes = Encoding.UTF8.GetBytes(value);
+                    Array.Resize(ref bytes, p.Size);
+                    break;
+            }
+
+            for (var i = 0; i < bytes.Length; i++)
+            {
+                this.MemoryBytes[p.Address + (uint)i] = bytes[i];
+            }
+        }
+
         private CommMasterTypes.AlarmEvent AlarmEvent(int code, DateTime time, bool active)
             => new CommMasterTypes.AlarmEvent { Code = code, Name = this.AlarmNames.TryGetValue(code, out var n) ? n : null, TimeStamp = time, Active = active };
+
+        #endregion
+
+        #region [Nested types]
+
+        /// <summary>The content of an application data file such as PC-Simulator.json.</summary>
+        private sealed class ApplicationData
+        {
+            public string Signature { get; set; }
+            public CommMasterTypes.OemInfo OemInfo { get; set; }
+            public List<CommMasterTypes.ParameterDefinition> Parameters { get; set; }
+            public Dictionary<string, string> Values { get; set; }
+            public Dictionary<int, string> Alarms { get; set; }
+            public List<CommMasterTypes.AlarmEvent> AlarmLog { get; set; }
+            public List<BlockText> Blocks { get; set; }
+            public Dictionary<string, string> Files { get; set; }
+        }
+
+        /// <summary>A block given as text.</summary>
+        private sealed class BlockText
+        {
+            public int Code { get; set; }
+            public int Subcode { get; set; }
+            public string Text { get; set; }
+        }
 
         #endregion
     }

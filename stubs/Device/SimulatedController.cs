@@ -19,6 +19,11 @@ namespace ObvaVex.Communication
         /// </summary>
         public const int DefaultPort = 4122;
 
+        /// <summary>
+        /// The serial port the default simulator answers on (the cable link), listed beside this machine's real ports.
+        /// </summary>
+        public const string SerialPort = "/dev/ttySIM0";
+
         private static readonly Dictionary<int, SimulatedController> Controllers = new Dictionary<int, SimulatedController>();
 
         #endregion
@@ -40,7 +45,8 @@ namespace ObvaVex.Communication
         #region [Properties]
 
         /// <summary>
-        /// Gets the default simulator, the one at localhost:4122.
+        /// Gets the default simulator, the one at localhost:4122 and on <see cref="SerialPort" />; it holds the default
+        /// application (PC-Simulator.json).
         /// </summary>
         public static SimulatedController Default => ForPort(DefaultPort);
 
@@ -101,7 +107,7 @@ namespace ObvaVex.Communication
         #region [Methods]
 
         /// <summary>
-        /// Gets the simulator answering on a port, creating it on first use.
+        /// Gets the simulator answering on a port, creating it on first use (the default one with its default application).
         /// </summary>
         /// <param name="port">The TCP port.</param>
         public static SimulatedController ForPort(int port)
@@ -111,6 +117,11 @@ namespace ObvaVex.Communication
                 if (!Controllers.TryGetValue(port, out var controller))
                 {
                     controller = new SimulatedController(port);
+                    if (port == DefaultPort)
+                    {
+                        controller.LoadDefaultApplication();
+                    }
+
                     Controllers.Add(port, controller);
                 }
 

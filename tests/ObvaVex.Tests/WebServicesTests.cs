@@ -21,7 +21,7 @@ namespace ObvaVex.Tests
         {
             TestHost.Start();
             SimulatedController.ResetAll();
-            var controller = SimulatedController.Default;
+            var controller = SimulatedController.ForPort(4200);
             controller.Parameters.Add(new CommMasterTypes.ParameterDefinition { Name = "FZN", Description = "Setpoint", Address = 0x100, DataType = "DINT", Size = 4, Min = "-50", Max = "50" });
             controller.Parameters.Add(new CommMasterTypes.ParameterDefinition { Name = "HYS", Description = "Hysteresis", Address = 0x104, DataType = "INT", Size = 2 });
             controller.Parameters.Add(new CommMasterTypes.ParameterDefinition { Name = "SER", Description = "Serial", Address = 0x200, DataType = "STRING", Size = 8, ReadOnly = true });
@@ -34,7 +34,7 @@ namespace ObvaVex.Tests
             controller.RaiseAlarm(7);
 
             var workspace = IoC.Instance.Resolve<WorkspaceDesignerViewModel>() as MobileWorkspace;
-            await workspace.ConnectLocal(ConnectionType.Http, null, null);
+            await workspace.ConnectLocal(ConnectionType.Http, "localhost:4200", null);
             Assert.True(workspace.DataLoaded);
             IoC.Instance.Resolve<DynamicUIViewModel>().Initialize();
             return workspace;
@@ -66,10 +66,10 @@ namespace ObvaVex.Tests
             Assert.EndsWith(",RW,25,OK", set[1]);
             Assert.EndsWith(",R,A,ReadOnly", set[2]);
             Assert.EndsWith(",RW,2,Error", set[3]);
-            Assert.Equal(25, BitConverter.ToInt32(SimulatedController.Default.ReadMemory(0x100, 4), 0));
+            Assert.Equal(25, BitConverter.ToInt32(SimulatedController.ForPort(4200).ReadMemory(0x100, 4), 0));
             Assert.EndsWith(",RW,18,OK", (await Get($"setvar.csv?{id}=18"))[1]);
             Assert.EndsWith(",Error", (await Get("setvar.csv?FZN=99"))[1]);
-            Assert.Equal(18, BitConverter.ToInt32(SimulatedController.Default.ReadMemory(0x100, 4), 0));
+            Assert.Equal(18, BitConverter.ToInt32(SimulatedController.ForPort(4200).ReadMemory(0x100, 4), 0));
         }
 
         [Fact]

@@ -95,12 +95,12 @@ namespace ObvaVex.Commissioning.ViewModels
         public static string CustomGetCategoryTargetToDownload() => ApplicationConstants.ContentManagerApp;
 
         /// <summary>
-        /// Gets the categories of package files downloaded: the manifest, documents and wizard, and the
-        /// firmware when the settings enable firmware updates.
+        /// Gets the categories of package files downloaded: the manifest, documents, wizard and web displays
+        /// (with their data-logs presets), and the firmware when the settings enable firmware updates.
         /// </summary>
         public static string[] CustomGetCategoriesToDownload() => ApplicationSettings.EnableFirmwareUpdate
-            ? new[] { "Manifest", "Documents", "Wizard", "Firmware" }
-            : new[] { "Manifest", "Documents", "Wizard" };
+            ? new[] { "Manifest", "Documents", "Wizard", "Web", "Firmware" }
+            : new[] { "Manifest", "Documents", "Wizard", "Web" };
 
         /// <summary>
         /// Gets the languages of package files downloaded, those the settings enable ("en;it"); null for all.
