@@ -11,7 +11,7 @@ namespace ObvaVex.Commissioning.Mobile.Core.CustomControls
         /// <summary>
         /// Bind a command like this: {Binding TapCommand}.
         /// </summary>
-        public static readonly BindableProperty CommandProperty = BindableProperty.Create("Command", typeof(ICommand), typeof(CustomCheckboxButton), null, propertyChanged: OnCommandPropertyChanged);
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create("Command", typeof(ICommand), typeof(CustomCheckboxButton), null);
 
         public ICommand Command
         {

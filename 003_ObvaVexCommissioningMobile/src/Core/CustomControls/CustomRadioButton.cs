@@ -8,7 +8,7 @@ namespace ObvaVex.Commissioning.Mobile.Core.CustomControls
         /// <summary>
         /// Bind a command like this: {Binding TapCommand}.
         /// </summary>
-        public static readonly BindableProperty CommandProperty = BindableProperty.Create("Command", typeof(ICommand), typeof(CustomRadioButton), null, propertyChanged: OnCommandPropertyChanged);
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create("Command", typeof(ICommand), typeof(CustomRadioButton), null);
 
         public static readonly BindableProperty ButtonColorProperty = BindableProperty.Create("ButtonColor", typeof(Color), typeof(CustomRadioButton));
 
