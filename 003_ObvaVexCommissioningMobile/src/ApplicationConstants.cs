@@ -47,8 +47,11 @@ namespace ObvaVex.Commissioning.Mobile
         /// <summary>Gets or sets whether the sign-in asks for the tenant.</summary>
         public static bool ShowTenantEntry { get; set; }
 
-        /// <summary>Gets or sets the tenant of the app's own cloud account, used when the user has signed in to none.</summary>
-        public static string ArmillaDefaultTenant { get; set; }
+        /// <summary>Gets or sets the tenant of the app's own cloud account, used when the user has signed in to none; the
+        /// settings' public tenant unless the app sets one.</summary>
+        public static string ArmillaDefaultTenant { get => armillaDefaultTenant ?? Utils.ApplicationSettings.ArmillaPublicTenant; set => armillaDefaultTenant = value; }
+
+        private static string armillaDefaultTenant;
 
         /// <summary>Gets or sets the user of the app's own cloud account.</summary>
         public static string ArmillaDefaultUsername { get; set; }

@@ -20,7 +20,7 @@ namespace ObvaVex.Tests
             Assert.True(IoC.Instance.Resolve<IRegistryService>().TryGetValue(SetupViewModel.EulaVersionKey, out int accepted, 0));
             Assert.Equal(1, accepted);
             var startup = FirebaseAnalytics.Events.ToList().First(e => e.name == "Action_Startup");
-            Assert.Equal("False", startup.parameters["pribero_Startup_autoconnect"]);
+            Assert.Equal("True", startup.parameters["pribero_Startup_autoconnect"]);
             Assert.False(SetupViewModel.IsNeeded);
         }
     }

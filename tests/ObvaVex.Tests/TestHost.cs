@@ -110,12 +110,12 @@ namespace ObvaVex.Tests
         });
 
         /// <summary>
-        /// Waits until the page shown is bound to a view model of a type, and gives that view model.
+        /// Waits until the top screen (under the dialogs) is bound to a view model of a type, and gives that view model.
         /// </summary>
         public static T WaitForScreen<T>(int seconds = 20) where T : class
         {
             T viewModel = null;
-            WaitFor(() => (viewModel = Shown?.BindingContext as T) != null, seconds);
+            WaitFor(() => (viewModel = Screen?.BindingContext as T) != null, seconds);
             return viewModel;
         }
 

@@ -297,8 +297,10 @@ namespace ObvaVex.Commissioning.Mobile.Services
             BleDeviceName = type == ConnectionType.Bluetooth ? target.Name : null;
             PgdxDeviceName = type == ConnectionType.Http || type == ConnectionType.Modbus ? target.Name : null;
             RegistryService.TrySetValue("AutoConnectType", type);
-            RegistryService.TrySetValue("AutoConnectDevice", device ?? string.Empty);
-            LoadWorkspaceFromTarget(operation);
+            // The device reached, so the next start connects to it again.
+            RegistryService.TrySetValue("AutoConnectDevice", device ?? (type == ConnectionType.Bluetooth ? target.BluetoothDeviceGuid.ToString()
+                : target.CommunicationType == CommMasterTypes.CommTypes.TCP ? $"{target.HostIP}:{target.HostPort}" : target.SerialCOMPort));
+            await LoadWorkspaceFromTarget(operation);
         }
 
         /// <summary>
@@ -369,7 +371,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
         /// Builds the workspace from what the connected device reports: identity, versions, OEM info,
         /// application, parameters and alarms; then starts monitoring it.
         /// </summary>
-        private void LoadWorkspaceFromTarget(LoadingOperation operation)
+        private async Task LoadWorkspaceFromTarget(LoadingOperation operation)
         {
             var master = CurrentTarget.Master;
             DeviceInfo = new DeviceInformation { SerialNumber = CurrentTarget.DevUniqueID, BootloaderVersion = CurrentTarget.DevBootVer, FirmwareVersion = CurrentTarget.DevFwVer };
@@ -389,6 +391,16 @@ namespace ObvaVex.Commissioning.Mobile.Services
             var machineCode = TargetOemInfo.OV_OemID.IsValid() ? TargetOemInfo.OV_MachineCode : TargetOemInfo.MachineCode;
             // A device with no OEM info or application info is known by its family and firmware version.
             var paths = new WorkspacePathsProvider(oemId.ToString(), string.IsNullOrEmpty(machineCode) ? CurrentTarget.DevFamily : machineCode, ApplicationInfo?.Version ?? CurrentTarget.DevFwVer);
+            // The device's package is the phone's, else the content manager's, downloaded as the update check does.
+            if (!File.Exists(paths.PackageInfoFilePath))
+            {
+                string token = await GetToken() ?? await ArmillaLogin(RegistryService, PlatformService, operation, ApplicationConstants.ArmillaDefaultTenant,
+                    ApplicationConstants.ArmillaDefaultUsername, ApplicationConstants.ArmillaDefaultPassword, true);
+                RegistryService.TryGetValue("ContentEnvironment", out string environment);
+                RegistryService.TryGetValue("ContentTenant", out string tenant);
+                await WorkspacePackageProvider.EnsureWorkspacePackage(PlatformService, paths, operation, false, ApplicationUtils.GetDeviceIdiom(), CustomGetCategoryTargetToDownload(),
+                    CustomGetCategoriesToDownload(), CustomGetLanguagesToDownload(), environment, tenant, token);
+            }
             LoadWorkspace(paths, definitions.Values.Select(d =>
             {
                 var data = Define(d.Name, d.Description, KindOf(d), d.ReadOnly, d.Min, d.Max, d.Unit);
@@ -647,7 +659,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
             var status = alarm.Active ? AlarmStatus.Active : AlarmStatus.Deactive;
             return new Alarm
             {
-                Code = new Variable { Name = alarm.Name, Value = alarm.Code.ToString(CultureInfo.InvariantCulture) },
+                Code = new Variable { Name = alarm.Name, Description = alarm.Name, Value = alarm.Code.ToString(CultureInfo.InvariantCulture) },
                 TimeStamp = new Variable { Value = alarm.TimeStamp.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), ValueUnion = new ValueUnion { DATE = alarm.TimeStamp } },
                 Status = new Variable { Value = status.ToString(), ValueUnion = new ValueUnion { INT = (int)status } },
             };

@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Linq;
 using ObvaVex.Commissioning.Mobile.Services;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels;
@@ -28,7 +27,14 @@ namespace ObvaVex.Commissioning.Mobile.UI
                 Detail = new NavigationPage(new ContentPage()),
             };
             if (IoC.Instance.Resolve<WorkspaceDesignerViewModel>() is MobileWorkspace workspace)
-                workspace.PropertyChanged += Workspace_PropertyChanged;
+            {
+                workspace.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(MobileWorkspace.FirstMonitoringCompleted))
+                        Device.BeginInvokeOnMainThread(() => LeaveLoading(workspace));
+                };
+                PageAppearing += (sender, page) => LeaveLoading(workspace);
+            }
             (SetupViewModel.IsNeeded ? MasterPageViewModel.SetupViewModelFactory() : MasterPageViewModel.HomeViewModelFactory())?.Appear();
         }
 
@@ -38,13 +44,13 @@ namespace ObvaVex.Commissioning.Mobile.UI
         public MasterPageViewModel MasterPageViewModel { get; }
 
         /// <summary>
-        /// Opens the home screen again once the first monitoring pass completes, so the loading screen gives way to the dynamic one.
+        /// Opens the home screen again when the first monitoring pass has completed while the loading screen shows, so it
+        /// gives way to the dynamic one.
         /// </summary>
-        private void Workspace_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void LeaveLoading(MobileWorkspace workspace)
         {
-            if (e.PropertyName == nameof(MobileWorkspace.FirstMonitoringCompleted) && ((MobileWorkspace)sender).FirstMonitoringCompleted
-                && ((MainPage as FlyoutPage)?.Detail?.Navigation.NavigationStack.LastOrDefault()?.BindingContext is LoadingUIViewModel))
-                (SetupViewModel.IsNeeded ? MasterPageViewModel.SetupViewModelFactory() : MasterPageViewModel.HomeViewModelFactory())?.Appear();
+            if (workspace.FirstMonitoringCompleted && (MainPage as FlyoutPage)?.Detail?.Navigation.NavigationStack.LastOrDefault()?.BindingContext is LoadingUIViewModel)
+                MasterPageViewModel.HomeViewModelFactory()?.Appear();
         }
     }
 }

@@ -1,8 +1,8 @@
 // Plays Android's part in starting the app, and no more: the app gets a data folder of its own, where the folders
 // Android gives an app resolve and where the settings file pointing at the cloud stand-in is placed, then the home
 // screen launches the activity that the app's manifest marks MainLauncher, as a tap on the app's icon does.
-// Usage: Launcher [--app-data FOLDER]; a fresh folder by default. The cloud stand-in runs beside the app on the
-// settings' port until Ctrl+C.
+// Usage: Launcher [--app-data FOLDER] [--cloud-port N]; a fresh folder by default. The cloud stand-in runs beside the
+// app on the settings' port (5080; 0 for none, when one runs already) until Ctrl+C.
 using System;
 using System.IO;
 using System.Linq;
@@ -24,14 +24,20 @@ namespace Android.Launcher
         /// </summary>
         public static void Main(string[] args)
         {
-            int at = Array.IndexOf(args, "--app-data");
-            string appData = at >= 0 && at + 1 < args.Length ? args[at + 1] : Path.Combine(Path.GetTempPath(), "controlla-" + Guid.NewGuid().ToString("N"));
-            using (var cloud = new CloudServer(Path.Combine(AppContext.BaseDirectory, "data"), 5080, TimeSpan.FromHours(1)))
+            string Option(string name, string fallback)
+            {
+                int at = Array.IndexOf(args, name);
+                return at >= 0 && at + 1 < args.Length ? args[at + 1] : fallback;
+            }
+
+            string appData = Option("--app-data", Path.Combine(Path.GetTempPath(), "controlla-" + Guid.NewGuid().ToString("N")));
+            int port = int.Parse(Option("--cloud-port", "5080"));
+            using (var cloud = port == 0 ? null : new CloudServer(Path.Combine(AppContext.BaseDirectory, "data"), port, TimeSpan.FromHours(1)))
             using (var stop = new ManualResetEventSlim())
             {
                 Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
-                cloud.Start();
-                Console.WriteLine($"App data in {Path.GetFullPath(appData)}; cloud stand-in on {cloud.BaseAddress}");
+                cloud?.Start();
+                Console.WriteLine($"App data in {Path.GetFullPath(appData)}; cloud stand-in on {cloud?.BaseAddress ?? "none"}");
                 Launch(appData);
                 stop.Wait();
             }

@@ -87,12 +87,17 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         }
 
         /// <summary>
-        /// Connects through a local link to the device the link finds.
+        /// Connects through a local link to the device the link finds, then opens its home.
         /// </summary>
         private void Connect(ConnectionType type)
         {
             var operation = new LoadingOperation(ApplicaStrings.PleaseWait, ApplicaStrings.Connecting, 0, -1);
-            _ = LoadingService.ExecuteOperationAsync(operation, () => MobileWorkspace.ConnectLocal(type, null, operation));
+            _ = LoadingService.ExecuteOperationAsync(operation, async () =>
+            {
+                await MobileWorkspace.ConnectLocal(type, null, operation);
+                if (MobileWorkspace.DataLoaded)
+                    MasterPageViewModel.HomeViewModelFactory()?.Appear();
+            });
         }
 
         #endregion

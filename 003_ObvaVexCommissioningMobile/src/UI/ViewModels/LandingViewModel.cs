@@ -237,7 +237,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             // Records when the version was last checked, whether or not the download succeeded.
             RegistryService.TrySetValue("CheckAppVersion", DateTime.Now);
 
-            RegistryService.TryGetValue("AutoConnectStatus", out bool AutoConnectStatus, false);
+            RegistryService.TryGetValue("AutoConnectStatus", out bool AutoConnectStatus, ApplicationConstants.EnableAutoConnect);
             RegistryService.TryGetValue("AutoConnectType", out ConnectionType AutoConnectType, ConnectionType.None);
             RegistryService.TryGetValue("AutoConnectDevice", out string autoconnectProductKey, null);
             RegistryService.TryGetValue("AutoPacketUpdate", out AutoUpdatePackageStatus AutoPacketUpdate, AutoUpdatePackageStatus.None);

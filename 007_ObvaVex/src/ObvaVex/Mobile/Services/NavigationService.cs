@@ -62,7 +62,12 @@ namespace ObvaVex.Mobile.Services
         /// <inheritdoc />
         public void ShowDialog(object viewModel)
         {
-            OnUiThread(() => MainPage.Navigation.PushModalAsync(CreatePage(viewModel)));
+            OnUiThread(async () =>
+            {
+                var page = CreatePage(viewModel);
+                await MainPage.Navigation.PushModalAsync(page);
+                page.SendAppearing();
+            });
         }
 
         /// <inheritdoc />
