@@ -33,14 +33,12 @@ namespace ObvaVex.Tests
         [Fact]
         public void ConnectingByWifiDownloadsTheDevicePackageAndOpensItsHome()
         {
-            var screen = ConnectionScreen();
             string package = Path.Combine(TestHost.AppData, ".local", "share", "Packages", "1", "SIMDEMO", "1.0");
             if (Directory.Exists(package))
                 Directory.Delete(package, true);
 
-            screen.ConnectWifi.Execute(null);
+            TestHost.ConnectWifi();
 
-            TestHost.WaitFor(() => TestHost.Screen.BindingContext is DynamicUIViewModel);
             Assert.True(File.Exists(Path.Combine(package, "Web", "index.html")));
             Assert.Equal("4", Workspace.ActiveProfile.Parameters.First(p => p.Name == "SP").Value);
             Assert.Contains(Workspace.LoadAlarmsDataActive(), a => a.Description == "High temperature");

@@ -6,6 +6,9 @@ using System.Net.Sockets;
 using System.Threading;
 using Android;
 using CloudStandIn;
+using ObvaVex.Commissioning.Mobile.Services;
+using ObvaVex.Commissioning.ViewModels;
+using ObvaVex.Communication;
 using ObvaVex.Commissioning.Mobile.Resources;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels;
 using ObvaVex.Mobile.ViewModels.BaseClasses;
@@ -131,6 +134,35 @@ namespace ObvaVex.Tests
                 button.SendClicked();
                 return button;
             });
+        }
+
+        /// <summary>
+        /// Answers the dialog shown, as the user does: fills its entries in order, then taps its button.
+        /// </summary>
+        public static void Answer(string button, params string[] entries)
+        {
+            WaitFor(() => Shown != Screen && OnMainThread(() => Descendants(Shown).OfType<Button>().Any(b => b.Text == button)));
+            OnMainThread(() =>
+            {
+                foreach (var (entry, text) in Descendants(Shown).OfType<Entry>().Zip(entries))
+                    entry.Text = text;
+                return entries;
+            });
+            Click(button);
+        }
+
+        /// <summary>
+        /// Connects to the default simulator, reset, by Wi-Fi from the connection screen, as the user does, and waits
+        /// for its home.
+        /// </summary>
+        public static MobileWorkspace ConnectWifi()
+        {
+            Start();
+            SimulatedController.ResetAll();
+            MasterPageViewModel.ConnectPageViewModelFactory().Appear();
+            WaitForScreen<ConnectionViewModel>().ConnectWifi.Execute(null);
+            WaitFor(() => Screen.BindingContext is DynamicUIViewModel);
+            return (MobileWorkspace)IoC.Instance.Resolve<WorkspaceDesignerViewModel>();
         }
 
         /// <summary>
