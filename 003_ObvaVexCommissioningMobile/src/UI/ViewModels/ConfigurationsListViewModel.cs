@@ -76,7 +76,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                         parameter.Value = value.Value;
                 }
             }
-            catch (Exception ex) when (ex is IOException || ex is InvalidOperationException)
+            catch (Exception ex) when (ex is IOException || ex is InvalidDataException || ex is InvalidOperationException)
             {
                 issues.Add(new Diagnostic { Description = ex.Message });
             }

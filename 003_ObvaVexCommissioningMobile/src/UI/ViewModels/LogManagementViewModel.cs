@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
-using Newtonsoft.Json;
 using ObvaVex.Commissioning.Mobile.Resources;
 using ObvaVex.Commissioning.Mobile.Services;
 using ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses;
@@ -15,8 +14,8 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 {
     /// <summary>
     /// The device's data logs: each preset shows chosen log variables as chart series, or the log entries
-    /// as a list grouped by time. The presets come from LogPresets.json in the device's package; without
-    /// it every data-log variable is a series and every entry is listed.
+    /// as a list grouped by time. The presets come from the device's package, data.ini: a section a preset, named by
+    /// its key; without it every data-log variable is a series and every entry is listed.
     /// </summary>
     public class LogManagementViewModel : BaseMobileNavigableViewModel
     {
@@ -109,15 +108,32 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         }
 
         /// <summary>
+        /// Loads the data in the background when the screen first shows, unless it is loaded already.
+        /// </summary>
+        public override void Initialize()
+        {
+            base.Initialize();
+            if (IsFirstLoad)
+                _ = TaskUtils.DoAction(() => InitializeData(null), nameof(InitializeData));
+        }
+
+        /// <summary>
         /// Reads the device's logs and the presets, and shows the first preset.
         /// </summary>
         public void InitializeData(object parameter)
         {
             logs = MobileWorkspace.ReadDeviceLogsAsync(null).GetAwaiter().GetResult() is var deviceLogs && deviceLogs != null
                 ? MobileWorkspace.GroupLogs(deviceLogs).ToList() : new List<LogsForTimestamp>();
-            string presets = PathUtils.Combine(MobileWorkspace.Paths?.RootFolder ?? string.Empty, "LogPresets.json");
-            Presets = (File.Exists(presets) ? JsonConvert.DeserializeObject<List<IniDataFilter>>(File.ReadAllText(presets)) : new List<IniDataFilter>())
-                .Where(p => PresetFilter == null ? !p.IsHidden : PresetFilter.Contains(p.FilterKey)).ToList();
+            string presets = PathUtils.Combine(MobileWorkspace.Paths?.RootFolder ?? string.Empty, Constants.DATA_INI_FILE_NAME);
+            var ini = new INIFile(File.Exists(presets) ? presets : null);
+            Presets = ini.GetSections().Select(s => new IniDataFilter
+            {
+                FilterKey = s.Key,
+                FilterName = ini.GetField(s.Key, nameof(IniDataFilter.FilterName), s.Key),
+                IsHidden = ini.GetField(s.Key, nameof(IniDataFilter.IsHidden), false),
+                VisualizationType = ini.GetField(s.Key, nameof(IniDataFilter.VisualizationType), VisualizationType.Chart),
+                DataAssociation = new List<IniDataAssociation> { ToAssociation(ini, s) },
+            }).Where(p => PresetFilter == null ? !p.IsHidden : PresetFilter.Contains(p.FilterKey)).ToList();
             OnPropertyChanged(nameof(Presets));
             selectedPreset = Presets.FirstOrDefault();
             OnPropertyChanged(nameof(SelectedPreset));
@@ -132,6 +148,18 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         {
             IsFullscreen = false;
             MasterPageViewModel.HomeViewModelFactory()?.Appear();
+        }
+
+        /// <summary>
+        /// Gets the association of a preset's section: its LogName and Description, and each "Map.key=value" field
+        /// as an entry of the association's map named Map (Vars.T1=0 names the variable of the series T1).
+        /// </summary>
+        private static IniDataAssociation ToAssociation(INIFile ini, IGrouping<string, KeyValuePair<string, string>> section)
+        {
+            var association = new IniDataAssociation { LogName = ini.GetField<string>(section.Key, nameof(IniDataAssociation.LogName), null), Description = ini.GetField<string>(section.Key, nameof(IniDataAssociation.Description), null) };
+            foreach (var field in section.Where(f => f.Key.Contains('.')))
+                (typeof(IniDataAssociation).GetProperty(field.Key.Split('.')[0])?.GetValue(association) as Dictionary<string, string>)?.Add(field.Key.Split('.')[1], field.Value);
+            return association;
         }
 
         /// <summary>

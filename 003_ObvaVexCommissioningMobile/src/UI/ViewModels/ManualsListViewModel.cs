@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using ObvaVex.Commissioning.DataModels;
 using ObvaVex.Commissioning.Mobile.Resources;
 using ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses;
@@ -20,11 +21,13 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         }
 
         /// <summary>
-        /// Opens a manual with the phone's viewer: a file, or a web address.
+        /// Opens a manual with the phone's viewer: a PDF file, the page of a folder, or the web address a link file holds.
         /// </summary>
         public static void ExecuteOpenPDF(ManualAdapter manual)
         {
-            Device.OpenUri(manual.Manual.Type == Manual.ManualType.Url ? new Uri(manual.Manual.Path) : new Uri("file://" + manual.Manual.Path));
+            Manual m = manual.Manual;
+            Device.OpenUri(m.Type == Manual.ManualType.Url ? new Uri(File.ReadAllText(m.Path).Trim())
+                : new Uri("file://" + (m.Type == Manual.ManualType.Folder ? Path.Combine(m.Path, m.Name) : m.Path)));
         }
 
         /// <summary>

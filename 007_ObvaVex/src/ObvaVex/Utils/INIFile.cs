@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace ObvaVex.Utils
@@ -58,6 +59,14 @@ namespace ObvaVex.Utils
             {
                 return defaultValue;
             }
+        }
+
+        /// <summary>
+        /// Gets the keys and values of each section, the sections in the order of the file.
+        /// </summary>
+        public ILookup<string, KeyValuePair<string, string>> GetSections()
+        {
+            return Fields.ToLookup(f => f.Key.Split('\n')[0], f => new KeyValuePair<string, string>(f.Key.Split('\n')[1], f.Value));
         }
 
         /// <summary>

@@ -1,0 +1,103 @@
+using System.IO;
+using System.Linq;
+using ObvaVex.Commissioning.Mobile;
+using ObvaVex.Commissioning.Mobile.Resources;
+using ObvaVex.Commissioning.Mobile.Services;
+using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using ObvaVex.Commissioning.Mobile.UI.ViewModels.DataModel;
+using ObvaVex.Commissioning.Mobile.Utils;
+using Xunit;
+
+namespace ObvaVex.Tests
+{
+    public class DataLogsTests
+    {
+        /// <summary>
+        /// Gets the side menu's entries, with the app's data support on or off (Controlla has it off).
+        /// </summary>
+        private static MasterPageViewModel Menu(bool dataSupport, out MasterPageItem dataLogs)
+        {
+            bool before = ApplicationConstants.DataSupport;
+            ApplicationConstants.DataSupport = dataSupport;
+            try
+            {
+                var menu = IoC.Instance.Resolve<MasterPageViewModel>();
+                dataLogs = menu.MasterPageItems.SingleOrDefault(i => i.Title == ApplicaStrings.LogFeatureUnitData);
+                return menu;
+            }
+            finally
+            {
+                ApplicationConstants.DataSupport = before;
+            }
+        }
+
+        private static int[] Values(SerieViewModel serie) => serie.Source.Select(p => p.Value.Value.INT).ToArray();
+
+        [Fact]
+        public void TheDeviceLogsShowByThePackagePresetsFromTheMenuAndFullScreen()
+        {
+            TestHost.ConnectWifi();
+
+            var menu = Menu(true, out var entry);
+            menu.SelectedPageItem(entry);
+            var screen = TestHost.WaitForScreen<LogManagementViewModel>();
+            TestHost.WaitFor(() => !screen.IsFirstLoad);
+            Assert.Equal("Temperature", screen.SelectedPreset.FilterName);
+            var serie = Assert.Single(screen.Series);
+            Assert.Equal(("T1", "Room temperature", "#FF5722", 0d, 40d), (serie.Name, serie.Label, serie.Color, serie.Min, serie.Max));
+            Assert.Equal(new[] { 20, 24, 27 }, Values(serie));
+            Assert.Empty(screen.TimestampGroups);
+
+            var fullscreen = ApplicationUtils.StartFullscreen("history");
+            Assert.Same(fullscreen, TestHost.WaitForScreen<LogManagementViewModel>());
+            Assert.Equal("Temperature history", Assert.Single(fullscreen.Presets).FilterName);
+            Assert.Empty(fullscreen.Series);
+            Assert.Equal(new[] { "20", "24", "27" }, fullscreen.TimestampGroups.Select(g => Assert.Single(g).Value));
+            Assert.All(fullscreen.TimestampGroups, g => Assert.Equal("Room temperature", g.ElementDescription));
+        }
+
+        [Fact]
+        public void TheMenuHasNoDataLogsWithoutTheAppsDataSupport()
+        {
+            TestHost.ConnectWifi();
+
+            Menu(false, out var entry);
+            Assert.Null(entry);
+            Menu(true, out entry);
+            Assert.NotNull(entry);
+        }
+
+        [Fact]
+        public void WithoutPresetsEveryDataLogVariableIsASerieAndEveryEntryIsListed()
+        {
+            var workspace = TestHost.ConnectWifi();
+            string presets = Path.Combine(workspace.Paths.RootFolder, "data.ini");
+            File.Move(presets, presets + ".off");
+            try
+            {
+                var screen = ApplicationUtils.StartFullscreen();
+
+                Assert.Empty(screen.Presets);
+                var serie = Assert.Single(screen.Series);
+                Assert.Equal("0", serie.Name);
+                Assert.Equal(new[] { 20, 24, 27 }, Values(serie));
+                Assert.Contains(screen.TimestampGroups, g => g.Any(l => l.LogType == LogItem.AlarmLog && l.LogName == "3"));
+                Assert.Equal(3, screen.TimestampGroups.Sum(g => g.Count(l => l.LogType == LogItem.DataLog)));
+            }
+            finally
+            {
+                File.Move(presets + ".off", presets);
+            }
+        }
+
+        [Fact]
+        public void LeavingTheFullScreenShowsHome()
+        {
+            TestHost.ConnectWifi();
+
+            ApplicationUtils.StartFullscreen().CmdExecuteFullscreenOut.Execute(null);
+
+            TestHost.WaitForScreen<DynamicUIViewModel>();
+        }
+    }
+}
