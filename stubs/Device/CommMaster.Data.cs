@@ -3,6 +3,7 @@
 namespace ObvaVex.Communication
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
 
     /// <summary>
@@ -53,6 +54,15 @@ namespace ObvaVex.Communication
             CommMasterTypes.AlarmEvent[] read = null;
             var error = this.Use(c => read = c.AlarmLog.ToArray());
             log = read;
+            return error;
+        }
+
+        /// <inheritdoc />
+        public string GetAlarmNames(out Dictionary<int, string> names)
+        {
+            Dictionary<int, string> read = null;
+            var error = this.Use(c => read = new Dictionary<int, string>(c.AlarmNames));
+            names = read;
             return error;
         }
 

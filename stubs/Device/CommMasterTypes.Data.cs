@@ -45,6 +45,11 @@ namespace ObvaVex.Communication
             public string Max { get; set; }
             /// <summary>Gets or sets the unit symbol.</summary>
             public string Unit { get; set; }
+            /// <summary>
+            /// Gets or sets what the parameter is for, by the app's attribute names, or null: one marked ActiveAlarm holds
+            /// the number of alarms on, one marked Alarms the number of events in the alarm log.
+            /// </summary>
+            public string[] Attributes { get; set; }
         }
 
         /// <summary>An alarm event: an alarm going on (Active) or off.</summary>

@@ -2,6 +2,7 @@
 namespace ObvaVex.Communication
 {
     using System;
+    using System.Collections.Generic;
 
     /// <summary>
     /// A link to one controller. Every string result is an error text; null or empty means success.
@@ -98,6 +99,9 @@ namespace ObvaVex.Communication
 
         /// <summary>Reads the alarm log, oldest first.</summary>
         string GetAlarmLog(out CommMasterTypes.AlarmEvent[] log);
+
+        /// <summary>Reads the alarms the application defines: their names by code.</summary>
+        string GetAlarmNames(out Dictionary<int, string> names);
 
         /// <summary>Resets an alarm, or every alarm when code is null.</summary>
         string ResetAlarm(int? code);

@@ -68,7 +68,10 @@ namespace ObvaVex.Communication
 
         #region [Methods]
 
-        /// <summary>Reads bytes of memory; the Clock parameter, if defined, holds the controller clock as text.</summary>
+        /// <summary>
+        /// Reads bytes of memory; the Clock parameter, if defined, holds the controller clock as text, the alarm parameters
+        /// the number of alarms on or logged.
+        /// </summary>
         public byte[] ReadMemory(uint address, int length)
         {
             lock (this.SyncRoot)
@@ -76,6 +79,16 @@ namespace ObvaVex.Communication
                 foreach (var clock in this.Parameters.Where(p => p.Name == ClockParameter))
                 {
                     this.Store(clock, this.Clock.ToString(ClockFormat, CultureInfo.InvariantCulture));
+                }
+
+                foreach (var alarms in this.Parameters.Where(p => p.Attributes?.Contains("ActiveAlarm") == true))
+                {
+                    this.Store(alarms, this.ActiveAlarms.Count.ToString(CultureInfo.InvariantCulture));
+                }
+
+                foreach (var log in this.Parameters.Where(p => p.Attributes?.Contains("Alarms") == true))
+                {
+                    this.Store(log, this.AlarmLog.Count.ToString(CultureInfo.InvariantCulture));
                 }
 
                 return Enumerable.Range(0, length).Select(i => this.MemoryBytes.TryGetValue(address + (uint)i, out var b) ? b : (byte)0).ToArray();

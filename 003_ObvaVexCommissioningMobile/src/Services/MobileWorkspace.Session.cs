@@ -374,6 +374,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
         private async Task LoadWorkspaceFromTarget(LoadingOperation operation)
         {
             var master = CurrentTarget.Master;
+            ConnectedDeviceType = Enum.TryParse(CurrentTarget.DevFamily, out DeviceType family) ? family : DeviceType.UNKNOWN;
             DeviceInfo = new DeviceInformation { SerialNumber = CurrentTarget.DevUniqueID, BootloaderVersion = CurrentTarget.DevBootVer, FirmwareVersion = CurrentTarget.DevFwVer };
             CurrentSlaveIdResponse = CurrentSlaveIdResponse.Read(master);
             TargetOemInfo.UpdateOemInfo();
@@ -404,9 +405,12 @@ namespace ObvaVex.Commissioning.Mobile.Services
             LoadWorkspace(paths, definitions.Values.Select(d =>
             {
                 var data = Define(d.Name, d.Description, KindOf(d), d.ReadOnly, d.Min, d.Max, d.Unit);
+                data.Attributes.AddRange(d.Attributes?.Select(Enum.Parse<ParameterAttributes>) ?? Enumerable.Empty<ParameterAttributes>());
                 data.Watch = new Watch(KindOf(d) == DataKind.String ? d.Size : int.MaxValue, () => ReadValue(d));
                 return data;
             }), operation);
+            master.GetAlarmNames(out var alarms);
+            Workspace.Alarms = alarms?.Select(a => new Variable { Name = a.Value, Description = a.Value, Value = a.Key.ToString(CultureInfo.InvariantCulture) }).ToList() ?? Workspace.Alarms;
             RefreshAlarms();
             MenuTitle = CurrentTarget.Name;
             StartMonitoring();

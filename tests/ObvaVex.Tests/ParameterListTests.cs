@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Android;
+using ObvaVex.Commissioning.BusinessModels;
+using ObvaVex.Commissioning.Mobile.Resources;
+using ObvaVex.Commissioning.Mobile.Services;
+using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using ObvaVex.Communication;
+using ObvaVex.Components.Services;
+using Xamarin.Forms;
+using Xunit;
+
+namespace ObvaVex.Tests
+{
+    public class ParameterListTests
+    {
+        #region Helpers
+
+        /// <summary>
+        /// Connects to the default simulator and opens the parameter list, as the side menu does.
+        /// </summary>
+        private static VariableListViewModel OpenList(out MobileWorkspace workspace)
+        {
+            workspace = TestHost.ConnectWifi();
+            var list = IoC.Instance.Resolve<VariableListViewModel>();
+            list.ShowInChildPage = false;
+            list.Appear();
+            return TestHost.WaitForScreen<VariableListViewModel>();
+        }
+
+        /// <summary>
+        /// Answers a dialog as the user does, though others left open (the connection screen's) lie under or over it: waits
+        /// for the one of a view model type that matches, types texts in its entries or picks the first in its list, taps
+        /// its button and waits until it is closed.
+        /// </summary>
+        internal static T Answer<T>(Func<T, bool> which, string button, params string[] texts) where T : class
+        {
+            Page page = null;
+            TestHost.WaitFor(() => (page = Dialogs().FirstOrDefault(p => p.BindingContext is T viewModel && which(viewModel))) != null);
+            MainLooper.Instance.Send(_ =>
+            {
+                foreach (var (entry, text) in Descendants(page).OfType<Entry>().Zip(texts))
+                    entry.Text = text;
+                foreach (var list in Descendants(page).OfType<CollectionView>().Where(list => texts.Length > 0))
+                    list.SelectedItem = texts[0];
+                Descendants(page).OfType<Button>().First(b => b.Text == button).SendClicked();
+            }, null);
+            TestHost.WaitFor(() => !Dialogs().Contains(page));
+            return (T)page.BindingContext;
+        }
+
+        private static Page[] Dialogs()
+        {
+            Page[] dialogs = null;
+            MainLooper.Instance.Send(_ => dialogs = Application.Current.MainPage.Navigation.ModalStack.ToArray(), null);
+            return dialogs;
+        }
+
+        private static IEnumerable<Element> Descendants(Element element) => ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
+
+        /// <summary>
+        /// Taps a parameter of the list and answers its edit dialog with a value.
+        /// </summary>
+        private static Parameter Edit(VariableListViewModel list, string name, string value, string button)
+        {
+            var parameter = list.FilteredParameters.Single(p => p.Name == name);
+            list.SelectedParameter = parameter;
+            Answer<RequestMultipleInputViewModel>(dialog => dialog.Title == name, button, value);
+            return parameter;
+        }
+
+        private static int DeviceSP => BitConverter.ToInt32(SimulatedController.Default.ReadMemory(256, 4), 0);
+
+        private static int Saved(MobileWorkspace workspace) => Directory.Exists(workspace.ConfigurationsFolder) ? Directory.GetFiles(workspace.ConfigurationsFolder).Length : 0;
+
+        private static string[] Outbox()
+        {
+            string outbox = Path.Combine(IoC.Instance.Resolve<IPlatformService>().ApplicationDataDirectory, "Outbox");
+            return Directory.Exists(outbox) ? Directory.GetDirectories(outbox) : new string[0];
+        }
+
+        /// <summary>
+        /// Runs what sends something, and gives the outbox folder it filled once it holds a file of a pattern.
+        /// </summary>
+        internal static string Sent(Action send, string pattern)
+        {
+            var before = Outbox();
+            send();
+            string folder = null;
+            TestHost.WaitFor(() => (folder = Outbox().Except(before).FirstOrDefault()) != null && Directory.GetFiles(folder, pattern).Length > 0);
+            return folder;
+        }
+
+        /// <summary>
+        /// Runs an action while the reports folder cannot be made (a file has its name), then asserts that nothing was sent.
+        /// </summary>
+        internal static void WithoutReportsFolder(MobileWorkspace workspace, Action action)
+        {
+            var before = Outbox();
+            string reports = workspace.PersonalPaths.ReportsFolder;
+            if (Directory.Exists(reports))
+                Directory.Delete(reports, true);
+            File.WriteAllText(reports, string.Empty);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                File.Delete(reports);
+            }
+            Assert.Equal(before, Outbox());
+        }
+
+        #endregion
+
+        [Fact]
+        public void TheListShowsSearchesWritesExportsSavesAndGoesToAlarms()
+        {
+            var list = OpenList(out var workspace);
+            Assert.Equal("4", list.FilteredParameters.Single(p => p.Name == "SP").Value);
+
+            workspace.SearchText = "temp";
+            _ = workspace.ProcessParametersOperation(WorkspaceContext.ShowOnShortcuts);
+            Assert.Equal(new[] { "T1" }, list.FilteredParameters.Select(p => p.Name));
+            workspace.SearchText = string.Empty;
+            _ = workspace.ProcessParametersOperation(WorkspaceContext.ShowOnShortcuts);
+
+            var sp = Edit(list, "SP", "12", RendarelStrings.Ok);
+            TestHost.WaitFor(() => DeviceSP == 12 && sp.Value == "12");
+            Edit(list, "SP", "99", RendarelStrings.Ok);
+            Answer<MessageDialogViewModel>(dialog => dialog.Message == "The value is higher than 50", RendarelStrings.Ok);
+            Assert.Equal(12, DeviceSP);
+
+            string mail = Sent(() => { list.ExportParameters.Execute(null); Answer<SelectInputDialogViewModel>(dialog => true, RendarelStrings.Ok, ApplicaStrings.SendEmail); }, "draft.txt");
+            Assert.StartsWith("Subject: " + ApplicaStrings.DataExportMailSubject, File.ReadAllText(Path.Combine(mail, "draft.txt")));
+            Assert.Contains("SP,Setpoint,12,", File.ReadAllText(Directory.GetFiles(mail, "*.csv").Single()));
+            Sent(() => { list.ExportParameters.Execute(null); Answer<SelectInputDialogViewModel>(dialog => true, RendarelStrings.Ok, ApplicaStrings.ShareWith); }, "*.csv");
+
+            list.CreateConfiguration.Execute(null);
+            Answer<RequestMultipleInputViewModel>(dialog => true, RendarelStrings.Ok, "Saved");
+            TestHost.WaitFor(() => Directory.GetFiles(TestHost.CloudData, "Saved.cfg", SearchOption.AllDirectories).Length == 1);
+            Assert.True(File.Exists(Path.Combine(workspace.ConfigurationsFolder, "Saved.cfg")));
+
+            list.GoToAlarms.Execute(null);
+            TestHost.WaitForScreen<AlarmListViewModel>();
+        }
+
+        [Fact]
+        public void RefusedWritesAndNamesLeaveTheControllerAndTheConfigurationsAsTheyWere()
+        {
+            var list = OpenList(out var workspace);
+
+            // The controller refuses a read-only value; the list takes the controller's value back.
+            var t1 = list.FilteredParameters.Single(p => p.Name == "T1");
+            bool changed = false;
+            t1.PropertyChanged += (sender, e) => changed |= e.PropertyName == nameof(Parameter.Value);
+            Edit(list, "T1", "30", RendarelStrings.Ok);
+            TestHost.WaitFor(() => changed && t1.Value == "21" && !t1.IsModified);
+            Assert.Equal(21, BitConverter.ToInt16(SimulatedController.Default.ReadMemory(264, 2), 0));
+
+            // A value that is not a number is refused with its message.
+            Edit(list, "SP", "abc", RendarelStrings.Ok);
+            Answer<MessageDialogViewModel>(dialog => dialog.Message == ApplicaStrings.InsertedValueIsNotValid, RendarelStrings.Ok);
+            Assert.Equal(4, DeviceSP);
+
+            // A configuration name that is no file name is refused with a toast that closes itself.
+            int saved = Saved(workspace);
+            list.CreateConfiguration.Execute(null);
+            Answer<RequestMultipleInputViewModel>(dialog => true, RendarelStrings.Ok, "a.b");
+            ShowMessageAsyncViewModel toast = null;
+            TestHost.WaitFor(() => (toast = Dialogs().Select(p => p.BindingContext).OfType<ShowMessageAsyncViewModel>().FirstOrDefault()) != null);
+            Assert.StartsWith("Invalid", toast.Message);
+            TestHost.WaitFor(() => !Dialogs().Any(p => p.BindingContext == toast));
+            Assert.Equal(saved, Saved(workspace));
+        }
+
+        [Fact]
+        public void CancelledDialogsWriteSendAndSaveNothing()
+        {
+            var list = OpenList(out var workspace);
+            var before = Outbox();
+            int saved = Saved(workspace);
+
+            var sp = Edit(list, "SP", "7", RendarelStrings.Cancel);
+            list.ExportParameters.Execute(null);
+            Answer<SelectInputDialogViewModel>(dialog => true, RendarelStrings.Cancel);
+            list.CreateConfiguration.Execute(null);
+            Answer<RequestMultipleInputViewModel>(dialog => true, RendarelStrings.Cancel);
+
+            Assert.Equal("4", sp.Value);
+            Assert.Equal(4, DeviceSP);
+            Assert.Equal(before, Outbox());
+            Assert.Equal(saved, Saved(workspace));
+        }
+
+        [Fact]
+        public void AnExportThatCannotBeWrittenShowsAnErrorAndSendsNothing()
+        {
+            var list = OpenList(out var workspace);
+
+            WithoutReportsFolder(workspace, () =>
+            {
+                list.ExportParameters.Execute(null);
+                Answer<MessageDialogViewModel>(dialog => dialog.Message == ApplicaStrings.UnknownError, RendarelStrings.Ok);
+            });
+        }
+    }
+}
