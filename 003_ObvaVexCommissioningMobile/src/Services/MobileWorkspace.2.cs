@@ -80,11 +80,14 @@ namespace ObvaVex.Commissioning.Mobile.Services
                     // Waits up to 5000 ms for a fix. The coordinates are joined with "|" using the
                     // current culture, so the decimal separator follows the phone's locale.
                     GeolocationPosition pos = await IoC.Instance.Resolve<IGeolocationService>().TryGetPositionAsync(5000);
-                    string position = pos.Latitude.ToString() + "|" + pos.Longitude.ToString();
-                    // Adds to the caller's list, so the position row persists in deviceInfo after
-                    // this call.
-                    deviceInfo.Add(new UI.ViewModels.InfoViewModel.InfoAdapter(ApplicaStrings.Position, position, null, null));
-                    positionSet = true;
+                    if (pos != null)
+                    {
+                        string position = pos.Latitude.ToString() + "|" + pos.Longitude.ToString();
+                        // Adds to the caller's list, so the position row persists in deviceInfo after
+                        // this call.
+                        deviceInfo.Add(new UI.ViewModels.InfoViewModel.InfoAdapter(ApplicaStrings.Position, position, null, null));
+                        positionSet = true;
+                    }
                 }
             }
 

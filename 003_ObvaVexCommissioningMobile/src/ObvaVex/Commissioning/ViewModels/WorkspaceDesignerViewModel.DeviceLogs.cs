@@ -33,13 +33,14 @@ namespace ObvaVex.Commissioning.ViewModels
 
         /// <summary>
         /// Reads the device's alarm log, data log, event log and data-log frame files 0 to 23, keeps them on
-        /// the phone for the device's serial number and makes them the current <see cref="datalogs"/>.
+        /// the phone for the device's serial number and makes them the current <see cref="datalogs"/>, all before
+        /// it returns, since callers may not await it.
         /// </summary>
         protected async Task RetrieveLogsFromDevice(LoadingOperation operation)
         {
             IEnumerable<string> names = new[] { MobilePaths.AlarmLogFile, MobilePaths.DataLogBase, MobilePaths.EventLogFile }
                 .Concat(Enumerable.Range(0, 24).Select(i => $"{MobilePaths.DataLogFramesBase}_{i}.txt"));
-            ReadFileResult[] files = await AvalonDevice.ReadFilesAsync(names, Token);
+            ReadFileResult[] files = AvalonDevice.ReadFilesAsync(names, Token).GetAwaiter().GetResult();
             XmlUtils.ToXml(files, GetDeviceFilePath("Logs", DeviceInfo?.SerialNumber), true, false, true);
             datalogs = ToDeviceLogs(files);
         }

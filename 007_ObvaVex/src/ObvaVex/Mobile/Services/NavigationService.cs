@@ -119,8 +119,13 @@ namespace ObvaVex.Mobile.Services
             var modal = MainPage?.Navigation.ModalStack.LastOrDefault(p => p.BindingContext == viewModel);
             if (modal != null)
             {
-                if (modal == MainPage.Navigation.ModalStack.Last())
-                    await MainPage.Navigation.PopModalAsync();
+                // The dialogs opened over it are put back once it is gone.
+                var above = new Stack<Page>();
+                while (MainPage.Navigation.ModalStack.Last() != modal)
+                    above.Push(await MainPage.Navigation.PopModalAsync());
+                await MainPage.Navigation.PopModalAsync();
+                while (above.Count > 0)
+                    await MainPage.Navigation.PushModalAsync(above.Pop());
                 return;
             }
             var stack = Navigation?.NavigationStack;

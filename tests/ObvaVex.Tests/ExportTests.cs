@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using ObvaVex.Commissioning.Mobile.Resources;
+using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using ObvaVex.Commissioning.Mobile.Utils;
+using ObvaVex.Commissioning.Resources;
+using ObvaVex.Components.Services;
+using Xunit;
+
+namespace ObvaVex.Tests
+{
+    public class ExportTests
+    {
+        [Fact]
+        public void ExportAllMailsOneZipOfParametersLogsAndDeviceInfo()
+        {
+            var workspace = TestHost.ConnectWifi();
+            IoC.Instance.Resolve<IRegistryService>().TrySetValue<bool?>("CachedExportPositionAnswer.2", false);
+            // The first export: no logs kept on the phone yet.
+            string logs = Path.Combine(IoC.Instance.Resolve<IPlatformService>().ApplicationDataDirectory, "Logs", workspace.DeviceInfo.SerialNumber + ".xml");
+            if (File.Exists(logs))
+                File.Delete(logs);
+
+            string folder = InfoTests.NewOutboxFolder(() =>
+            {
+                workspace.ExportAll(false);
+                InfoTests.Choose(RendarelStrings.Ok, ApplicaStrings.SendEmail);
+            }, "*.zip");
+
+            using (var zip = ZipFile.OpenRead(Directory.GetFiles(folder, "*.zip").Single()))
+            {
+                var names = zip.Entries.Select(e => e.Name).ToList();
+                Assert.Contains(names, n => n.Contains(ApplicaStrings.ParameterList.Replace(' ', '_')));
+                Assert.Contains(names, n => n.Contains("_" + CommissioningStrings.Logs + "_"));
+                Assert.Contains(names, n => n.Contains(ApplicaStrings.DeviceInfo.Replace(' ', '_')) && n.EndsWith(".pdf"));
+            }
+            Assert.Contains(ApplicaStrings.DataExportMailSubject, File.ReadAllText(Path.Combine(folder, "draft.txt")));
+        }
+
+        [Fact]
+        public void TheDisclaimerRowSharesTheDocumentAsAPdf()
+        {
+            // Connected first, as in the other tests, so that the connection screen's own messages are already shown.
+            TestHost.ConnectWifi();
+            var row = InfoTests.OpenInfo().ApplicaInfos.First(i => i.Name == ApplicaStrings.DisclaimerTitle);
+
+            string folder = InfoTests.NewOutboxFolder(() =>
+            {
+                row.MenuActions[ApplicaStrings.Export](null);
+                InfoTests.Choose(RendarelStrings.Ok, ApplicaStrings.ShareWith);
+            }, "*.pdf");
+
+            Assert.EndsWith(ApplicaStrings.DisclaimerTitle + ".pdf", Directory.GetFiles(folder).Single());
+        }
+
+        [Fact]
+        public void ExportsCancelledOrWithNothingToSendSendNothing()
+        {
+            var workspace = TestHost.ConnectWifi();
+
+            InfoTests.NothingSent(() =>
+            {
+                workspace.ExportAll(true, new Dictionary<string, bool> { [ApplicaStrings.ParameterList] = true, [CommissioningStrings.Logs] = true });
+                InfoTests.Choose(RendarelStrings.Cancel);
+            });
+            // Only the alarm history, which this device has not.
+            InfoTests.NothingSent(() =>
+            {
+                workspace.ExportAll(false, new Dictionary<string, bool> { [ApplicaStrings.AlarmHistory] = true });
+                TestHost.WaitFor(() => TestHost.Shown.BindingContext is MessageDialogViewModel m && m.Message == ApplicaStrings.NoExportableFiles);
+                TestHost.Click(RendarelStrings.Ok);
+            });
+            InfoTests.NothingSent(() =>
+            {
+                ApplicationUtils.ExportDocument(ApplicaStrings.DisclaimerTitle, ApplicaStrings.DisclaimerText);
+                InfoTests.Choose(RendarelStrings.Cancel);
+            });
+        }
+    }
+}
