@@ -34,6 +34,7 @@ namespace ObvaVex.Tests
                 var names = zip.Entries.Select(e => e.Name).ToList();
                 Assert.Contains(names, n => n.Contains(ApplicaStrings.ParameterList.Replace(' ', '_')));
                 Assert.Contains(names, n => n.Contains("_" + CommissioningStrings.Logs + "_"));
+                Assert.Contains(names, n => n.Contains(ApplicaStrings.ActiveAlarms.Replace(' ', '_')));
                 Assert.Contains(names, n => n.Contains(ApplicaStrings.DeviceInfo.Replace(' ', '_')) && n.EndsWith(".pdf"));
             }
             Assert.Contains(ApplicaStrings.DataExportMailSubject, File.ReadAllText(Path.Combine(folder, "draft.txt")));
