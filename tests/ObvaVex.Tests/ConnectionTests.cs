@@ -33,6 +33,7 @@ namespace ObvaVex.Tests
         [Fact]
         public void ConnectingByWifiDownloadsTheDevicePackageAndOpensItsHome()
         {
+            TestHost.Start();
             string package = Path.Combine(TestHost.AppData, ".local", "share", "Packages", "1", "SIMDEMO", "1.0");
             if (Directory.Exists(package))
                 Directory.Delete(package, true);

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -27,6 +29,29 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         public NewsViewModel()
         {
             PageTitle = ApplicaStrings.News;
+        }
+
+        /// <summary>
+        /// Gets the news of the app's feed and of the broadcast feed, newest first.
+        /// </summary>
+        public List<NewsItem> Items { get; private set; }
+
+        /// <summary>
+        /// Shows the kept feeds and stores when each was read, which clears the menu's badge.
+        /// </summary>
+        public override void Initialize()
+        {
+            base.Initialize();
+            var registry = IoC.Instance.Resolve<IRegistryService>();
+            var feed = ParseCachedNewsFeed(registry);
+            var broadcast = ParseCachedNewsFeedBroadcast(registry);
+            Items = (feed?.Items ?? new NewsItem[0]).Union(broadcast?.Items ?? new NewsItem[0]).OrderByDescending(i => i.PubDate).ToList();
+            OnPropertyChanged(nameof(Items));
+            if (feed != null)
+                registry.TrySetValue("NewsFeedLastReadDate", feed.LastUpdate);
+            if (broadcast != null)
+                registry.TrySetValue("NewsFeedBroadcastLastReadDate", broadcast.LastUpdate);
+            MobileWorkspace?.NotifyNewsChanged();
         }
 
         /// <summary>
