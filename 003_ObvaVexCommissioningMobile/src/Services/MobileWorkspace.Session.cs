@@ -271,7 +271,6 @@ namespace ObvaVex.Commissioning.Mobile.Services
                     if (Guid.TryParse(device, out var guid))
                         target.BluetoothDeviceGuid = guid;
                     break;
-                case ConnectionType.Cabled:
                 case ConnectionType.Serial:
                 case ConnectionType.Usb:
                     target.CommunicationType = type == ConnectionType.Usb ? CommMasterTypes.CommTypes.Usb : CommMasterTypes.CommTypes.Serial;
@@ -341,6 +340,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
             {
                 target?.Disconnect();
                 DataLoaded = false;
+                isFirstFWNotify = true;
                 FirstMonitoringCompleted = false;
                 ConnectionType = ConnectionType.None;
                 ConnectedDeviceType = DeviceType.UNKNOWN;

@@ -11,8 +11,6 @@ namespace ObvaVex.Commissioning
         Usb,
         /// <summary>Bluetooth LE.</summary>
         Bluetooth,
-        /// <summary>A cable to the device's port.</summary>
-        Cabled,
         /// <summary>A serial port.</summary>
         Serial,
         /// <summary>The device's web server, over Wi-Fi.</summary>
@@ -23,5 +21,7 @@ namespace ObvaVex.Commissioning
         Remote,
         /// <summary>The same as <see cref="Remote"/>.</summary>
         REMOTE = Remote,
+        /// <summary>The same as <see cref="Usb"/>.</summary>
+        Cabled = Usb,
     }
 }

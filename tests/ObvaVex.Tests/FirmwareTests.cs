@@ -1,0 +1,168 @@
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Firebase.Analytics;
+using ObvaVex.Commissioning;
+using ObvaVex.Commissioning.Mobile.Resources;
+using ObvaVex.Commissioning.Mobile.Services;
+using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using ObvaVex.Commissioning.ViewModels;
+using ObvaVex.Communication;
+using ObvaVex.Components.Services;
+using Xunit;
+
+namespace ObvaVex.Tests
+{
+    public class FirmwareTests
+    {
+        private const uint PackFirmware = 0x01010000;
+
+        private static MobileWorkspace Workspace => (MobileWorkspace)IoC.Instance.Resolve<WorkspaceDesignerViewModel>();
+
+        /// <summary>
+        /// Connects to the default simulator, reset, by cable from the connection screen, with its offer not declined
+        /// before, and waits for its home.
+        /// </summary>
+        private static void ConnectByCable()
+        {
+            TestHost.Start();
+            SimulatedController.ResetAll();
+            MasterPageViewModel.ConnectPageViewModelFactory().Appear();
+            TestHost.WaitForScreen<ConnectionViewModel>().ConnectUsb.Execute(null);
+            TestHost.WaitFor(() => TestHost.Screen.BindingContext is DynamicUIViewModel);
+            IoC.Instance.Resolve<IRegistryService>().TrySetValue(RegistryKeys.GetProductKey("RemindMeLaterUpdateFW", Workspace.DeviceInfo.SerialNumber, Workspace.ApplicationInfo?.Version), true);
+        }
+
+        /// <summary>
+        /// Opens the parameter list as the side menu does; it makes the firmware offer.
+        /// </summary>
+        private static void OpenParameterList()
+        {
+            var list = IoC.Instance.Resolve<VariableListViewModel>();
+            list.ShowInChildPage = false;
+            list.Appear();
+        }
+
+        /// <summary>
+        /// Runs the manual update as its page would, away from the main thread.
+        /// </summary>
+        private static Task ManualUpdate() => Task.Run(IoC.Instance.Resolve<UploadFirmwareViewModel>().FullDownload);
+
+        /// <summary>
+        /// Answers a message of a title or text, as the user does.
+        /// </summary>
+        private static void Answer(string message, string button)
+        {
+            ParameterListTests.Answer<MessageDialogViewModel>(shown => shown.Title == message || shown.Message == message, button);
+        }
+
+        /// <summary>
+        /// Answers the firmware offer, as the user does.
+        /// </summary>
+        private static void Offer(string button) => ParameterListTests.Answer<ShowFirmwareUpdateViewModel>(offer => true, button);
+
+        /// <summary>
+        /// Answers the manual update's choice of a pack, as the user does: a value chosen and OK, else Cancel.
+        /// </summary>
+        private static void Choose(string value) => ParameterListTests.Answer<SelectInputDialogViewModel>(select => true, value == null ? "Cancel" : "OK", value);
+
+        /// <summary>
+        /// Puts a file in the phone's downloads, where the file picker browses.
+        /// </summary>
+        private static void Download(string name, byte[] content)
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(IoC.Instance.Resolve<IPlatformService>().ApplicationDataDirectory, "Download"));
+            File.WriteAllBytes(Path.Combine(folder.FullName, name), content);
+        }
+
+        [Fact]
+        public void TheOfferAfterConnectingByCableFlashesThePackWhenAccepted()
+        {
+            ConnectByCable();
+            Assert.Equal(0x01000000u, SimulatedController.Default.Versions.Firmware);
+
+            OpenParameterList();
+            Offer("UPDATE");
+            Answer(ApplicaStrings.UpdateSuccessfull, "OK");
+
+            Assert.Equal(PackFirmware, SimulatedController.Default.Versions.Firmware);
+        }
+
+        [Fact]
+        public void ADeclinedOfferIsMadeAgainOnlyWhenPutOff()
+        {
+            ConnectByCable();
+            OpenParameterList();
+            Offer("REMIND ME LATER");
+
+            ConnectByCable();
+            OpenParameterList();
+            Offer("CANCEL");
+            Assert.Equal(0x01000000u, SimulatedController.Default.Versions.Firmware);
+
+            // Cancelled, the offer is not made again for this device and application.
+            MasterPageViewModel.ConnectPageViewModelFactory().Appear();
+            TestHost.WaitForScreen<ConnectionViewModel>().ConnectUsb.Execute(null);
+            TestHost.WaitFor(() => TestHost.Screen.BindingContext is DynamicUIViewModel);
+            OpenParameterList();
+            TestHost.WaitForScreen<VariableListViewModel>();
+            Thread.Sleep(1000);
+            Assert.IsNotType<ShowFirmwareUpdateViewModel>(TestHost.Shown.BindingContext);
+        }
+
+        [Fact]
+        public void TheManualUpdateFlashesAPackOrABrowsedFileAndSendsItsEvent()
+        {
+            TestHost.ConnectWifi();
+            var update = ManualUpdate();
+            Choose("sim-1.1.0.pack");
+            Answer(ApplicaStrings.UpdateInfo, "Yes");
+            Answer(ApplicaStrings.UpdateSuccessfull, "OK");
+            Assert.True(update.Wait(20000));
+
+            Assert.Equal(PackFirmware, SimulatedController.Default.Versions.Firmware);
+            var sent = FirebaseAnalytics.Events.Last(e => e.name == "Action_FirmwareUpdate").parameters;
+            Assert.Equal("manual", sent["pribero_FwUpdate_trigger"]);
+            Assert.Equal("packet", sent["pribero_FwUpdate_source"]);
+
+            TestHost.ConnectWifi();
+            Download("browsed.pack", File.ReadAllBytes(Path.Combine(Workspace.Paths.FirmwareFolder, "sim-1.1.0.pack")));
+            update = ManualUpdate();
+            Choose(ApplicaStrings.Browse);
+            Answer(ApplicaStrings.UpdateInfo, "Yes");
+            Answer(ApplicaStrings.UpdateSuccessfull, "OK");
+            Assert.True(update.Wait(20000));
+
+            Assert.Equal(PackFirmware, SimulatedController.Default.Versions.Firmware);
+            Assert.Equal("local", FirebaseAnalytics.Events.Last(e => e.name == "Action_FirmwareUpdate").parameters["pribero_FwUpdate_source"]);
+        }
+
+        [Fact]
+        public void TheManualUpdateStopsWhenCancelledRefusedOrGivenACorruptPack()
+        {
+            TestHost.ConnectWifi();
+
+            var update = ManualUpdate();
+            Choose(null);
+            Assert.True(update.Wait(20000));
+
+            update = ManualUpdate();
+            Choose("sim-1.1.0.pack");
+            Answer(ApplicaStrings.UpdateInfo, "No");
+            Assert.True(update.Wait(20000));
+            TestHost.WaitFor(() => !(TestHost.Shown.BindingContext is ShowMessageAsyncViewModel));
+
+            Download("corrupt.pack", new byte[] { 1, 2, 3 });
+            update = ManualUpdate();
+            Choose(ApplicaStrings.Browse);
+            // The first commit shows the message twice when the verbose debug is off.
+            Answer(ApplicaStrings.UpdateFileCorruptedOrNotValid, "OK");
+            Answer(ApplicaStrings.UpdateFileCorruptedOrNotValid, "OK");
+            Assert.True(update.Wait(20000));
+
+            Assert.Equal(0x01000000u, SimulatedController.Default.Versions.Firmware);
+            Assert.True(Workspace.IsConnectionAlive);
+        }
+    }
+}
