@@ -134,6 +134,33 @@ namespace ObvaVex.Tests
         }
 
         /// <summary>
+        /// Types texts in the entries of the page shown, in order, as the user does.
+        /// </summary>
+        public static void Fill(params string[] texts)
+        {
+            OnMainThread(() =>
+            {
+                var entries = Descendants(Shown).OfType<Entry>().ToList();
+                for (int i = 0; i < texts.Length; i++)
+                    entries[i].Text = texts[i];
+                return entries;
+            });
+        }
+
+        /// <summary>
+        /// Picks an item of the list of the page shown, as the user does.
+        /// </summary>
+        public static void Pick(string item)
+        {
+            OnMainThread(() =>
+            {
+                var list = Descendants(Shown).OfType<CollectionView>().First();
+                Assert.Contains(item, list.ItemsSource.Cast<object>());
+                return list.SelectedItem = item;
+            });
+        }
+
+        /// <summary>
         /// Waits until a condition holds, or fails.
         /// </summary>
         public static void WaitFor(Func<bool> condition, int seconds = 20)

@@ -1,14 +1,17 @@
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Text;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using ObvaVex.Commissioning.Mobile.Utils;
 
 namespace ObvaVex.Commissioning.Mobile.Armilla
 {
     /// <summary>
-    /// The cloud's remote plants API, at "{TeraBaseURL}/{tenant}/" of the settings. Each answer's body is a
-    /// <see cref="CustomResponse{T}"/>; the caller disposes the response.
+    /// The cloud's sign-in, at "{ArmillaBaseURL}/auth/login" of the settings, and its remote plants API, at
+    /// "{TeraBaseURL}/{tenant}/". Each answer's body of the API is a <see cref="CustomResponse{T}"/>; the caller
+    /// disposes the response.
     /// </summary>
     public static class ArmillaAPI
     {
@@ -18,6 +21,15 @@ namespace ObvaVex.Commissioning.Mobile.Armilla
 
         #endregion
         #region Methods
+
+        /// <summary>
+        /// Signs in to the cloud; the body is {"token": ...} when the cloud accepts the account, else its error.
+        /// </summary>
+        public static async Task<HttpResponseMessage> Login(string tenant, string username, string password)
+        {
+            using (var content = new StringContent(JsonConvert.SerializeObject(new { tenant, username, password }), Encoding.UTF8, "application/json"))
+                return await client.PostAsync($"{ApplicationSettings.ArmillaBaseURL?.TrimEnd('/')}/auth/login", content);
+        }
 
         /// <summary>
         /// Gets the tenant's plants, as <see cref="Plant"/>s.

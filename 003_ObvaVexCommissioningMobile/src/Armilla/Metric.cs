@@ -25,6 +25,9 @@ namespace ObvaVex.Commissioning.Mobile.Armilla
         /// <summary>Gets or sets its lowest value.</summary>
         public double Min { get; set; }
 
+        /// <summary>Gets or sets its last value the device sent, as text.</summary>
+        public string Value { get; set; }
+
         /// <summary>Gets or sets whether it is an alarm.</summary>
         public bool IsAlarm { get; set; }
 

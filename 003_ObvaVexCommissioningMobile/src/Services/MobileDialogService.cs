@@ -75,6 +75,18 @@ namespace ObvaVex.Commissioning.Mobile.Services
             return viewModel.Result.Count > 0 ? viewModel.Result[0] ?? string.Empty : null;
         }
 
+        /// <summary>
+        /// Asks for several texts in the IoT dialog, as the remote plants sign-in does; null when the user cancels.
+        /// </summary>
+        /// <param name="entries">The texts asked for, each with the value proposed.</param>
+        /// <returns>The texts entered, in the entries' order.</returns>
+        public string[] RequestMultipleInputIoT(string title, List<EntryInputData> entries)
+        {
+            var viewModel = new RequestMultipleInputIoTViewModel(null, title, null, null, entries, new ManualResetEvent(false));
+            Wait(viewModel, viewModel.ManualResetEvent);
+            return viewModel.Result.Count > 0 ? viewModel.Result.ToArray() : null;
+        }
+
         /// <inheritdoc />
         public int? RequestInteger(DialogInputIntegerSettings settings)
         {

@@ -302,11 +302,17 @@ namespace ObvaVex.Commissioning.Mobile.Services
         }
 
         /// <summary>
-        /// Loads the workspace of a device connected remotely, from the cloud's description of it.
+        /// Loads the workspace of a device connected remotely, from the cloud's description of it and the last values
+        /// of its metrics, read from the cloud with the token and tenant given.
         /// </summary>
-        public async void LoadWorkspaceArmilla(string oemId, string productId, string productVersion, string machineCode, ParameterInfo[] parameters, LanguageData[] languages,
+        public async Task LoadWorkspaceArmilla(string oemId, string productId, string productVersion, string machineCode, ParameterInfo[] parameters, LanguageData[] languages,
             string token, string tenant, string username, string password, string plantId, string deviceId, LoadingOperation operation)
         {
+            var values = new Dictionary<string, string>();
+            using (var response = await Armilla.ArmillaAPI.GetMetrics(token, tenant, plantId, deviceId))
+                if (response.IsSuccessStatusCode)
+                    foreach (var metric in Newtonsoft.Json.JsonConvert.DeserializeObject<Armilla.CustomResponse<Armilla.Metric>>(await response.Content.ReadAsStringAsync()).Resources)
+                        values[metric.ID.TrimStart('@')] = metric.Value;
             await Close(false);
             ConnectionType = ConnectionType.Remote;
             ArmillaPlant = plantId;
@@ -317,7 +323,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
             LoadWorkspace(new WorkspacePathsProvider(oemId, productId, productVersion), parameters.Select(p =>
             {
                 var data = Define(p.Name, p.Description, p.DataKind, p.ReadOnly, p.Min, p.Max, p.UomSymbol);
-                data.Value = data.OldValue = Convert.ToString(p.Value, CultureInfo.InvariantCulture);
+                data.Value = data.OldValue = values.GetValueOrDefault(p.Name, string.Empty);
                 return data;
             }), operation);
             MenuSubTitle = deviceId;

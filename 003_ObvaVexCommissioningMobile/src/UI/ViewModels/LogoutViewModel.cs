@@ -41,7 +41,8 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             if (result != DialogResult.OK)
                 return result;
             if (MobileWorkspace.ConnectionType == ConnectionType.Remote)
-                IoC.Instance.Resolve<IRegistryService>().TrySetValue("Token", string.Empty);
+                foreach (string key in new[] { "Token", RegistryKeys.GetProductKey("Tenant", "tenant"), RegistryKeys.GetProductKey("Tenant", "user"), RegistryKeys.GetProductKey("Tenant", "password") })
+                    IoC.Instance.Resolve<IRegistryService>().TrySetValue(key, string.Empty);
             MobileWorkspace.Close(true).GetAwaiter().GetResult();
             return result;
         }

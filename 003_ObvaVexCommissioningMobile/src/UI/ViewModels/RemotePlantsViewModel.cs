@@ -43,6 +43,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         private string tenant;
         private string username;
         private string password;
+        private static readonly System.Threading.SemaphoreSlim signingIn = new System.Threading.SemaphoreSlim(1);
 
         #region Properties
 
@@ -184,6 +185,53 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             RegistryService.TryGetValue(RegistryKeys.GetProductKey("Tenant", PASSWORD_KEY), out string passwordTmp, string.Empty);
             password = passwordTmp;
 
+        }
+
+        /// <summary>
+        /// Asks the user to sign in to the cloud until it takes the account, showing each refusal; keeps the
+        /// token and the account where GetLoginInfo reads them. The screens ask one at a time, and one takes the
+        /// sign-in another made meanwhile.
+        /// </summary>
+        /// <returns>False when the user cancels.</returns>
+        private async Task<bool> SignIn()
+        {
+            await signingIn.WaitAsync();
+            try
+            {
+                string refused = token;
+                GetLoginInfo();
+                while (token == refused)
+                {
+                    var entries = new List<EntryInputData> { new EntryInputData(username, ApplicaStrings.User), new EntryInputData(password, ApplicaStrings.Password, DialogInputType.Password) };
+                    if (ApplicationConstants.ShowTenantEntry)
+                        entries.Insert(0, new EntryInputData(tenant, ApplicaStrings.Tenant));
+                    string[] answer = (DialogService as MobileDialogService).RequestMultipleInputIoT(ApplicaStrings.SignIn, entries);
+                    if (answer == null)
+                        return false;
+                    tenant = ApplicationConstants.ShowTenantEntry ? answer[0] : ApplicationConstants.ArmillaDefaultTenant;
+                    username = answer[^2];
+                    password = answer[^1];
+                    using (HttpResponseMessage response = await ArmillaAPI.Login(tenant, username, password))
+                    {
+                        string body = await response.Content.ReadAsStringAsync();
+                        if (response.StatusCode != HttpStatusCode.OK)
+                        {
+                            DialogService.ShowMessage(new DialogMessageSettings(body, ApplicaStrings.Error, DialogMessageType.Error, DialogButton.OK));
+                            continue;
+                        }
+                        token = JsonConvert.DeserializeAnonymousType(body, new { token = string.Empty }).token;
+                        RegistryService.TrySetValue("Token", token);
+                        RegistryService.TrySetValue(RegistryKeys.GetProductKey("Tenant", TENANT_KEY), tenant);
+                        RegistryService.TrySetValue(RegistryKeys.GetProductKey("Tenant", USER_KEY), username);
+                        RegistryService.TrySetValue(RegistryKeys.GetProductKey("Tenant", PASSWORD_KEY), password);
+                    }
+                }
+                return true;
+            }
+            finally
+            {
+                signingIn.Release();
+            }
         }
 
         private bool executingConnect = false;
@@ -574,7 +622,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                 // The model ID is split on ':' into two parts. For "abc:1.2" they are "abc" and
                 // "1.2". An ID with no colon passes the same whole ID for both, and with several
                 // colons the middle parts are dropped.
-                MobileWorkspace.LoadWorkspaceArmilla(oemId, SelectedModel.ID.Split(':').First(), SelectedModel.ID.Split(':').Last(), machineCode, @params, languages, token, tenant, username, password, SelectedPlant.ID, SelectedRemoteDevice.ID, operation);
+                await MobileWorkspace.LoadWorkspaceArmilla(oemId, SelectedModel.ID.Split(':').First(), SelectedModel.ID.Split(':').Last(), machineCode, @params, languages, token, tenant, username, password, SelectedPlant.ID, SelectedRemoteDevice.ID, operation);
 
                 // These registry values are written only after LoadWorkspaceArmilla returns.
                 // UpdateOptions reads the plant and device keys back when it auto-connects.
@@ -883,6 +931,9 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             try
             {
                 HttpResponseMessage httpResponse = await ArmillaAPI.GetTeraPlants(token, tenant);
+                // No token, or one the cloud refuses: the user signs in, then the plants are asked again.
+                if (httpResponse.StatusCode == HttpStatusCode.Unauthorized && await SignIn())
+                    httpResponse = await ArmillaAPI.GetTeraPlants(token, tenant);
                 if (httpResponse.StatusCode != HttpStatusCode.OK)
                 {
                     if (PlatformService.IsVerboseDebugEnabled)

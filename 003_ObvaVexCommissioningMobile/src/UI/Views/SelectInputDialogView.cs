@@ -13,7 +13,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.Views
         /// <inheritdoc />
         protected override void AddControls(SelectInputDialogViewModel viewModel, IList<View> children)
         {
-            var values = new CollectionView { ItemsSource = viewModel.Values, SelectionMode = viewModel.MultiSelect ? SelectionMode.Multiple : SelectionMode.Single };
+            var values = new CollectionView { ItemsSource = viewModel.Values.Concat(viewModel.CustomValues.Where(v => v.IsEnabled).Select(v => v.Text)).ToList(), SelectionMode = viewModel.MultiSelect ? SelectionMode.Multiple : SelectionMode.Single };
             children.Add(values);
             children.Add(Answer(viewModel.Ok, () =>
             {

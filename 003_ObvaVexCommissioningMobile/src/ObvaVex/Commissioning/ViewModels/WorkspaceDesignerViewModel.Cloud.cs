@@ -2,12 +2,11 @@ using System;
 using System.IdentityModel.Tokens.Jwt;
 using System.Net;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ObvaVex.Commissioning.DataModels;
 using ObvaVex.Commissioning.Mobile;
+using ObvaVex.Commissioning.Mobile.Armilla;
 using ObvaVex.Commissioning.Mobile.Utils;
 using ObvaVex.Components.Services;
 
@@ -20,7 +19,6 @@ namespace ObvaVex.Commissioning.ViewModels
     {
         #region Attributes
 
-        private static readonly HttpClient loginClient = new HttpClient();
         private IRegistryService registryService;
 
         #endregion
@@ -57,9 +55,7 @@ namespace ObvaVex.Commissioning.ViewModels
         {
             if (!await platformService.IsConnectedAsync() || operation?.IsCanceled == true)
                 return null;
-            string body = JsonConvert.SerializeObject(new { tenant, username, password });
-            using (var content = new StringContent(body, Encoding.UTF8, "application/json"))
-            using (HttpResponseMessage response = await loginClient.PostAsync($"{ApplicationSettings.ArmillaBaseURL?.TrimEnd('/')}/auth/login", content))
+            using (HttpResponseMessage response = await ArmillaAPI.Login(tenant, username, password))
             {
                 if (response.StatusCode != HttpStatusCode.OK)
                     return null;

@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using System.Linq;
+using ObvaVex.Commissioning;
+using ObvaVex.Commissioning.Mobile.Resources;
+using ObvaVex.Commissioning.Mobile.Services;
+using ObvaVex.Commissioning.Mobile.UI.Models;
+using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using ObvaVex.Commissioning.ViewModels;
+using ObvaVex.Components.Services;
+using Xunit;
+
+namespace ObvaVex.Tests
+{
+    public class RemotePlantsTests
+    {
+        private readonly List<object> answered = new List<object>();
+
+        [Fact]
+        public void TheRemotePlantsAskTheSignInThenConnectToThePickedDeviceWithItsValuesUntilTheLogout()
+        {
+            TestHost.Start();
+            var registry = IoC.Instance.Resolve<IRegistryService>();
+            var workspace = (MobileWorkspace)IoC.Instance.Resolve<WorkspaceDesignerViewModel>();
+            // A message left open by an earlier screen is not this screen's; its sign-in is, as the screens share it.
+            var left = TestHost.Shown.BindingContext;
+            if (!(left is RequestMultipleInputIoTViewModel))
+                answered.Add(left);
+            var connection = MasterPageViewModel.ConnectPageViewModelFactory();
+            connection.Appear();
+
+            Dialog<RequestMultipleInputIoTViewModel>();
+            TestHost.Fill("demo", "user", "");
+            TestHost.Click(RendarelStrings.Ok);
+            Assert.Equal("a user name and a password are needed", Dialog<MessageDialogViewModel>().Message);
+            TestHost.Click(RendarelStrings.Ok);
+            Dialog<RequestMultipleInputIoTViewModel>();
+            TestHost.Fill("demo", "user", "secret");
+            TestHost.Click(RendarelStrings.Ok);
+            var remote = connection.RemotePlants;
+            TestHost.WaitFor(() => remote.IsListLoaded);
+            Assert.True(registry.TryGetValue("Token", out string token) && token.Length > 0);
+            registry.TryGetValue(RegistryKeys.GetProductKey("Tenant", "tenant"), out string tenant);
+            registry.TryGetValue(RegistryKeys.GetProductKey("Tenant", "password"), out string password);
+            Assert.Equal(("demo", "secret"), (tenant, password));
+
+            Pick(remote.Options[0], "Plant-1");
+            Pick(remote.Options[1], "Device-1");
+            remote.Connect.Execute(null);
+            // The connection ends by keeping the device to reconnect to.
+            TestHost.WaitFor(() => registry.TryGetValue(RegistryKeys.GetProductKey("Tenant", "device"), out string device) && device == "Device-1");
+            Assert.Equal("Device-1", workspace.ArmillaDeviceName);
+            Assert.Equal(new[] { "21.5", "1", "0" }, workspace.Workspace.Parameters.Select(p => p.Value));
+
+            bool closed = false;
+            workspace.Disconnected += (sender, e) => closed = true;
+            IoC.Instance.Resolve<LogoutViewModel>().Appear();
+            Dialog<MessageDialogViewModel>();
+            TestHost.Click(RendarelStrings.Ok);
+            TestHost.WaitFor(() => closed);
+            Assert.True(registry.TryGetValue("Token", out token) && token == string.Empty);
+        }
+
+        /// <summary>
+        /// Taps an option, picks an item in the list it opens, and waits for the loading that follows.
+        /// </summary>
+        private void Pick(OptionAdapter option, string item)
+        {
+            var operations = ((MobileLoadingService)IoC.Instance.Resolve<ILoadingService>()).Operations;
+            LoadingOperation loading;
+            lock (operations)
+            {
+                var before = operations.ToList();
+                option.TapCommand.Execute(null);
+                loading = operations.Except(before).Single();
+            }
+            Dialog<SelectInputDialogViewModel>();
+            TestHost.Pick(item);
+            TestHost.Click(RendarelStrings.Ok);
+            TestHost.WaitFor(() => loading.IsCompleted);
+        }
+
+        /// <summary>
+        /// Waits for a dialog of a kind that has not been answered yet.
+        /// </summary>
+        private T Dialog<T>() where T : class
+        {
+            T dialog = null;
+            TestHost.WaitFor(() => (dialog = TestHost.Shown?.BindingContext as T) != null && !answered.Contains(dialog));
+            answered.Add(dialog);
+            return dialog;
+        }
+    }
+}
