@@ -142,12 +142,7 @@ namespace ObvaVex.Tests
         public static void Answer(string button, params string[] entries)
         {
             WaitFor(() => Shown != Screen && OnMainThread(() => Descendants(Shown).OfType<Button>().Any(b => b.Text == button)));
-            OnMainThread(() =>
-            {
-                foreach (var (entry, text) in Descendants(Shown).OfType<Entry>().Zip(entries))
-                    entry.Text = text;
-                return entries;
-            });
+            Fill(entries);
             Click(button);
         }
 
@@ -163,6 +158,33 @@ namespace ObvaVex.Tests
             WaitForScreen<ConnectionViewModel>().ConnectWifi.Execute(null);
             WaitFor(() => Screen.BindingContext is DynamicUIViewModel);
             return (MobileWorkspace)IoC.Instance.Resolve<WorkspaceDesignerViewModel>();
+        }
+
+        /// <summary>
+        /// Types texts in the entries of the page shown, in order, as the user does.
+        /// </summary>
+        public static void Fill(params string[] texts)
+        {
+            OnMainThread(() =>
+            {
+                var entries = Descendants(Shown).OfType<Entry>().ToList();
+                for (int i = 0; i < texts.Length; i++)
+                    entries[i].Text = texts[i];
+                return entries;
+            });
+        }
+
+        /// <summary>
+        /// Picks an item of the list of the page shown, as the user does.
+        /// </summary>
+        public static void Pick(string item)
+        {
+            OnMainThread(() =>
+            {
+                var list = Descendants(Shown).OfType<CollectionView>().First();
+                Assert.Contains(item, list.ItemsSource.Cast<object>());
+                return list.SelectedItem = item;
+            });
         }
 
         /// <summary>
