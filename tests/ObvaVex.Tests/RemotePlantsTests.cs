@@ -31,7 +31,7 @@ namespace ObvaVex.Tests
             Dialog<RequestMultipleInputIoTViewModel>();
             TestHost.Fill("demo", "user", "");
             TestHost.Click(RendarelStrings.Ok);
-            Assert.Equal("a user name and a password are needed", Dialog<MessageDialogViewModel>().Message);
+            Assert.Equal("a user's password is needed", Dialog<MessageDialogViewModel>().Message);
             TestHost.Click(RendarelStrings.Ok);
             Dialog<RequestMultipleInputIoTViewModel>();
             TestHost.Fill("demo", "user", "secret");

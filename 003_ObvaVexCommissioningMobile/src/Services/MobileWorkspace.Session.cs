@@ -404,7 +404,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 string token = await GetToken() ?? await ArmillaLogin(RegistryService, PlatformService, operation, ApplicationConstants.ArmillaDefaultTenant,
                     ApplicationConstants.ArmillaDefaultUsername, ApplicationConstants.ArmillaDefaultPassword, true);
                 RegistryService.TryGetValue("ContentEnvironment", out string environment);
-                RegistryService.TryGetValue("ContentTenant", out string tenant);
+                RegistryService.TryGetValue("ContentTenant", out string tenant, ApplicationConstants.ArmillaDefaultTenant);
                 await WorkspacePackageProvider.EnsureWorkspacePackage(PlatformService, paths, operation, false, ApplicationUtils.GetDeviceIdiom(), CustomGetCategoryTargetToDownload(),
                     CustomGetCategoriesToDownload(), CustomGetLanguagesToDownload(), environment, tenant, token);
             }
