@@ -49,8 +49,13 @@ namespace ObvaVex.Commissioning.Mobile.UI
         /// </summary>
         private void LeaveLoading(MobileWorkspace workspace)
         {
-            if (workspace.FirstMonitoringCompleted && (MainPage as FlyoutPage)?.Detail?.Navigation.NavigationStack.LastOrDefault()?.BindingContext is LoadingUIViewModel)
-                MasterPageViewModel.HomeViewModelFactory()?.Appear();
+            var loading = (MainPage as FlyoutPage)?.Detail?.Navigation.NavigationStack.LastOrDefault()?.BindingContext as LoadingUIViewModel;
+            if (!workspace.FirstMonitoringCompleted || loading == null || loading == leftLoading)
+                return;
+            leftLoading = loading;
+            MasterPageViewModel.HomeViewModelFactory()?.Appear();
         }
+
+        private LoadingUIViewModel leftLoading;
     }
 }
