@@ -27,7 +27,7 @@ namespace ObvaVex.Tests
             {
                 workspace.ExportAll(false);
                 InfoTests.Choose(RendarelStrings.Ok, ApplicaStrings.SendEmail);
-            }, "*.zip");
+            }, "draft.txt");
 
             using (var zip = ZipFile.OpenRead(Directory.GetFiles(folder, "*.zip").Single()))
             {

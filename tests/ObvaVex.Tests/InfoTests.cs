@@ -115,8 +115,9 @@ namespace ObvaVex.Tests
                 info.ExportInfos.Execute(null);
                 TestHost.Answer(RendarelStrings.Yes);
                 Choose(RendarelStrings.Ok, ApplicaStrings.SendEmail);
-            }, "*.pdf");
+            }, "draft.txt");
 
+            Assert.Single(Directory.GetFiles(folder, "*.pdf"));
             Assert.Contains(ApplicaStrings.DataExportMailSubject, File.ReadAllText(Path.Combine(folder, "draft.txt")));
             Assert.Equal("True", InfoExportPosition());
 
