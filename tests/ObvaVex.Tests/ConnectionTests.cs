@@ -60,10 +60,10 @@ namespace ObvaVex.Tests
                 try
                 {
                     string line;
-                    while ((line = program.StandardOutput.ReadLine()) != null && line != ApplicaStrings.ConfigurationWizard)
+                    while ((line = program.StandardOutput.ReadLine()) != null && line != $"== {ApplicaStrings.ConfigurationWizard} ==")
                     {
                     }
-                    Assert.Equal(ApplicaStrings.ConfigurationWizard, line);
+                    Assert.NotNull(line);
                 }
                 finally
                 {

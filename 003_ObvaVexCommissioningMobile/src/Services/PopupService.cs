@@ -27,7 +27,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
         /// <inheritdoc />
         public Task EditParam(Parameter parameter, Func<Task> onWritten) => Task.Run(async () =>
         {
-            var value = Dialogs.RequestInput(new DialogInputSettings(parameter.Description, parameter.Name, DialogInputType.Text) { DefaultValue = parameter.Value, IsTextSelected = true });
+            var value = Dialogs.RequestInput(new DialogInputSettings(parameter.Description, parameter.Name, DialogInputType.Text, ApplicaStrings.Value) { DefaultValue = parameter.Value, IsTextSelected = true });
             if (value == null)
                 return;
             if (!ParametersHelpers.IsValidValueForVariable(parameter, value, true, out string error))

@@ -1,6 +1,8 @@
-// Stand-in for the phone's share sheet: what would be shared is copied into a new folder of the app data's outbox.
+// Stand-in for the phone's share sheet: what would be shared is copied into a new folder of the app data's outbox, which
+// the terminal names.
 using System;
 using System.IO;
+using System.Linq;
 using ObvaVex.Commissioning.Mobile.Services.Contracts;
 using ObvaVex.Components.Services;
 
@@ -23,6 +25,7 @@ namespace ObvaVex.Commissioning.Mobile.Droid.Services
             string folder = Directory.CreateDirectory(Path.Combine(IoC.Instance.Resolve<IPlatformService>().ApplicationDataDirectory, "Outbox", Guid.NewGuid().ToString("N"))).FullName;
             foreach (string file in files)
                 File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            Console.WriteLine($"Outbox: {folder} ({string.Join(", ", files.Select(Path.GetFileName))})");
             return folder;
         }
     }

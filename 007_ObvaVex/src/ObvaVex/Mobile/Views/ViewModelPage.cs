@@ -4,7 +4,7 @@ using Xamarin.Forms;
 namespace ObvaVex.Mobile.Views
 {
     /// <summary>
-    /// The plain page that shows a view model with no page of its own: bound to it, titled by it.
+    /// The plain page that shows a view model with no page of its own: bound to it, titled by it; a dialog's with its message.
     /// </summary>
     public class ViewModelPage : ContentPage
     {
@@ -14,7 +14,15 @@ namespace ObvaVex.Mobile.Views
         public ViewModelPage(object viewModel)
         {
             BindingContext = viewModel;
-            SetBinding(TitleProperty, new Binding(viewModel is BaseNavigableViewModel ? nameof(BaseNavigableViewModel.PageTitle) : "Title"));
+            if (viewModel is BaseNavigableViewModel)
+            {
+                SetBinding(TitleProperty, new Binding(nameof(BaseNavigableViewModel.PageTitle)));
+                return;
+            }
+            SetBinding(TitleProperty, new Binding("Title"));
+            var message = new Label();
+            message.SetBinding(Label.TextProperty, "Message");
+            Content = message;
         }
     }
 }
