@@ -50,6 +50,7 @@ namespace ObvaVex.Tests
             TestHost.WaitFor(() => registry.TryGetValue(RegistryKeys.GetProductKey("Tenant", "device"), out string device) && device == "Device-1");
             Assert.Equal("Device-1", workspace.ArmillaDeviceName);
             Assert.Equal(new[] { "21.5", "1", "0" }, workspace.Workspace.Parameters.Select(p => p.Value));
+            TestHost.Home();
 
             bool closed = false;
             workspace.Disconnected += (sender, e) => closed = true;

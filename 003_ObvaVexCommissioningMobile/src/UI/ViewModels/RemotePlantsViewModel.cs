@@ -256,7 +256,12 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                         PlantName = null;
                         RemoteDeviceName = null;
                     }
-                    else await DoConnect();
+                    else
+                    {
+                        await DoConnect();
+                        if (MobileWorkspace.DataLoaded)
+                            MasterPageViewModel.HomeViewModelFactory()?.Appear();
+                    }
                 }
                 finally
                 {
