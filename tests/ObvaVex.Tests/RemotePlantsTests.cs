@@ -59,6 +59,15 @@ namespace ObvaVex.Tests
             TestHost.Click(RendarelStrings.Ok);
             TestHost.WaitFor(() => closed);
             Assert.True(registry.TryGetValue("Token", out token) && token == string.Empty);
+
+            // Signed out, the screen asks again; a sign-in with no tenant gets no tenant's plants, and it asks again.
+            Dialog<RequestMultipleInputIoTViewModel>();
+            TestHost.Fill("", "user", "secret");
+            TestHost.Click(RendarelStrings.Ok);
+            Assert.Equal(ApplicaStrings.PlantListingFailed, Dialog<MessageDialogViewModel>().Message);
+            TestHost.Click(RendarelStrings.Ok);
+            connection.Appear();
+            Dialog<RequestMultipleInputIoTViewModel>();
         }
 
         /// <summary>
