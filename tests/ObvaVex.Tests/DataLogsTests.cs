@@ -1,11 +1,13 @@
 using System.IO;
 using System.Linq;
+using System.Text;
 using ObvaVex.Commissioning.Mobile;
 using ObvaVex.Commissioning.Mobile.Resources;
 using ObvaVex.Commissioning.Mobile.Services;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels.DataModel;
 using ObvaVex.Commissioning.Mobile.Utils;
+using ObvaVex.Communication;
 using Xunit;
 
 namespace ObvaVex.Tests
@@ -48,6 +50,8 @@ namespace ObvaVex.Tests
             Assert.Equal(new[] { 20, 24, 27 }, Values(serie));
             Assert.Empty(screen.TimestampGroups);
 
+            // An event of the alarm numbered as the listed variable is not that variable's data.
+            SimulatedController.Default.Files[MobilePaths.EventLogFile] = Encoding.UTF8.GetBytes("0007626900000100");
             var fullscreen = ApplicationUtils.StartFullscreen("history");
             Assert.Same(fullscreen, TestHost.WaitForScreen<LogManagementViewModel>());
             Assert.Equal("Temperature history", Assert.Single(fullscreen.Presets).FilterName);

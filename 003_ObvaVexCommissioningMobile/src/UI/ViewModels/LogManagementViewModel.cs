@@ -186,7 +186,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 
             var listed = series.Select(s => s.variable).ToList();
             TimestampGroups = SelectedPreset?.VisualizationType == VisualizationType.Chart ? new List<TimestampGroupViewModel>() : logs
-                .Select(g => new TimestampGroup { Timestamp = g.Timestamp, LogDescription = associations.FirstOrDefault()?.Description, AssociatedLogs = g.AssociatedLogs.Where(l => SelectedPreset == null || listed.Contains(l.LogName)).ToList() })
+                .Select(g => new TimestampGroup { Timestamp = g.Timestamp, LogDescription = associations.FirstOrDefault()?.Description, AssociatedLogs = g.AssociatedLogs.Where(l => SelectedPreset == null || l.LogType == LogItem.DataLog && listed.Contains(l.LogName)).ToList() })
                 .Where(g => g.AssociatedLogs.Any()).Select(g => new TimestampGroupViewModel(g)).ToList();
             OnPropertyChanged(nameof(Series));
             OnPropertyChanged(nameof(TimestampGroups));
