@@ -2,17 +2,24 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Text;
 using ObvaVex.Commissioning.Mobile.Resources;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels;
 using ObvaVex.Commissioning.Mobile.Utils;
 using ObvaVex.Commissioning.Resources;
 using ObvaVex.Components.Services;
+using PdfSharpCore.Pdf.IO;
 using Xunit;
 
 namespace ObvaVex.Tests
 {
     public class ExportTests
     {
+        /// <summary>
+        /// Gets a text as the PDFs write it: each character as its glyph of DejaVu Sans, numbered 29 below its code.
+        /// </summary>
+        private static string Glyphs(string text) => string.Concat(text.Select(c => (c - 29).ToString("X4")));
+
         [Fact]
         public void ExportAllMailsOneZipOfParametersLogsAndDeviceInfo()
         {
@@ -36,6 +43,12 @@ namespace ObvaVex.Tests
                 Assert.Contains(names, n => n.Contains("_" + CommissioningStrings.Logs + "_"));
                 Assert.Contains(names, n => n.Contains(ApplicaStrings.ActiveAlarms.Replace(' ', '_')));
                 Assert.Contains(names, n => n.Contains(ApplicaStrings.DeviceInfo.Replace(' ', '_')) && n.EndsWith(".pdf"));
+                // The device's date, not its placeholder.
+                var file = new MemoryStream();
+                zip.Entries.Single(e => e.Name.EndsWith(".pdf")).Open().CopyTo(file);
+                string pdf = Encoding.ASCII.GetString(PdfReader.Open(file, PdfDocumentOpenMode.ReadOnly).Pages[0].Contents.CreateSingleContent().Stream.UnfilteredValue).Replace("\n", "");
+                Assert.Contains(Glyphs(ApplicaStrings.DeviceDate), pdf);
+                Assert.DoesNotContain(Glyphs(ApplicaStrings.Loading), pdf);
             }
             Assert.Contains(ApplicaStrings.DataExportMailSubject, File.ReadAllText(Path.Combine(folder, "draft.txt")));
         }

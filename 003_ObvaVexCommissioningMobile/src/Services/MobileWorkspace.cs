@@ -168,7 +168,10 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 if (exportInfo)
                 {
                     //Build results
-                    var exportInfoResult = await ExportDeviceInfo(new InfoViewModel().DeviceInfos);
+                    var info = new InfoViewModel();
+                    // The device's date row holds its placeholder until the info's background loop reads the date.
+                    while (info.DeviceInfos.Any(i => i.Value == ApplicaStrings.Loading)) await Task.Delay(50);
+                    var exportInfoResult = await ExportDeviceInfo(info.DeviceInfos);
                     fileName = exportInfoResult.Item1;
                     // position is read later only for the analytics event.
                     position = exportInfoResult.Item2;
