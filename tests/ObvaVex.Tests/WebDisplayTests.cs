@@ -67,6 +67,8 @@ namespace ObvaVex.Tests
                 Assert.Equal("false", answer);
                 Assert.DoesNotContain("Open:", opened);
             }
+            foreach (var colour in new[] { "teal", "zz" })
+                Assert.Equal("false", (await Post("setAppConfig", "{\"key\":\"background-color\",\"value\":\"" + colour + "\"}")).answer);
             Assert.Equal("false", (await Post("setAppConfig", "{\"key\":\"font-size\",\"value\":\"12\"}")).answer);
             Assert.Equal("#336699", workspace.UIBackgroundColor);
             Assert.Equal(HttpStatusCode.NotFound, (await Client.GetAsync($"http://127.0.0.1:{TestHost.LocalPort}/missing.html")).StatusCode);

@@ -22,9 +22,12 @@ namespace ObvaVex.Commissioning.Mobile.Services.Atvise
                 {
                     try
                     {
-                        // This call only checks the value. An invalid colour throws here, so the
-                        // stored value stays unchanged.
-                        Color.FromHex(setAppConfigRequest.value);
+                        // These calls only check the value. Color.FromHex does not throw: it reads a
+                        // digit that is not hex as 0 and gives Default for a wrong length. So an invalid
+                        // colour throws in the parse or is Default, and the stored value stays unchanged.
+                        uint.Parse(setAppConfigRequest.value.TrimStart('#'), System.Globalization.NumberStyles.HexNumber);
+                        if (Color.FromHex(setAppConfigRequest.value) == Color.Default)
+                            return false;
                         mw.UIBackgroundColor = setAppConfigRequest.value;
                         return true;
                     }
