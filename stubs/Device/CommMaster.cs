@@ -1,7 +1,7 @@
 // Stand-in for the controller's communication library: the controller link, served by a SimulatedController in
-// memory. Only TCP to "localhost" or "127.0.0.1" (the controller at that port) and Serial or Usb on
-// SimulatedController.SerialPort (the default one) reach a controller; every other host, port and link type fails
-// with an error text. It makes no network calls at all.
+// memory. Only TCP to "localhost" or "127.0.0.1" (the controller at that port), Serial or Usb on
+// SimulatedController.SerialPort and Bluetooth with no device id or SimulatedController.BluetoothId (the default one)
+// reach a controller; every other host, port, id and link type fails with an error text. It makes no network calls.
 namespace ObvaVex.Communication
 {
     using System;
@@ -130,6 +130,17 @@ namespace ObvaVex.Communication
                     return Error(Err.ConnectionFailed, $"no controller answers on {this.SerialConfiguration.ComPort} (the simulation serves {SimulatedController.SerialPort})");
                 }
 
+                reached = SimulatedController.Default;
+            }
+            else if (this.BLEConfiguration != null)
+            {
+                if (this.BLEConfiguration.DeviceGuid != Guid.Empty && this.BLEConfiguration.DeviceGuid != SimulatedController.BluetoothId)
+                {
+                    return Error(Err.ConnectionFailed, $"no controller answers as {this.BLEConfiguration.DeviceGuid} (the simulation serves {SimulatedController.BluetoothId})");
+                }
+
+                // The id of the device reached, as a link with no id finds it.
+                this.BLEConfiguration.DeviceGuid = SimulatedController.BluetoothId;
                 reached = SimulatedController.Default;
             }
             else if (this.CommType != CommMasterTypes.CommTypes.TCP)

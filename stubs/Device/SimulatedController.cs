@@ -24,6 +24,11 @@ namespace ObvaVex.Communication
         /// </summary>
         public const string SerialPort = "/dev/ttySIM0";
 
+        /// <summary>
+        /// The Bluetooth device id of the default simulator.
+        /// </summary>
+        public static readonly System.Guid BluetoothId = new System.Guid("53494d00-0000-4000-8000-000000004122");
+
         private static readonly Dictionary<int, SimulatedController> Controllers = new Dictionary<int, SimulatedController>();
 
         #endregion

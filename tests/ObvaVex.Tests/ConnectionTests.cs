@@ -84,5 +84,18 @@ namespace ObvaVex.Tests
             Registry.TryGetValue("AutoConnectDevice", out string device);
             Assert.Equal(SimulatedController.SerialPort, device);
         }
+
+        [Fact]
+        public void ConnectingByBluetoothReachesTheSimulatorUnderItsId()
+        {
+            var screen = ConnectionScreen();
+
+            screen.ConnectBluetooth.Execute(null);
+
+            TestHost.WaitFor(() => TestHost.Screen.BindingContext is DynamicUIViewModel);
+            Assert.Equal(ConnectionType.Bluetooth, Workspace.ConnectionType);
+            Registry.TryGetValue("AutoConnectDevice", out string device);
+            Assert.Equal(SimulatedController.BluetoothId.ToString(), device);
+        }
     }
 }

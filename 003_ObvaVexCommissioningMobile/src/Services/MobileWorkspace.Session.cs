@@ -297,7 +297,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
             PgdxDeviceName = type == ConnectionType.Http || type == ConnectionType.Modbus ? target.Name : null;
             RegistryService.TrySetValue("AutoConnectType", type);
             // The device reached, so the next start connects to it again.
-            RegistryService.TrySetValue("AutoConnectDevice", device ?? (type == ConnectionType.Bluetooth ? target.BluetoothDeviceGuid.ToString()
+            RegistryService.TrySetValue("AutoConnectDevice", device ?? (type == ConnectionType.Bluetooth ? ((CommMaster)target.Master).BLEConfiguration.DeviceGuid.ToString()
                 : target.CommunicationType == CommMasterTypes.CommTypes.TCP ? $"{target.HostIP}:{target.HostPort}" : target.SerialCOMPort));
             await LoadWorkspaceFromTarget(operation);
         }
