@@ -50,6 +50,7 @@ namespace ObvaVex.Tests
             TestHost.WaitFor(() => registry.TryGetValue(RegistryKeys.GetProductKey("Tenant", "device"), out string device) && device == "Device-1");
             Assert.Equal("Device-1", workspace.ArmillaDeviceName);
             Assert.Equal(new[] { "21.5", "1", "0" }, workspace.Workspace.Parameters.Select(p => p.Value));
+            TestHost.Home();
 
             bool closed = false;
             workspace.Disconnected += (sender, e) => closed = true;
@@ -58,6 +59,15 @@ namespace ObvaVex.Tests
             TestHost.Click(RendarelStrings.Ok);
             TestHost.WaitFor(() => closed);
             Assert.True(registry.TryGetValue("Token", out token) && token == string.Empty);
+
+            // Signed out, the screen asks again; a sign-in with no tenant gets no tenant's plants, and it asks again.
+            Dialog<RequestMultipleInputIoTViewModel>();
+            TestHost.Fill("", "user", "secret");
+            TestHost.Click(RendarelStrings.Ok);
+            Assert.Equal(ApplicaStrings.PlantListingFailed, Dialog<MessageDialogViewModel>().Message);
+            TestHost.Click(RendarelStrings.Ok);
+            connection.Appear();
+            Dialog<RequestMultipleInputIoTViewModel>();
         }
 
         /// <summary>
