@@ -56,6 +56,33 @@ namespace ObvaVex.Commissioning.Mobile.Utils
     }
 
 
+    /// <summary>
+    /// Gets the content manager's environment and tenant, and a token: the stored one, renewed when it has expired, else
+    /// the app's own account's.
+    /// </summary>
+    public static async Task<(string Environment, string Tenant, string Token)> GetContentAccess()
+    {
+      MobileSettingsService registryService = new MobileSettingsService();
+      registryService.TryGetValue<string>("ContentEnvironment", out string environment);
+      registryService.TryGetValue<string>("ContentTenant", out string tenant);
+      registryService.TryGetValue<string>("ContentUser", out string username);
+      registryService.TryGetValue<string>("ContentPassword", out string password);
+      registryService.TryGetValue<string>("ContentToken", out string token);
+
+      DefaultPlatformService platformService = new DefaultPlatformService();
+
+      if (!string.IsNullOrWhiteSpace(token)) {
+        DateTime validityDate = MobileWorkspace.GetJwtExpirationDate(token);
+        // An expired token triggers a new login with the stored credentials; with no token,
+        // the default account is used.
+        if (validityDate < DateTime.UtcNow)
+          token = await MobileWorkspace.ArmillaLogin(registryService, platformService, null, tenant, username, password, false);
+      } else {
+        token = await MobileWorkspace.ArmillaLogin(registryService, platformService, null, ApplicationConstants.ArmillaDefaultTenant, ApplicationConstants.ArmillaDefaultUsername, ApplicationConstants.ArmillaDefaultPassword, true);
+      }
+      return (environment, tenant, token);
+    }
+
     public static async Task<bool> CheckForCloudUpdates(bool skipCheck)
     {
       // True only when an update was found whose version was not notified before and was not
@@ -70,23 +97,8 @@ namespace ObvaVex.Commissioning.Mobile.Utils
             manifest = ProductManifest.Load(path.PackageInfoFilePath);
 
           MobileSettingsService registryService = new MobileSettingsService();
-          registryService.TryGetValue<string>("ContentEnvironment", out string environment);
-          registryService.TryGetValue<string>("ContentTenant", out string tenant);
-          registryService.TryGetValue<string>("ContentUser", out string username);
-          registryService.TryGetValue<string>("ContentPassword", out string password);
-          registryService.TryGetValue<string>("ContentToken", out string token);
-
           DefaultPlatformService platformService = new DefaultPlatformService();
-
-          if (!string.IsNullOrWhiteSpace(token)) {
-            DateTime validityDate = MobileWorkspace.GetJwtExpirationDate(token);
-            // An expired token triggers a new login with the stored credentials; with no token,
-            // the default account is used.
-            if (validityDate < DateTime.UtcNow)
-              token = await MobileWorkspace.ArmillaLogin(registryService, platformService, null, tenant, username, password, false);
-          } else {
-            token = await MobileWorkspace.ArmillaLogin(registryService, platformService, null, ApplicationConstants.ArmillaDefaultTenant, ApplicationConstants.ArmillaDefaultUsername, ApplicationConstants.ArmillaDefaultPassword, true);
-          }
+          (string environment, string tenant, string token) = await GetContentAccess();
 
           (bool newVersionFound, int newVersion) = await WorkspacePackageProvider.UpdateAvailable(path, environment, tenant, token);
           if (newVersionFound) {

@@ -86,6 +86,42 @@ namespace ObvaVex.Commissioning.Mobile.Services.Atvise
             return fullFile.StartsWith(fullBase, StringComparison.Ordinal);
         }
 
+        /// <summary>
+        /// Gets the manual of a document by its extension: an HTML page, a PDF file or a link; another file gives a
+        /// manual without a name.
+        /// </summary>
+        public static Manual ToManual(string targetFilePath)
+        {
+            Manual targetManual = new Manual();
+
+            // The extension is taken after the last dot. With no dot, the whole lowercased
+            // path is used, and it matches no case.
+            switch (targetFilePath.ToLower().Split('.').Last())
+            {
+                case "htm":
+                case "html":
+                    // An HTML page is opened as a folder manual: the name is the page file and
+                    // the path is its directory.
+                    targetManual.Type = Manual.ManualType.Folder;
+                    targetManual.Name = Path.GetFileName(targetFilePath);
+                    targetManual.Path = Path.GetDirectoryName(targetFilePath);
+                    break;
+
+                case "pdf":
+                    targetManual.Type = Manual.ManualType.Pdf;
+                    targetManual.Name = Path.GetFileNameWithoutExtension(targetFilePath);
+                    targetManual.Path = targetFilePath;
+                    break;
+
+                case "link":
+                    targetManual.Type = Manual.ManualType.Url;
+                    targetManual.Name = Path.GetFileNameWithoutExtension(targetFilePath);
+                    targetManual.Path = targetFilePath;
+                    break;
+            }
+            return targetManual;
+        }
+
         protected bool OpenDocument(string targetFilePath)
         {
             try
@@ -94,36 +130,8 @@ namespace ObvaVex.Commissioning.Mobile.Services.Atvise
                 if (!File.Exists(targetFilePath))
                     return false;
 
-                Manual targetManual = new Manual();
-
-                // The extension is taken after the last dot. With no dot, the whole lowercased
-                // path is used, and it matches no case.
-                switch (targetFilePath.ToLower().Split('.').Last())
-                {
-                    case "htm":
-                    case "html":
-                        // An HTML page is opened as a folder manual: the name is the page file and
-                        // the path is its directory.
-                        targetManual.Type = Manual.ManualType.Folder;
-                        targetManual.Name = Path.GetFileName(targetFilePath);
-                        targetManual.Path = Path.GetDirectoryName(targetFilePath);
-                        break;
-
-                    case "pdf":
-                        targetManual.Type = Manual.ManualType.Pdf;
-                        targetManual.Name = Path.GetFileNameWithoutExtension(targetFilePath);
-                        targetManual.Path = targetFilePath;
-                        break;
-
-                    case "link":
-                        targetManual.Type = Manual.ManualType.Url;
-                        targetManual.Name = Path.GetFileNameWithoutExtension(targetFilePath);
-                        targetManual.Path = targetFilePath;
-                        break;
-                }
-
                 //Open document in UI
-                ManualsListViewModel.ExecuteOpenPDF(new ManualsListViewModel.ManualAdapter(targetManual));
+                ManualsListViewModel.ExecuteOpenPDF(new ManualsListViewModel.ManualAdapter(ToManual(targetFilePath)));
                 return true;
             }
             catch

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ObvaVex.Commissioning.DataModels;
 using ObvaVex.Commissioning.Mobile.Resources;
+using ObvaVex.Commissioning.Mobile.Services.Atvise;
 using ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses;
 using Xamarin.Forms;
 
@@ -19,6 +22,13 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         {
             PageTitle = ApplicaStrings.Manuals;
         }
+
+        /// <summary>
+        /// Gets the documents of the connected device's package that can be opened: PDF files, HTML pages and links.
+        /// </summary>
+        public List<ManualAdapter> Manuals => Directory.Exists(MobileWorkspace.Paths?.DocumentsFolder)
+            ? Directory.GetFiles(MobileWorkspace.Paths.DocumentsFolder).Select(OpenDocumentService.ToManual).Where(m => m.Name != null).Select(m => new ManualAdapter(m)).ToList()
+            : new List<ManualAdapter>();
 
         /// <summary>
         /// Opens a manual with the phone's viewer: a PDF file, the page of a folder, or the web address a link file holds.
