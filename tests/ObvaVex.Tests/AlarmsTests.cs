@@ -55,7 +55,8 @@ namespace ObvaVex.Tests
             SimulatedController.Default.DeviceID.DevFamilyID = 2;
             SimulatedController.Default.DeviceID.DevModelID = 1;
             MasterPageViewModel.ConnectPageViewModelFactory().Appear();
-            TestHost.WaitForScreen<ConnectionViewModel>().ConnectWifi.Execute(null);
+            TestHost.WaitForScreen<ConnectionViewModel>();
+            TestHost.Click(ApplicaStrings.Wifi);
             TestHost.WaitFor(() => TestHost.Screen.BindingContext is DynamicUIViewModel && workspace.DataLoaded);
             Assert.Equal(DeviceType.Legacy1, workspace.ConnectedDeviceType);
         }
@@ -70,28 +71,29 @@ namespace ObvaVex.Tests
             Assert.True(alarms.ShowTab && alarms.EnableAlarmReset && alarms.EnableLogReset);
             Assert.Equal("High temperature", alarms.ActiveAlarmItemList[0].Description);
 
-            alarms.CmdHistoryPage.Execute(null);
+            TestHost.Click(ApplicaStrings.AlarmHistory);
             TestHost.WaitFor(() => alarms.HistoryAlarmItemList.Count == 2);
             Assert.Equal(new[] { "Low pressure", "High temperature" }, alarms.HistoryAlarmItemList.Select(a => a.Description));
-            alarms.SelectedAlarm = alarms.HistoryAlarmItemList[0];
-            ParameterListTests.Answer<MessageDialogViewModel>(dialog => dialog.Title == "7" && dialog.Message == "Low pressure", RendarelStrings.Ok);
+            TestHost.Pick(alarms.HistoryAlarmItemList[0]);
+            TestHost.Answer<MessageDialogViewModel>(dialog => dialog.Title == "7" && dialog.Message == "Low pressure", RendarelStrings.Ok);
 
-            string mail = ParameterListTests.Sent(() => alarms.SendReportCommand.Execute(null), "draft.txt");
+            string mail = ParameterListTests.Sent(() => TestHost.Click(ApplicaStrings.SendEmail), "draft.txt");
             Assert.StartsWith("Subject: " + ApplicaStrings.AlarmHistoryMailSubject, File.ReadAllText(Path.Combine(mail, "draft.txt")));
             var report = new XSSFWorkbook(Directory.GetFiles(mail, "*.xlsx").Single()).GetSheetAt(0);
             Assert.Equal("Low pressure", report.GetRow(1).GetCell(2).StringCellValue);
 
-            alarms.CmdActivePage.Execute(null);
-            alarms.ResetAlarmsCommand.Execute(null);
+            TestHost.Click(ApplicaStrings.ActiveAlarms);
+            TestHost.Click(ApplicaStrings.ResetAlarms);
             TestHost.WaitFor(() => alarms.ActiveAlarmItemList.Count == 0);
             Assert.Empty(controller.ActiveAlarms);
 
-            alarms.ClearLogsCommand.Execute(null);
+            TestHost.Click(ApplicaStrings.AlarmHistory);
+            TestHost.Click(ApplicaStrings.ClearLogs);
             TestHost.WaitFor(() => alarms.IsHistorySelected && alarms.HistoryAlarmItemList.Count == 0);
             Assert.Empty(controller.AlarmLog);
 
             controller.RaiseAlarm(7);
-            alarms.RefreshCommand.Execute(null);
+            TestHost.Click(ApplicaStrings.Refresh);
             TestHost.WaitFor(() => alarms.HistoryAlarmItemList.Count == 1 && alarms.HistoryAlarmItemList[0].Status == AlarmStatus.Active);
         }
 
@@ -101,7 +103,7 @@ namespace ObvaVex.Tests
             var workspace = TestHost.ConnectWifi();
             var alarms = OpenAlarms();
 
-            ParameterListTests.WithoutReportsFolder(workspace, () => alarms.SendReportCommand.Execute(null));
+            ParameterListTests.WithoutReportsFolder(workspace, () => TestHost.Click(ApplicaStrings.SendEmail));
             Assert.Same(alarms, TestHost.Screen.BindingContext);
         }
     }

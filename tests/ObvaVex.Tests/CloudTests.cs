@@ -125,6 +125,21 @@ namespace ObvaVex.Tests
         }
 
         [Fact]
+        public void ThePackageManagerListsTheLocalPackagesAndDownloadsTheNewerOneTapped()
+        {
+            WithNewerPackage(AutoUpdatePackageStatus.OnDemand, () =>
+            {
+                TestHost.OpenMenu(ApplicaStrings.PacketsManager);
+                var screen = TestHost.WaitForScreen<PacketsManagerViewModel>();
+                TestHost.WaitFor(() => screen.Packets?.Any(p => p.Name == "SIMDEMO 1.0" && p.Update == ApplicaStrings.UpdateAvailable) == true);
+
+                TestHost.Pick<PacketsManagerViewModel.PacketAdapter>(p => p.UpdateAvailable);
+
+                TestHost.WaitFor(() => File.ReadAllText(LocalPackage).Contains("\"Version\":2") && !screen.Packets.Any(p => p.UpdateAvailable));
+            });
+        }
+
+        [Fact]
         public void ANewerPackageIsNotifiedOnceAndNotDownloadedUnderAConnectedDevice()
         {
             WithNewerPackage(AutoUpdatePackageStatus.Always, () =>

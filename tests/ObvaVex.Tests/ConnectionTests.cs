@@ -75,9 +75,9 @@ namespace ObvaVex.Tests
         [Fact]
         public void ConnectingByCableReachesTheSimulatorOnItsSerialPort()
         {
-            var screen = ConnectionScreen();
+            ConnectionScreen();
 
-            screen.ConnectUsb.Execute(null);
+            TestHost.Click(ApplicaStrings.Cable);
 
             TestHost.WaitFor(() => TestHost.Screen.BindingContext is DynamicUIViewModel);
             Assert.Equal(ConnectionType.Usb, Workspace.ConnectionType);
@@ -88,9 +88,9 @@ namespace ObvaVex.Tests
         [Fact]
         public void ConnectingByBluetoothReachesTheSimulatorUnderItsId()
         {
-            var screen = ConnectionScreen();
+            ConnectionScreen();
 
-            screen.ConnectBluetooth.Execute(null);
+            TestHost.Click(ApplicaStrings.Bluetooth);
 
             TestHost.WaitFor(() => TestHost.Screen.BindingContext is DynamicUIViewModel);
             Assert.Equal(ConnectionType.Bluetooth, Workspace.ConnectionType);

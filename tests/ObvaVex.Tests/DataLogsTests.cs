@@ -40,8 +40,8 @@ namespace ObvaVex.Tests
         {
             TestHost.ConnectWifi();
 
-            var menu = Menu(true, out var entry);
-            menu.SelectedPageItem(entry);
+            // Controlla's side menu has no such entry (no data support): the entry of an app that has one.
+            Menu(true, out var entry).SelectedPageItem(entry);
             var screen = TestHost.WaitForScreen<LogManagementViewModel>();
             TestHost.WaitFor(() => !screen.IsFirstLoad);
             Assert.Equal("Temperature", screen.SelectedPreset.FilterName);
@@ -52,9 +52,10 @@ namespace ObvaVex.Tests
 
             // An event of the alarm numbered as the listed variable is not that variable's data.
             SimulatedController.Default.Files[MobilePaths.EventLogFile] = Encoding.UTF8.GetBytes("0007626900000100");
-            var fullscreen = ApplicationUtils.StartFullscreen("history");
+            var fullscreen = ApplicationUtils.StartFullscreen("temperature;history");
             Assert.Same(fullscreen, TestHost.WaitForScreen<LogManagementViewModel>());
-            Assert.Equal("Temperature history", Assert.Single(fullscreen.Presets).FilterName);
+            Assert.Equal(new[] { "Temperature", "Temperature history" }, fullscreen.Presets.Select(p => p.FilterName));
+            TestHost.Pick<IniDataFilter>(preset => preset.FilterName == "Temperature history");
             Assert.Empty(fullscreen.Series);
             Assert.Equal(new[] { "20", "24", "27" }, fullscreen.TimestampGroups.Select(g => Assert.Single(g).Value));
             Assert.All(fullscreen.TimestampGroups, g => Assert.Equal("Room temperature", g.ElementDescription));
@@ -99,7 +100,8 @@ namespace ObvaVex.Tests
         {
             TestHost.ConnectWifi();
 
-            ApplicationUtils.StartFullscreen().CmdExecuteFullscreenOut.Execute(null);
+            ApplicationUtils.StartFullscreen();
+            TestHost.Back();
 
             TestHost.WaitForScreen<DynamicUIViewModel>();
         }

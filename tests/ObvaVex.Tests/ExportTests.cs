@@ -33,7 +33,7 @@ namespace ObvaVex.Tests
             string folder = InfoTests.NewOutboxFolder(() =>
             {
                 workspace.ExportAll(false);
-                InfoTests.Choose(RendarelStrings.Ok, ApplicaStrings.SendEmail);
+                TestHost.Choose(RendarelStrings.Ok, ApplicaStrings.SendEmail);
             }, "draft.txt");
 
             using (var zip = ZipFile.OpenRead(Directory.GetFiles(folder, "*.zip").Single()))
@@ -62,8 +62,9 @@ namespace ObvaVex.Tests
 
             string folder = InfoTests.NewOutboxFolder(() =>
             {
-                row.MenuActions[ApplicaStrings.Export](null);
-                InfoTests.Choose(RendarelStrings.Ok, ApplicaStrings.ShareWith);
+                TestHost.Pick(row);
+                TestHost.Answer<SelectInputDialogViewModel>(menu => menu.Title == ApplicaStrings.DisclaimerTitle, RendarelStrings.Ok, ApplicaStrings.Export);
+                TestHost.Choose(RendarelStrings.Ok, ApplicaStrings.ShareWith);
             }, "*.pdf");
 
             Assert.EndsWith(ApplicaStrings.DisclaimerTitle + ".pdf", Directory.GetFiles(folder).Single());
@@ -77,7 +78,7 @@ namespace ObvaVex.Tests
             InfoTests.NothingSent(() =>
             {
                 workspace.ExportAll(true, new Dictionary<string, bool> { [ApplicaStrings.ParameterList] = true, [CommissioningStrings.Logs] = true });
-                InfoTests.Choose(RendarelStrings.Cancel);
+                TestHost.Choose(RendarelStrings.Cancel);
             });
             // Only the alarm history, which this device has not.
             InfoTests.NothingSent(() =>
@@ -89,7 +90,7 @@ namespace ObvaVex.Tests
             InfoTests.NothingSent(() =>
             {
                 ApplicationUtils.ExportDocument(ApplicaStrings.DisclaimerTitle, ApplicaStrings.DisclaimerText);
-                InfoTests.Choose(RendarelStrings.Cancel);
+                TestHost.Choose(RendarelStrings.Cancel);
             });
         }
     }

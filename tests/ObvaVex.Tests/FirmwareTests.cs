@@ -29,7 +29,8 @@ namespace ObvaVex.Tests
             TestHost.Start();
             SimulatedController.ResetAll();
             MasterPageViewModel.ConnectPageViewModelFactory().Appear();
-            TestHost.WaitForScreen<ConnectionViewModel>().ConnectUsb.Execute(null);
+            TestHost.WaitForScreen<ConnectionViewModel>();
+            TestHost.Click(ApplicaStrings.Cable);
             TestHost.WaitFor(() => TestHost.Screen.BindingContext is DynamicUIViewModel);
             IoC.Instance.Resolve<IRegistryService>().TrySetValue(RegistryKeys.GetProductKey("RemindMeLaterUpdateFW", Workspace.DeviceInfo.SerialNumber, Workspace.ApplicationInfo?.Version), true);
         }
@@ -54,18 +55,18 @@ namespace ObvaVex.Tests
         /// </summary>
         private static void Answer(string message, string button)
         {
-            ParameterListTests.Answer<MessageDialogViewModel>(shown => shown.Title == message || shown.Message == message, button);
+            TestHost.Answer<MessageDialogViewModel>(shown => shown.Title == message || shown.Message == message, button);
         }
 
         /// <summary>
         /// Answers the firmware offer, as the user does.
         /// </summary>
-        private static void Offer(string button) => ParameterListTests.Answer<ShowFirmwareUpdateViewModel>(offer => true, button);
+        private static void Offer(string button) => TestHost.Answer<ShowFirmwareUpdateViewModel>(offer => true, button);
 
         /// <summary>
         /// Answers the manual update's choice of a pack, as the user does: a value chosen and OK, else Cancel.
         /// </summary>
-        private static void Choose(string value) => ParameterListTests.Answer<SelectInputDialogViewModel>(select => true, value == null ? "Cancel" : "OK", value);
+        private static void Choose(string value) => TestHost.Choose(value == null ? "Cancel" : "OK", value);
 
         /// <summary>
         /// Puts a file in the phone's downloads, where the file picker browses.
@@ -103,7 +104,8 @@ namespace ObvaVex.Tests
 
             // Cancelled, the offer is not made again for this device and application.
             MasterPageViewModel.ConnectPageViewModelFactory().Appear();
-            TestHost.WaitForScreen<ConnectionViewModel>().ConnectUsb.Execute(null);
+            TestHost.WaitForScreen<ConnectionViewModel>();
+            TestHost.Click(ApplicaStrings.Cable);
             TestHost.WaitFor(() => TestHost.Screen.BindingContext is DynamicUIViewModel);
             OpenParameterList();
             TestHost.WaitForScreen<VariableListViewModel>();

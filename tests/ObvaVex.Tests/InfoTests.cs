@@ -2,14 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Android;
 using Firebase.Analytics;
 using ObvaVex.Commissioning.Mobile.Resources;
-using ObvaVex.Commissioning.Mobile.Services;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using ObvaVex.Commissioning.Resources;
 using ObvaVex.Components;
 using ObvaVex.Components.Services;
-using Xamarin.Forms;
 using Xunit;
 
 namespace ObvaVex.Tests
@@ -37,24 +35,6 @@ namespace ObvaVex.Tests
         }
 
         /// <summary>
-        /// Answers the choice dialog shown, as the user does: picks the values, then taps a button.
-        /// </summary>
-        internal static void Choose(string button, params string[] values)
-        {
-            TestHost.WaitFor(() => TestHost.Shown.BindingContext is SelectInputDialogViewModel);
-            var page = (ContentPage)TestHost.Shown;
-            MainLooper.Instance.Send(_ =>
-            {
-                var list = ((StackLayout)page.Content).Children.OfType<CollectionView>().Single();
-                if (list.SelectionMode == SelectionMode.Multiple)
-                    list.SelectedItems = values.Cast<object>().ToList();
-                else
-                    list.SelectedItem = values.FirstOrDefault();
-            }, null);
-            TestHost.Click(button);
-        }
-
-        /// <summary>
         /// Runs an action and waits for the outbox folder it writes with a file matching a pattern.
         /// </summary>
         internal static string NewOutboxFolder(Action action, string pattern)
@@ -74,20 +54,12 @@ namespace ObvaVex.Tests
         {
             var before = Directory.Exists(Outbox) ? Directory.GetDirectories(Outbox).Length : 0;
             action();
-            TestHost.WaitFor(() => !Dialogs().OfType<SelectInputDialogViewModel>().Any());
+            TestHost.WaitFor(() => !TestHost.Dialogs().OfType<SelectInputDialogViewModel>().Any());
             System.Threading.Thread.Sleep(1500);
             Assert.Equal(before, Directory.Exists(Outbox) ? Directory.GetDirectories(Outbox).Length : 0);
         }
 
-        /// <summary>
-        /// Gets the view models of the dialogs open.
-        /// </summary>
-        internal static object[] Dialogs()
-        {
-            object[] dialogs = null;
-            MainLooper.Instance.Send(_ => dialogs = Application.Current.MainPage.Navigation.ModalStack.Select(p => p.BindingContext).ToArray(), null);
-            return dialogs;
-        }
+        private static bool Position(MessageDialogViewModel dialog) => dialog.Message == ApplicaStrings.SharePosition;
 
         private static string InfoExportPosition() => (string)FirebaseAnalytics.Events.ToList().Last(e => e.name == "Action_InfoExport").parameters["pribero_InfoExport_position"];
 
@@ -102,7 +74,7 @@ namespace ObvaVex.Tests
             Assert.Equal(ApplicaStrings.ApplicationInfo, info.PageTitle);
             Assert.Contains(info.ApplicaInfos, i => i.Name == ApplicaStrings.Version && i.Value == "1.0.0.0");
             Assert.Contains(info.ApplicaInfos, i => i.Name == ApplicaStrings.DisclaimerTitle && i.ShowMenu);
-            info.ChangePage.Execute("1");
+            TestHost.Click(ApplicaStrings.DeviceInfo);
             Assert.Equal(ApplicaStrings.DeviceInfo, info.PageTitle);
             Assert.Contains(info.DeviceInfos, i => i.Name == ApplicaStrings.SerialNumberAcu && i.Value == workspace.DeviceInfo.SerialNumber);
             var clock = info.DeviceInfos.First(i => i.Name == ApplicaStrings.DeviceDate);
@@ -112,17 +84,20 @@ namespace ObvaVex.Tests
 
             string folder = NewOutboxFolder(() =>
             {
-                info.ExportInfos.Execute(null);
-                TestHost.Answer(RendarelStrings.Yes);
-                Choose(RendarelStrings.Ok, ApplicaStrings.SendEmail);
+                TestHost.Click(ApplicaStrings.Export);
+                TestHost.Answer<MessageDialogViewModel>(Position, RendarelStrings.Yes);
+                TestHost.Choose(RendarelStrings.Ok, ApplicaStrings.SendEmail);
             }, "draft.txt");
 
             Assert.Single(Directory.GetFiles(folder, "*.pdf"));
             Assert.Contains(ApplicaStrings.DataExportMailSubject, File.ReadAllText(Path.Combine(folder, "draft.txt")));
             Assert.Equal("True", InfoExportPosition());
 
-            info.ApplicaInfos.First(i => i.Name == ComponentsStrings.Credits).OnClick();
-            TestHost.WaitForScreen<CreditsViewModel>();
+            TestHost.Click(ApplicaStrings.ApplicationInfo);
+            TestHost.Pick(info.ApplicaInfos.First(i => i.Name == ComponentsStrings.Credits));
+            var credits = TestHost.WaitForScreen<CreditsViewModel>();
+            Assert.Contains("Newtonsoft.Json 13.0.0.0", credits.Libraries);
+            Assert.DoesNotContain(credits.Libraries, library => library.StartsWith("System.Private.CoreLib"));
         }
 
         [Fact]
@@ -132,14 +107,14 @@ namespace ObvaVex.Tests
             var info = OpenInfo();
             int seen = TestHost.ScreensSeen.Count;
 
-            info.ExportDiagnostic.Execute(null);
+            TestHost.Click(CommissioningStrings.DiagnosisInfo);
 
             ShowMessageAsyncViewModel toast = null;
             TestHost.WaitFor(() => (toast = TestHost.ScreensSeen.Skip(seen).OfType<ShowMessageAsyncViewModel>().FirstOrDefault()) != null, 60);
             Assert.Equal(ApplicaStrings.DiagnosticUploadMessage, toast.Message);
             var uploaded = Directory.GetFiles(TestHost.CloudData, "*.txt", SearchOption.AllDirectories).Where(f => f.Contains("diagnostic-logs")).ToList();
             Assert.Contains(uploaded, f => File.ReadAllText(f).Contains("Platform: Android"));
-            TestHost.WaitFor(() => !Dialogs().Contains(toast), 10);
+            TestHost.WaitFor(() => !TestHost.Dialogs().Contains(toast), 10);
         }
 
         [Fact]
@@ -152,10 +127,10 @@ namespace ObvaVex.Tests
             var question = Task.Run(() => dialogs.ShowMessage(new DialogMessageSettings(ApplicaStrings.SharePosition, null, DialogMessageType.Question, DialogButton.YesNo)));
 
             TestHost.WaitFor(() => message.IsCompleted);
-            TestHost.Answer(RendarelStrings.Yes);
+            TestHost.Answer<MessageDialogViewModel>(Position, RendarelStrings.Yes);
 
             Assert.Equal(DialogResult.Yes, question.Result);
-            TestHost.WaitFor(() => !Dialogs().OfType<ShowMessageAsyncViewModel>().Any());
+            TestHost.WaitFor(() => !TestHost.Dialogs().OfType<ShowMessageAsyncViewModel>().Any());
         }
 
         [Fact]
@@ -168,9 +143,9 @@ namespace ObvaVex.Tests
 
             NewOutboxFolder(() =>
             {
-                info.ExportInfos.Execute(null);
-                TestHost.Answer(RendarelStrings.No);
-                Choose(RendarelStrings.Ok, ApplicaStrings.ShareWith);
+                TestHost.Click(ApplicaStrings.Export);
+                TestHost.Answer<MessageDialogViewModel>(Position, RendarelStrings.No);
+                TestHost.Choose(RendarelStrings.Ok, ApplicaStrings.ShareWith);
             }, "*.pdf");
             Assert.Equal("False", InfoExportPosition());
 
@@ -179,15 +154,15 @@ namespace ObvaVex.Tests
             Registry.TrySetValue<bool?>(PositionAnswerKey, true);
             NewOutboxFolder(() =>
             {
-                info.ExportInfos.Execute(null);
-                Choose(RendarelStrings.Ok, ApplicaStrings.ShareWith);
+                TestHost.Click(ApplicaStrings.Export);
+                TestHost.Choose(RendarelStrings.Ok, ApplicaStrings.ShareWith);
             }, "*.pdf");
             Assert.Equal("False", InfoExportPosition());
 
             NothingSent(() =>
             {
-                info.ExportInfos.Execute(null);
-                Choose(RendarelStrings.Cancel);
+                TestHost.Click(ApplicaStrings.Export);
+                TestHost.Choose(RendarelStrings.Cancel);
             });
         }
     }

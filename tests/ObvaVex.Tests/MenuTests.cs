@@ -8,7 +8,9 @@ using ObvaVex.Commissioning.Mobile;
 using ObvaVex.Commissioning.Mobile.Droid.Services;
 using ObvaVex.Commissioning.Mobile.Resources;
 using ObvaVex.Commissioning.Mobile.UI;
+using ObvaVex.Commissioning.Mobile.Services;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using ObvaVex.Commissioning.ViewModels;
 using ObvaVex.Components.Services;
 using Xamarin.Forms;
 using Xunit;
@@ -100,8 +102,34 @@ namespace ObvaVex.Tests
             foreach (var item in items.Skip(1))
             {
                 var before = TestHost.Screen;
-                Menu.SelectedPageItem(item);
+                TestHost.OpenMenu(item.Title);
                 TestHost.WaitFor(() => TestHost.Screen != before && TestHost.Screen.BindingContext.GetType() == screens[item.Title]);
+            }
+            MasterPageViewModel.HomeViewModelFactory().Appear();
+            TestHost.Home();
+        }
+
+        [Fact]
+        public void TheSettingsTurnTheAutomaticConnectionAndChooseThePackageUpdate()
+        {
+            TestHost.Start();
+            TestHost.OpenMenu(ApplicaStrings.Settings);
+            var settings = TestHost.WaitForScreen<SettingsViewModel>();
+            bool autoConnect = settings.AutoConnect;
+            var update = settings.AutoPacketUpdate;
+            try
+            {
+                TestHost.Click($"{ApplicaStrings.AutoConnect}: {autoConnect}");
+                TestHost.Pick(AutoUpdatePackageStatus.Always);
+
+                Registry.TryGetValue("AutoConnectStatus", out bool status, autoConnect);
+                Assert.Equal(!autoConnect, status);
+                Assert.True(WorkspaceDesignerViewModel.IsEnabledAutoPacketUpdate(Registry, new DefaultConnectivityProfilesService()));
+            }
+            finally
+            {
+                settings.AutoConnect = autoConnect;
+                settings.AutoPacketUpdate = update;
             }
             MasterPageViewModel.HomeViewModelFactory().Appear();
             TestHost.Home();
@@ -111,10 +139,9 @@ namespace ObvaVex.Tests
         public void DisconnectingFromTheMenuAsksThenLeavesTheEntriesOfNoDevice()
         {
             TestHost.ConnectWifi();
-            Menu.SelectedPageItem(Menu.MasterPageItems.First(i => i.Title == ApplicaStrings.Disconnect));
+            TestHost.OpenMenu(ApplicaStrings.Disconnect);
             // Its question, over the dialogs the connection screen may leave.
-            TestHost.WaitFor(() => TestHost.Shown != TestHost.Screen && TestHost.Shown.Title == ApplicaStrings.Disconnect);
-            TestHost.Answer("OK");
+            TestHost.Answer<MessageDialogViewModel>(question => question.Title == ApplicaStrings.Disconnect, "OK");
             TestHost.WaitForScreen<ConnectionViewModel>();
 
             Assert.Equal(new[] { ApplicaStrings.Connect, ApplicaStrings.PacketsManager, ApplicaStrings.News, ApplicaStrings.Settings, ApplicaStrings.Info }, Menu.MasterPageItems.Select(i => i.Title));
@@ -136,7 +163,7 @@ namespace ObvaVex.Tests
                 var news = Menu.MasterPageItems.First(i => i.Title == ApplicaStrings.News);
                 Assert.True(news.HasBadge);
 
-                Menu.SelectedPageItem(news);
+                TestHost.OpenMenu(news.Title);
                 var screen = TestHost.WaitForScreen<NewsViewModel>();
                 TestHost.WaitFor(() => screen.Items != null);
                 Assert.Equal(new[] { "Fresh news", "Cloud maintenance" }, screen.Items.Select(i => i.Title));

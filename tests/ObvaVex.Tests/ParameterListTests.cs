@@ -1,15 +1,13 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Android;
 using ObvaVex.Commissioning.BusinessModels;
 using ObvaVex.Commissioning.Mobile.Resources;
 using ObvaVex.Commissioning.Mobile.Services;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using ObvaVex.Commissioning.Resources;
 using ObvaVex.Communication;
 using ObvaVex.Components.Services;
-using Xamarin.Forms;
 using Xunit;
 
 namespace ObvaVex.Tests
@@ -31,45 +29,17 @@ namespace ObvaVex.Tests
         }
 
         /// <summary>
-        /// Answers a dialog as the user does, though others left open (the connection screen's) lie under or over it: waits
-        /// for the one of a view model type that matches, types texts in its entries or picks the first in its list, taps
-        /// its button and waits until it is closed.
-        /// </summary>
-        internal static T Answer<T>(Func<T, bool> which, string button, params string[] texts) where T : class
-        {
-            Page page = null;
-            TestHost.WaitFor(() => (page = Dialogs().FirstOrDefault(p => p.BindingContext is T viewModel && which(viewModel))) != null);
-            MainLooper.Instance.Send(_ =>
-            {
-                foreach (var (entry, text) in Descendants(page).OfType<Entry>().Zip(texts))
-                    entry.Text = text;
-                foreach (var list in Descendants(page).OfType<CollectionView>().Where(list => texts.Length > 0))
-                    list.SelectedItem = texts[0];
-                Descendants(page).OfType<Button>().First(b => b.Text == button).SendClicked();
-            }, null);
-            TestHost.WaitFor(() => !Dialogs().Contains(page));
-            return (T)page.BindingContext;
-        }
-
-        private static Page[] Dialogs()
-        {
-            Page[] dialogs = null;
-            MainLooper.Instance.Send(_ => dialogs = Application.Current.MainPage.Navigation.ModalStack.ToArray(), null);
-            return dialogs;
-        }
-
-        private static IEnumerable<Element> Descendants(Element element) => ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
-
-        /// <summary>
         /// Taps a parameter of the list and answers its edit dialog with a value.
         /// </summary>
         private static Parameter Edit(VariableListViewModel list, string name, string value, string button)
         {
             var parameter = list.FilteredParameters.Single(p => p.Name == name);
-            list.SelectedParameter = parameter;
-            Answer<RequestMultipleInputViewModel>(dialog => dialog.Title == name, button, value);
+            TestHost.Pick(parameter);
+            TestHost.Answer<RequestMultipleInputViewModel>(dialog => dialog.Title == name, button, value);
             return parameter;
         }
+
+        private static string SaveConfiguration => string.Format(ApplicaStrings.SaveConfiguration, CommissioningStrings.Configuration.ToLower());
 
         private static int DeviceSP => BitConverter.ToInt32(SimulatedController.Default.ReadMemory(256, 4), 0);
 
@@ -131,20 +101,20 @@ namespace ObvaVex.Tests
             var sp = Edit(list, "SP", "12", RendarelStrings.Ok);
             TestHost.WaitFor(() => DeviceSP == 12 && sp.Value == "12");
             Edit(list, "SP", "99", RendarelStrings.Ok);
-            Answer<MessageDialogViewModel>(dialog => dialog.Message == "The value is higher than 50", RendarelStrings.Ok);
+            TestHost.Answer<MessageDialogViewModel>(dialog => dialog.Message == "The value is higher than 50", RendarelStrings.Ok);
             Assert.Equal(12, DeviceSP);
 
-            string mail = Sent(() => { list.ExportParameters.Execute(null); Answer<SelectInputDialogViewModel>(dialog => true, RendarelStrings.Ok, ApplicaStrings.SendEmail); }, "draft.txt");
+            string mail = Sent(() => { TestHost.Click(ApplicaStrings.Export); TestHost.Choose(RendarelStrings.Ok, ApplicaStrings.SendEmail); }, "draft.txt");
             Assert.StartsWith("Subject: " + ApplicaStrings.DataExportMailSubject, File.ReadAllText(Path.Combine(mail, "draft.txt")));
             Assert.Contains("SP,Setpoint,12,", File.ReadAllText(Directory.GetFiles(mail, "*.csv").Single()));
-            Sent(() => { list.ExportParameters.Execute(null); Answer<SelectInputDialogViewModel>(dialog => true, RendarelStrings.Ok, ApplicaStrings.ShareWith); }, "*.csv");
+            Sent(() => { TestHost.Click(ApplicaStrings.Export); TestHost.Choose(RendarelStrings.Ok, ApplicaStrings.ShareWith); }, "*.csv");
 
-            list.CreateConfiguration.Execute(null);
-            Answer<RequestMultipleInputViewModel>(dialog => true, RendarelStrings.Ok, "Saved");
+            TestHost.Click(SaveConfiguration);
+            TestHost.Answer<RequestMultipleInputViewModel>(dialog => true, RendarelStrings.Ok, "Saved");
             TestHost.WaitFor(() => Directory.GetFiles(TestHost.CloudData, "Saved.cfg", SearchOption.AllDirectories).Length == 1);
             Assert.True(File.Exists(Path.Combine(workspace.ConfigurationsFolder, "Saved.cfg")));
 
-            list.GoToAlarms.Execute(null);
+            TestHost.Click(ApplicaStrings.Alarms);
             TestHost.WaitForScreen<AlarmListViewModel>();
         }
 
@@ -163,17 +133,17 @@ namespace ObvaVex.Tests
 
             // A value that is not a number is refused with its message.
             Edit(list, "SP", "abc", RendarelStrings.Ok);
-            Answer<MessageDialogViewModel>(dialog => dialog.Message == ApplicaStrings.InsertedValueIsNotValid, RendarelStrings.Ok);
+            TestHost.Answer<MessageDialogViewModel>(dialog => dialog.Message == ApplicaStrings.InsertedValueIsNotValid, RendarelStrings.Ok);
             Assert.Equal(4, DeviceSP);
 
             // A configuration name that is no file name is refused with a toast that closes itself.
             int saved = Saved(workspace);
-            list.CreateConfiguration.Execute(null);
-            Answer<RequestMultipleInputViewModel>(dialog => true, RendarelStrings.Ok, "a.b");
+            TestHost.Click(SaveConfiguration);
+            TestHost.Answer<RequestMultipleInputViewModel>(dialog => true, RendarelStrings.Ok, "a.b");
             ShowMessageAsyncViewModel toast = null;
-            TestHost.WaitFor(() => (toast = Dialogs().Select(p => p.BindingContext).OfType<ShowMessageAsyncViewModel>().FirstOrDefault()) != null);
+            TestHost.WaitFor(() => (toast = TestHost.Dialogs().OfType<ShowMessageAsyncViewModel>().FirstOrDefault()) != null);
             Assert.StartsWith("Invalid", toast.Message);
-            TestHost.WaitFor(() => !Dialogs().Any(p => p.BindingContext == toast));
+            TestHost.WaitFor(() => !TestHost.Dialogs().Contains(toast));
             Assert.Equal(saved, Saved(workspace));
         }
 
@@ -185,10 +155,10 @@ namespace ObvaVex.Tests
             int saved = Saved(workspace);
 
             var sp = Edit(list, "SP", "7", RendarelStrings.Cancel);
-            list.ExportParameters.Execute(null);
-            Answer<SelectInputDialogViewModel>(dialog => true, RendarelStrings.Cancel);
-            list.CreateConfiguration.Execute(null);
-            Answer<RequestMultipleInputViewModel>(dialog => true, RendarelStrings.Cancel);
+            TestHost.Click(ApplicaStrings.Export);
+            TestHost.Choose(RendarelStrings.Cancel);
+            TestHost.Click(SaveConfiguration);
+            TestHost.Answer<RequestMultipleInputViewModel>(dialog => true, RendarelStrings.Cancel);
 
             Assert.Equal("4", sp.Value);
             Assert.Equal(4, DeviceSP);
@@ -203,8 +173,8 @@ namespace ObvaVex.Tests
 
             WithoutReportsFolder(workspace, () =>
             {
-                list.ExportParameters.Execute(null);
-                Answer<MessageDialogViewModel>(dialog => dialog.Message == ApplicaStrings.UnknownError, RendarelStrings.Ok);
+                TestHost.Click(ApplicaStrings.Export);
+                TestHost.Answer<MessageDialogViewModel>(dialog => dialog.Message == ApplicaStrings.UnknownError, RendarelStrings.Ok);
             });
         }
     }

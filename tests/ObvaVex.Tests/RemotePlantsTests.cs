@@ -45,7 +45,7 @@ namespace ObvaVex.Tests
 
             Pick(remote.Options[0], "Plant-1");
             Pick(remote.Options[1], "Device-1");
-            remote.Connect.Execute(null);
+            TestHost.Click(remote.ButtonText);
             // The connection ends by keeping the device to reconnect to.
             TestHost.WaitFor(() => registry.TryGetValue(RegistryKeys.GetProductKey("Tenant", "device"), out string device) && device == "Device-1");
             Assert.Equal("Device-1", workspace.ArmillaDeviceName);
@@ -76,13 +76,12 @@ namespace ObvaVex.Tests
         private void Pick(OptionAdapter option, string item)
         {
             var operations = ((MobileLoadingService)IoC.Instance.Resolve<ILoadingService>()).Operations;
-            LoadingOperation loading;
+            LoadingOperation loading = null;
+            List<LoadingOperation> before;
             lock (operations)
-            {
-                var before = operations.ToList();
-                option.TapCommand.Execute(null);
-                loading = operations.Except(before).Single();
-            }
+                before = operations.ToList();
+            TestHost.Click(option.Name);
+            TestHost.WaitFor(() => { lock (operations) return (loading = operations.Except(before).SingleOrDefault()) != null; });
             Dialog<SelectInputDialogViewModel>();
             TestHost.Pick(item);
             TestHost.Click(RendarelStrings.Ok);

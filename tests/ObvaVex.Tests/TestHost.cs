@@ -11,6 +11,7 @@ using ObvaVex.Commissioning.ViewModels;
 using ObvaVex.Communication;
 using ObvaVex.Commissioning.Mobile.Resources;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using ObvaVex.Commissioning.Mobile.UI.ViewModels.DataModel;
 using ObvaVex.Mobile.ViewModels.BaseClasses;
 using Xamarin.Forms;
 using Xunit;
@@ -123,30 +124,6 @@ namespace ObvaVex.Tests
         }
 
         /// <summary>
-        /// Taps the button of the page shown that has a text, as the user does.
-        /// </summary>
-        public static void Click(string text)
-        {
-            OnMainThread(() =>
-            {
-                var button = Descendants(Shown).OfType<Button>().FirstOrDefault(b => b.Text == text);
-                Assert.True(button != null, $"No button {text} on {Shown?.Title}");
-                button.SendClicked();
-                return button;
-            });
-        }
-
-        /// <summary>
-        /// Answers the dialog shown, as the user does: fills its entries in order, then taps its button.
-        /// </summary>
-        public static void Answer(string button, params string[] entries)
-        {
-            WaitFor(() => Shown != Screen && OnMainThread(() => Descendants(Shown).OfType<Button>().Any(b => b.Text == button)));
-            Fill(entries);
-            Click(button);
-        }
-
-        /// <summary>
         /// Connects to the default simulator, reset, by Wi-Fi from the connection screen, as the user does, and waits
         /// for its home.
         /// </summary>
@@ -155,10 +132,102 @@ namespace ObvaVex.Tests
             Start();
             SimulatedController.ResetAll();
             MasterPageViewModel.ConnectPageViewModelFactory().Appear();
-            WaitForScreen<ConnectionViewModel>().ConnectWifi.Execute(null);
+            WaitForScreen<ConnectionViewModel>();
+            Click(ApplicaStrings.Wifi);
             WaitFor(() => Screen.BindingContext is DynamicUIViewModel);
             return (MobileWorkspace)IoC.Instance.Resolve<WorkspaceDesignerViewModel>();
         }
+
+        /// <summary>
+        /// Taps the button that has a text, as the user does: on the page shown, else on the screen under the dialogs that
+        /// the connection screen may leave (other jobs answer them).
+        /// </summary>
+        public static void Click(string text)
+        {
+            OnMainThread(() =>
+            {
+                var button = Descendants(Shown).Concat(Descendants(Screen)).OfType<Button>().FirstOrDefault(b => b.Text == text && b.IsVisible);
+                Assert.True(button != null, $"No button {text} on {Shown?.Title}");
+                button.SendClicked();
+                return button;
+            });
+        }
+
+        /// <summary>
+        /// Taps the first item of a list that matches, as the user does: on the page shown, else on the screen under the
+        /// dialogs.
+        /// </summary>
+        public static void Pick<T>(Func<T, bool> which)
+        {
+            OnMainThread(() =>
+            {
+                var list = Descendants(Shown).Concat(Descendants(Screen)).OfType<CollectionView>().FirstOrDefault(l => l.IsVisible && l.ItemsSource?.OfType<T>().Any(which) == true);
+                Assert.True(list != null, $"No such item on {Shown?.Title}");
+                return list.SelectedItem = list.ItemsSource.OfType<T>().First(which);
+            });
+        }
+
+        /// <summary>
+        /// Taps an item of a list, as the user does.
+        /// </summary>
+        public static void Pick(object item) => Pick<object>(i => Equals(i, item));
+
+        /// <summary>
+        /// Taps an entry of the side menu, as the user does.
+        /// </summary>
+        public static void OpenMenu(string title)
+        {
+            OnMainThread(() =>
+            {
+                var menu = Descendants(((FlyoutPage)Application.Current.MainPage).Flyout).OfType<ListView>().Single();
+                int index = menu.ItemsSource.Cast<MasterPageItem>().ToList().FindIndex(item => item.Title == title);
+                Assert.True(index >= 0, $"No menu entry {title}");
+                menu.NotifyRowTapped(index, null);
+                return menu;
+            });
+        }
+
+        /// <summary>
+        /// Presses the phone's back button, as the user does.
+        /// </summary>
+        public static void Back() => OnMainThread(() => Application.Current.MainPage.SendBackButtonPressed());
+
+        /// <summary>
+        /// Answers a dialog as the user does, though others left open (the connection screen's) lie under or over it: waits
+        /// for the one of a view model type that matches, types texts in its entries or picks them in its list, taps its
+        /// button and waits until it is closed.
+        /// </summary>
+        public static T Answer<T>(Func<T, bool> which, string button, params string[] texts) where T : class
+        {
+            Page page = null;
+            WaitFor(() => (page = OnMainThread(() => Application.Current.MainPage.Navigation.ModalStack.LastOrDefault(p => p.BindingContext is T viewModel && which(viewModel)))) != null);
+            OnMainThread(() =>
+            {
+                foreach (var (entry, text) in Descendants(page).OfType<Entry>().Zip(texts))
+                    entry.Text = text;
+                foreach (var list in Descendants(page).OfType<CollectionView>().Where(list => texts.Length > 0))
+                {
+                    if (list.SelectionMode == SelectionMode.Multiple)
+                        list.SelectedItems = texts.Cast<object>().ToList();
+                    else
+                        list.SelectedItem = texts[0];
+                }
+                Descendants(page).OfType<Button>().First(b => b.Text == button).SendClicked();
+                return page;
+            });
+            WaitFor(() => !OnMainThread(() => Application.Current.MainPage.Navigation.ModalStack.Contains(page)));
+            return (T)page.BindingContext;
+        }
+
+        /// <summary>
+        /// Answers the choice shown among values, as the user does: picks the values, then taps a button.
+        /// </summary>
+        public static void Choose(string button, params string[] values) => Answer<SelectInputDialogViewModel>(dialog => true, button, values);
+
+        /// <summary>
+        /// Gets the view models of the dialogs open.
+        /// </summary>
+        public static object[] Dialogs() => OnMainThread(() => Application.Current.MainPage.Navigation.ModalStack.Select(p => p.BindingContext).ToArray());
 
         /// <summary>
         /// Types texts in the entries of the page shown, in order, as the user does.
@@ -171,19 +240,6 @@ namespace ObvaVex.Tests
                 for (int i = 0; i < texts.Length; i++)
                     entries[i].Text = texts[i];
                 return entries;
-            });
-        }
-
-        /// <summary>
-        /// Picks an item of the list of the page shown, as the user does.
-        /// </summary>
-        public static void Pick(string item)
-        {
-            OnMainThread(() =>
-            {
-                var list = Descendants(Shown).OfType<CollectionView>().First();
-                Assert.Contains(item, list.ItemsSource.Cast<object>());
-                return list.SelectedItem = item;
             });
         }
 

@@ -1,8 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
+using ObvaVex.Commissioning.Mobile.Resources;
+using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using Xamarin.Forms;
 using Xunit;
 
 namespace ObvaVex.Tests
@@ -12,18 +16,17 @@ namespace ObvaVex.Tests
         private static readonly HttpClient Client = new HttpClient();
 
         /// <summary>
-        /// Posts a request of the web displays to the local web server; gives its answer and what the phone opened meanwhile
-        /// (the platform writes each URI it opens on the terminal).
+        /// Runs an action and gives what the phone opened meanwhile (the platform writes each URI it opens on the terminal).
         /// </summary>
-        private static async Task<(string answer, string opened)> Post(string endpoint, string body)
+        private static async Task<string> Opened(Func<Task> action)
         {
             var terminal = Console.Out;
             var screen = new StringWriter();
             Console.SetOut(screen);
             try
             {
-                var response = await Client.PostAsync($"http://127.0.0.1:{TestHost.LocalPort}/{endpoint}", new StringContent(body));
-                return (await response.Content.ReadAsStringAsync(), screen.ToString());
+                await action();
+                return screen.ToString();
             }
             finally
             {
@@ -31,17 +34,32 @@ namespace ObvaVex.Tests
             }
         }
 
+        /// <summary>
+        /// Posts a request of the web displays to the local web server; gives its answer and what the phone opened meanwhile
+        /// (the platform writes each URI it opens on the terminal).
+        /// </summary>
+        private static async Task<(string answer, string opened)> Post(string endpoint, string body)
+        {
+            string answer = null;
+            string opened = await Opened(async () => answer = await (await Client.PostAsync($"http://127.0.0.1:{TestHost.LocalPort}/{endpoint}", new StringContent(body))).Content.ReadAsStringAsync());
+            return (answer, opened);
+        }
+
         [Fact]
         public async Task TheHomeServesThePackageWebDisplaysWhichOpenADocumentAndSetTheAppConfig()
         {
             var workspace = TestHost.ConnectWifi();
 
-            Assert.Contains("getvar.csv?name=SP", await Client.GetStringAsync($"http://127.0.0.1:{TestHost.LocalPort}/"));
+            var web = (WebView)((StackLayout)((ContentPage)TestHost.Screen).Content).Children.Single();
+            Assert.Contains("getvar.csv?name=SP", await Client.GetStringAsync(((UrlWebViewSource)web.Source).Url));
             var (answer, opened) = await Post("openDocument", "{\"keyword\":\"manual\"}");
             Assert.Equal("true", answer);
             Assert.Contains($"Open: file://{workspace.Paths.DocumentsFolder}/manual_en.pdf", opened);
             Assert.Equal("true", (await Post("setAppConfig", "{\"key\":\"background-color\",\"value\":\"#336699\"}")).answer);
             Assert.Equal("#336699", workspace.UIBackgroundColor);
+            // The web display shows on it from then on.
+            MasterPageViewModel.HomeViewModelFactory().Appear();
+            TestHost.WaitFor(() => TestHost.Screen.BackgroundColor == Color.FromHex("#336699"));
         }
 
         [Fact]
@@ -53,6 +71,18 @@ namespace ObvaVex.Tests
             Assert.Contains("Open: https://www.example.com/support", (await Post("openDocument", "{\"keyword\":\"support\"}")).opened);
             // A keyword takes precedence over a path.
             Assert.Contains($"Open: file://{documents}/help.html", (await Post("openDocument", "{\"keyword\":\"help\",\"path\":\"manual_en.pdf\"}")).opened);
+        }
+
+        [Fact]
+        public async Task TheManualsScreenListsThePackageDocumentsAndOpensTheOneTapped()
+        {
+            var documents = TestHost.ConnectWifi().Paths.DocumentsFolder;
+            TestHost.OpenMenu(ApplicaStrings.Manuals);
+
+            var manuals = TestHost.WaitForScreen<ManualsListViewModel>();
+            Assert.Equal(new[] { "help.html", "manual_en", "support" }, manuals.Manuals.Select(m => m.Name).OrderBy(n => n));
+            Assert.Contains("Open: https://www.example.com/support", await Opened(async () => TestHost.Pick<ManualsListViewModel.ManualAdapter>(m => m.Name == "support")));
+            Assert.Contains($"Open: file://{documents}/help.html", await Opened(async () => TestHost.Pick<ManualsListViewModel.ManualAdapter>(m => m.Name == "help.html")));
         }
 
         [Fact]

@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
-using Android;
 using ObvaVex.Commissioning.DataModels;
 using ObvaVex.Commissioning.Mobile.Resources;
 using ObvaVex.Commissioning.Mobile.Services;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels;
 using ObvaVex.Commissioning.ViewModels;
 using ObvaVex.Communication;
-using Xamarin.Forms;
 using Xunit;
 
 namespace ObvaVex.Tests
@@ -16,14 +14,6 @@ namespace ObvaVex.Tests
     {
         private static MobileWorkspace Workspace => (MobileWorkspace)IoC.Instance.Resolve<WorkspaceDesignerViewModel>();
 
-        /// <summary>
-        /// Taps a button of the screen (under the dialogs the connection screen may leave, which other jobs answer).
-        /// </summary>
-        private static void Tap(string text)
-        {
-            MainLooper.Instance.Send(_ => ((StackLayout)((ContentPage)TestHost.Screen).Content).Children.OfType<Button>().First(b => b.Text == text).SendClicked(), null);
-        }
-
         [Fact]
         public void TheWizardOpensAsHomeWhileItsFlagIsSetAndItsTapsSetAValueAndOpenTheComparePage()
         {
@@ -31,14 +21,15 @@ namespace ObvaVex.Tests
             SimulatedController.ResetAll();
             SimulatedController.Default.WriteMemory(266, new byte[] { 1 });
             MasterPageViewModel.ConnectPageViewModelFactory().Appear();
-            TestHost.WaitForScreen<ConnectionViewModel>().ConnectWifi.Execute(null);
+            TestHost.WaitForScreen<ConnectionViewModel>();
+            TestHost.Click(ApplicaStrings.Wifi);
 
             var wizard = TestHost.WaitForScreen<WizardViewModel>(30);
             Assert.Equal("Setpoint", TestHost.Screen.Title);
             Assert.Equal(new[] { "Tap the setpoint to set it to 6.", "Setpoint" }, wizard.Elements.Select(e => e.Title + e.ParameterName));
-            Tap("Setpoint");
+            TestHost.Click("Setpoint");
             TestHost.WaitFor(() => BitConverter.ToInt32(SimulatedController.Default.ReadMemory(256, 4), 0) == 6);
-            Tap("Next");
+            TestHost.Click("Next");
             TestHost.WaitFor(() => TestHost.Screen.Title == "Changes to the recommended configuration");
             var change = Assert.Single(wizard.CompareElements);
             Assert.Equal(("DIF", "2.5", "2"), (change.Name, change.CurrentValue, change.NewValue));
