@@ -14,25 +14,6 @@ namespace ObvaVex.Tests
 {
     public class DataLogsTests
     {
-        /// <summary>
-        /// Gets the side menu's entries, with the app's data support on or off (Controlla has it off).
-        /// </summary>
-        private static MasterPageViewModel Menu(bool dataSupport, out MasterPageItem dataLogs)
-        {
-            bool before = ApplicationConstants.DataSupport;
-            ApplicationConstants.DataSupport = dataSupport;
-            try
-            {
-                var menu = IoC.Instance.Resolve<MasterPageViewModel>();
-                dataLogs = menu.MasterPageItems.SingleOrDefault(i => i.Title == ApplicaStrings.LogFeatureUnitData);
-                return menu;
-            }
-            finally
-            {
-                ApplicationConstants.DataSupport = before;
-            }
-        }
-
         private static int[] Values(SerieViewModel serie) => serie.Source.Select(p => p.Value.Value.INT).ToArray();
 
         [Fact]
@@ -40,8 +21,7 @@ namespace ObvaVex.Tests
         {
             TestHost.ConnectWifi();
 
-            // Controlla's side menu has no such entry (no data support): the entry of an app that has one.
-            Menu(true, out var entry).SelectedPageItem(entry);
+            TestHost.OpenMenu(ApplicaStrings.LogFeatureUnitData);
             var screen = TestHost.WaitForScreen<LogManagementViewModel>();
             TestHost.WaitFor(() => !screen.IsFirstLoad);
             Assert.Equal("Temperature", screen.SelectedPreset.FilterName);
@@ -62,14 +42,13 @@ namespace ObvaVex.Tests
         }
 
         [Fact]
-        public void TheMenuHasNoDataLogsWithoutTheAppsDataSupport()
+        public void TheMenuHasNoDataLogsForADeviceThatHoldsNone()
         {
             TestHost.ConnectWifi();
+            SimulatedController.Default.Files.Remove(MobilePaths.DataLogBase);
+            TestHost.ConnectWifi(reset: false);
 
-            Menu(false, out var entry);
-            Assert.Null(entry);
-            Menu(true, out entry);
-            Assert.NotNull(entry);
+            Assert.DoesNotContain(IoC.Instance.Resolve<MasterPageViewModel>().MasterPageItems, i => i.Title == ApplicaStrings.LogFeatureUnitData);
         }
 
         [Fact]

@@ -54,11 +54,14 @@ namespace ObvaVex.Tests
         }
 
         [Fact]
-        public void TheDisclaimerRowSharesTheDocumentAsAPdf()
+        public void TheDisclaimerRowShowsItsTextAndSharesTheDocumentAsAPdf()
         {
             // Connected first, as in the other tests, so that the connection screen's own messages are already shown.
             TestHost.ConnectWifi();
             var row = InfoTests.OpenInfo().ApplicaInfos.First(i => i.Name == ApplicaStrings.DisclaimerTitle);
+            TestHost.Pick(row);
+            TestHost.Choose(RendarelStrings.Ok, ApplicaStrings.DisclaimerTitle);
+            TestHost.Answer<MessageDialogViewModel>(dialog => dialog.Message == ApplicaStrings.DisclaimerText, RendarelStrings.Ok);
 
             string folder = InfoTests.NewOutboxFolder(() =>
             {

@@ -90,6 +90,7 @@ namespace ObvaVex.Tests
             var screens = new Dictionary<string, Type>
             {
                 [ApplicaStrings.ConfigurationWizard] = typeof(DynamicUIViewModel),
+                [ApplicaStrings.LogFeatureUnitData] = typeof(LogManagementViewModel),
                 [ApplicaStrings.Manuals] = typeof(ManualsListViewModel),
                 [ApplicaStrings.PacketsManager] = typeof(PacketsManagerViewModel),
                 [ApplicaStrings.News] = typeof(NewsViewModel),

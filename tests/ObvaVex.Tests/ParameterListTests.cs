@@ -114,6 +114,8 @@ namespace ObvaVex.Tests
             TestHost.WaitFor(() => Directory.GetFiles(TestHost.CloudData, "Saved.cfg", SearchOption.AllDirectories).Length == 1);
             Assert.True(File.Exists(Path.Combine(workspace.ConfigurationsFolder, "Saved.cfg")));
 
+            // Controlla has no configurations, so no clone.
+            Assert.ThrowsAny<Exception>(() => TestHost.Click(ApplicaStrings.Clone));
             TestHost.Click(ApplicaStrings.Alarms);
             TestHost.WaitForScreen<AlarmListViewModel>();
         }
@@ -123,17 +125,11 @@ namespace ObvaVex.Tests
         {
             var list = OpenList(out var workspace);
 
-            // The controller refuses a read-only value; the list takes the controller's value back.
-            var t1 = list.FilteredParameters.Single(p => p.Name == "T1");
-            bool changed = false;
-            t1.PropertyChanged += (sender, e) => changed |= e.PropertyName == nameof(Parameter.Value);
-            Edit(list, "T1", "30", RendarelStrings.Ok);
-            TestHost.WaitFor(() => changed && t1.Value == "21" && !t1.IsModified);
-            Assert.Equal(21, BitConverter.ToInt16(SimulatedController.Default.ReadMemory(264, 2), 0));
-
-            // A value that is not a number is refused with its message.
+            // A read-only parameter opens no editor; a value that is not a number is refused with its message.
+            TestHost.Pick(list.FilteredParameters.Single(p => p.Name == "T1"));
             Edit(list, "SP", "abc", RendarelStrings.Ok);
             TestHost.Answer<MessageDialogViewModel>(dialog => dialog.Message == ApplicaStrings.InsertedValueIsNotValid, RendarelStrings.Ok);
+            Assert.Empty(TestHost.Dialogs().OfType<RequestMultipleInputViewModel>());
             Assert.Equal(4, DeviceSP);
 
             // A configuration name that is no file name is refused with a toast that closes itself.

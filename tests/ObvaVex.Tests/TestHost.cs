@@ -124,13 +124,14 @@ namespace ObvaVex.Tests
         }
 
         /// <summary>
-        /// Connects to the default simulator, reset, by Wi-Fi from the connection screen, as the user does, and waits
-        /// for its home.
+        /// Connects to the default simulator, reset unless told not to, by Wi-Fi from the connection screen, as the user
+        /// does, and waits for its home.
         /// </summary>
-        public static MobileWorkspace ConnectWifi()
+        public static MobileWorkspace ConnectWifi(bool reset = true)
         {
             Start();
-            SimulatedController.ResetAll();
+            if (reset)
+                SimulatedController.ResetAll();
             MasterPageViewModel.ConnectPageViewModelFactory().Appear();
             WaitForScreen<ConnectionViewModel>();
             Click(ApplicaStrings.Wifi);

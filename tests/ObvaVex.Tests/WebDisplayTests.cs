@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using ObvaVex.Commissioning.Mobile.Resources;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using ObvaVex.Commissioning.Resources;
 using Xamarin.Forms;
 using Xunit;
 
@@ -50,7 +51,7 @@ namespace ObvaVex.Tests
         {
             var workspace = TestHost.ConnectWifi();
 
-            var web = (WebView)((StackLayout)((ContentPage)TestHost.Screen).Content).Children.Single();
+            var web = ((StackLayout)((ContentPage)TestHost.Screen).Content).Children.OfType<WebView>().Single();
             Assert.Contains("getvar.csv?name=SP", await Client.GetStringAsync(((UrlWebViewSource)web.Source).Url));
             var (answer, opened) = await Post("openDocument", "{\"keyword\":\"manual\"}");
             Assert.Equal("true", answer);
@@ -60,6 +61,16 @@ namespace ObvaVex.Tests
             // The web display shows on it from then on.
             MasterPageViewModel.HomeViewModelFactory().Appear();
             TestHost.WaitFor(() => TestHost.Screen.BackgroundColor == Color.FromHex("#336699"));
+        }
+
+        [Fact]
+        public void TheWebDisplaySavesAndUploadsTheConfiguration()
+        {
+            TestHost.ConnectWifi();
+
+            TestHost.Click(string.Format(ApplicaStrings.SaveConfiguration, CommissioningStrings.Configuration.ToLower()));
+            TestHost.Answer<RequestMultipleInputViewModel>(dialog => true, RendarelStrings.Ok, "FromTheWebDisplay");
+            TestHost.WaitFor(() => Directory.GetFiles(TestHost.CloudData, "FromTheWebDisplay.cfg", SearchOption.AllDirectories).Length == 1);
         }
 
         [Fact]

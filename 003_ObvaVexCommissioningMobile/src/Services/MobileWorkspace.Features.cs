@@ -131,9 +131,9 @@ namespace ObvaVex.Commissioning.Mobile.Services
         }
 
         /// <summary>
-        /// Determines whether the device's data logs can be shown.
+        /// Determines whether the connected device holds data logs; they are read once for the connection.
         /// </summary>
-        public bool ShouldShowDataForCurrentDevice() => ApplicationConstants.DataSupport && CurrentTarget?.OnLine == true;
+        public bool ShouldShowDataForCurrentDevice() => CurrentTarget?.OnLine == true && (datalogs ?? ReadDeviceLogsAsync(null).GetAwaiter().GetResult())?.DataLog?.Length > 0;
 
         /// <summary>
         /// Determines whether a profile holds the device's clock.

@@ -352,6 +352,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 ConnectedDeviceType = DeviceType.UNKNOWN;
                 DeviceInfo = null;
                 ApplicationInfo = null;
+                datalogs = null;
                 BleDeviceName = PgdxDeviceName = ArmillaPlant = ArmillaDeviceName = null;
                 Workspace = new Workspace();
                 CurrentCommissioningInfo = new CommissioningInfo();

@@ -65,7 +65,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                     if (selectedParameter != null)
                     {
                         //Check that the parameter can be modified
-                        if (selectedParameter.ValueUnion.HasValue)
+                        if (selectedParameter.ValueUnion.HasValue && !selectedParameter.ReadOnly)
                         {
                             IoC.Instance.Resolve<IPopupService>().EditParam(selectedParameter, ShowNotifyNFCWrite);
                         }

@@ -1,12 +1,15 @@
+using ObvaVex.Commissioning.Mobile.Resources;
 using ObvaVex.Commissioning.Mobile.Services;
 using ObvaVex.Commissioning.Mobile.UI.ViewModels;
+using ObvaVex.Commissioning.Resources;
 using ObvaVex.Commissioning.ViewModels;
 using Xamarin.Forms;
 
 namespace ObvaVex.Commissioning.Mobile.UI.Views
 {
     /// <summary>
-    /// The web display of the device's package, on the background colour that the web display set, if any.
+    /// The web display of the device's package, on the background colour that the web display set, if any, with the
+    /// save configuration button when the app shows it there.
     /// </summary>
     public class DynamicUIView : ScreenView
     {
@@ -17,7 +20,9 @@ namespace ObvaVex.Commissioning.Mobile.UI.Views
         {
             var web = new WebView();
             web.SetBinding(WebView.SourceProperty, nameof(DynamicUIViewModel.WebContentUrl));
-            Show(web);
+            var save = Button(string.Format(ApplicaStrings.SaveConfiguration, CommissioningStrings.Configuration.ToLower()), nameof(DynamicUIViewModel.CreateConfiguration));
+            save.IsVisible = ApplicationConstants.DynamicView_ShowSaveConfigurationButton;
+            Show(web, save);
         }
 
         /// <inheritdoc />

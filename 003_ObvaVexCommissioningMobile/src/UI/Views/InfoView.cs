@@ -9,8 +9,8 @@ using Xamarin.Forms;
 namespace ObvaVex.Commissioning.Mobile.UI.Views
 {
     /// <summary>
-    /// The info: the app and device tabs, the tab's "Name: Value" rows (a tap running a row's action, or offering the
-    /// actions of its menu), and the export of the device info and the upload of the diagnostic log.
+    /// The info: the app and device tabs, the tab's "Name: Value" rows (a tap running a row's action, or offering it
+    /// with the actions of its menu), and the export of the device info and the upload of the diagnostic log.
     /// </summary>
     public class InfoView : ScreenView
     {
@@ -35,9 +35,16 @@ namespace ObvaVex.Commissioning.Mobile.UI.Views
                     else
                         Task.Run(() =>
                         {
-                            var choice = IoC.Instance.Resolve<IDialogService>().SelectInput(new DialogInputSettings(null, row.Name, row.MenuActions.Keys.ToList()));
+                            // The row's own action, under its name, comes first among its menu's.
+                            var choices = (row.OnClick != null ? new[] { row.Name } : new string[0]).Concat(row.MenuActions.Keys).ToList();
+                            var choice = IoC.Instance.Resolve<IDialogService>().SelectInput(new DialogInputSettings(null, row.Name, choices));
                             if (choice?.Length > 0)
-                                row.MenuActions[choice[0]](null);
+                            {
+                                if (row.MenuActions.TryGetValue(choice[0], out var action))
+                                    action(null);
+                                else
+                                    row.OnClick();
+                            }
                         });
                 });
                 list.ItemTemplate = new DataTemplate(() =>

@@ -18,11 +18,13 @@ namespace ObvaVex.Commissioning.Mobile.UI.Views
             var read = Button(ApplicaStrings.ApproachNFCToRead, nameof(VariableListViewModel.NFCRead));
             var write = Button(ApplicaStrings.ApproachNFCToWrite, nameof(VariableListViewModel.NFCWrite));
             read.IsVisible = write.IsVisible = ApplicationConstants.NfcSupport;
+            var clone = Button(ApplicaStrings.Clone, nameof(VariableListViewModel.CloneMachineCommand));
+            clone.IsVisible = ApplicationConstants.ConfigurationsSupport;
             Show(List(nameof(VariableListViewModel.FilteredParameters), nameof(VariableListViewModel.SelectedParameter), nameof(Parameter.Name), nameof(Parameter.Description), nameof(Parameter.MultistateValue), nameof(Parameter.UoMSymbol)),
                 Button(ApplicaStrings.Export, nameof(VariableListViewModel.ExportParameters)),
                 Button(string.Format(ApplicaStrings.SaveConfiguration, CommissioningStrings.Configuration.ToLower()), nameof(VariableListViewModel.CreateConfiguration)),
                 Button(ApplicaStrings.Alarms, nameof(VariableListViewModel.GoToAlarms)),
-                Button(ApplicaStrings.Clone, nameof(VariableListViewModel.CloneMachineCommand)),
+                clone,
                 Button(ApplicaStrings.Filter, nameof(VariableListViewModel.OpenFiltersPage), nameof(VariableListViewModel.ShowFilterButton)),
                 read, write);
         }
