@@ -747,8 +747,9 @@ namespace ObvaVex.Targeting.BusinessModels
             get
             {
                 string value = "";
-                // With no signature option the text is "N/A".
-                this.Master.GetRTOption(CommMasterTypes.RTOptions.BinSignature, out object sig);
+                object sig = null;
+                // With no master or no signature option the text is "N/A".
+                this.Master?.GetRTOption(CommMasterTypes.RTOptions.BinSignature, out sig);
 
                 if (sig != null)
                 {
@@ -853,8 +854,8 @@ namespace ObvaVex.Targeting.BusinessModels
             }
 
             // The required sizes block is compared against the device limits. With askToContinue
-            // the mismatch is only a warning; otherwise it is severe and the "not suitable" text
-            // is added.
+            // the mismatch is only a warning and the sizes that exceed are added; otherwise it is
+            // severe and the "not suitable" text is added.
             var appSizes = mgr.GetBlock(957, 1);
             if(appSizes != null)
             {
@@ -864,7 +865,7 @@ namespace ObvaVex.Targeting.BusinessModels
                     if(askToContinue)
                     {
                         severe = false;
-                        result += info;
+                        contents.Add(info);
                     }
                     else
                     {
@@ -1549,8 +1550,9 @@ namespace ObvaVex.Targeting.BusinessModels
             this.SerialStopBits = element.ElementValue(XmlTag_SerialStopBits, DefaultSerialStopBits);
             this.SerialModbusNode = element.ElementValue(XmlTag_SerialModbusNode, DefaultSerialModbusNode);
             this.Encryption = element.ElementValue(XmlTag_EncryptionMode, DefaultEncryptionMode);
-            // The binary password is saved as plain element text.
-            this.PasswordBinary = element.ElementValue(XmlTag_EncryptionPassword, string.Empty);
+            // The binary password is read from the phone's secure storage; settings that still hold it as element
+            // text load it from there.
+            this.PasswordBinary = Xamarin.Essentials.SecureStorage.GetAsync(XmlTag_EncryptionPassword + ":" + this.Name).Result ?? element.ElementValue(XmlTag_EncryptionPassword, string.Empty);
         }
 
         /// <summary>
@@ -1595,7 +1597,8 @@ namespace ObvaVex.Targeting.BusinessModels
             element.Add(new XElement(XmlTag_SerialStopBits, this.SerialStopBits));
             element.Add(new XElement(XmlTag_SerialModbusNode, this.SerialModbusNode));
             element.Add(new XElement(XmlTag_EncryptionMode, this.Encryption));
-            element.Add(new XElement(XmlTag_EncryptionPassword, this.PasswordBinary ?? string.Empty));
+            // The binary password is kept in the phone's secure storage, not in the settings.
+            Xamarin.Essentials.SecureStorage.SetAsync(XmlTag_EncryptionPassword + ":" + this.Name, this.PasswordBinary ?? string.Empty).Wait();
 
             return element;
         }

@@ -112,7 +112,9 @@ namespace ObvaVex.Tests
             Assert.Equal(TargetingStrings.TargetNotSuitable, message);
             Assert.False(target.CheckDeviceCompatibility(tooLarge, out severe, out message, askToContinue: true));
             Assert.False(severe);
-            Assert.Equal(TargetingStrings.Continueanyway, message);
+            // The question tells which sizes exceed the device's.
+            Assert.StartsWith("Input: 8192 > ", message);
+            Assert.EndsWith(Environment.NewLine + TargetingStrings.Continueanyway, message);
             // Unanswered, as with the dialogs hidden, the question stops the download.
             Assert.Equal(message, target.FullDownload(tooLarge, askToContinue: true));
             Assert.Null(controller.Application);
@@ -179,8 +181,10 @@ namespace ObvaVex.Tests
             target.SerialBaudrate = (CommMasterTypes.Baudrates)Enum.GetValues(typeof(CommMasterTypes.Baudrates)).GetValue(0);
             target.PasswordBinary = "secret";
 
+            var saved = target.SaveToXml();
+            Assert.DoesNotContain("secret", saved.ToString());
             var loaded = new RuntimeTarget("Other");
-            loaded.LoadFromXml(target.SaveToXml());
+            loaded.LoadFromXml(saved);
 
             Assert.Equal("PC-Simulator", loaded.Name);
             Assert.Equal(CommMasterTypes.CommTypes.Serial, loaded.CommunicationType);
