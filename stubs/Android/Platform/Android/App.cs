@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android's Android.App types that the app uses: activities, the application and the manifest's
-// activity attribute. An activity is started as Android starts it: created, then its OnCreate run on the main thread.
+// activity and meta-data attributes. An activity is started as Android starts it: created, then its OnCreate run on the main thread.
 using System;
 using System.Reflection;
 using Android.Content;
@@ -89,5 +89,30 @@ namespace Android.App
         public ConfigChanges ConfigurationChanges { get; set; }
 
         public ScreenOrientation ScreenOrientation { get; set; }
+    }
+
+    /// <summary>
+    /// Declares a named meta-data entry of a component in the manifest.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class MetaDataAttribute : Attribute
+    {
+        /// <summary>
+        /// Class constructor.
+        /// </summary>
+        public MetaDataAttribute(string name)
+        {
+            Name = name;
+        }
+
+        /// <summary>
+        /// Gets the entry's name.
+        /// </summary>
+        public string Name { get; }
+
+        /// <summary>
+        /// Gets or sets the resource the entry points to.
+        /// </summary>
+        public string Resource { get; set; }
     }
 }

@@ -60,6 +60,16 @@ namespace Android.Content
         /// Gets the provider's authorities.
         /// </summary>
         public string[] Authorities { get; }
+
+        /// <summary>
+        /// Gets or sets whether other apps may reach the provider directly.
+        /// </summary>
+        public bool Exported { get; set; }
+
+        /// <summary>
+        /// Gets or sets whether the provider may grant other apps access to its URIs.
+        /// </summary>
+        public bool GrantUriPermissions { get; set; }
     }
 }
 
