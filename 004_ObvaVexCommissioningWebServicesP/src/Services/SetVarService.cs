@@ -61,8 +61,8 @@ namespace ObvaVex.Commissioning.WebServices.PriberoCGI.Services
                     continue;
 
                 SetVarResult setvarResult;
-                // parse the url parameter
-                string parameterValue = _parameter.Substring(_parameter.IndexOf(VALUE_SEPARATOR) + 1);
+                // parse the url parameter, decoding it as URL and form encoding write it
+                string parameterValue = WebUtility.UrlDecode(_parameter.Substring(_parameter.IndexOf(VALUE_SEPARATOR) + 1));
                 // search the parameter on the platform
                 ProfileParameter parameter;
                 if (!workspaceDesigner.ActiveProfile.TryGetParameter(_parameter.Substring(0, _parameter.IndexOf(VALUE_SEPARATOR)), out parameter))
