@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,6 +12,8 @@ using ObvaVex.Commissioning.Mobile.UI.ViewModels;
 using ObvaVex.Commissioning.ViewModels;
 using ObvaVex.Communication;
 using ObvaVex.Components.Services;
+using ObvaVex.Data.DataModels;
+using ObvaVex.Targeting;
 using Xunit;
 
 namespace ObvaVex.Tests
@@ -90,6 +94,67 @@ namespace ObvaVex.Tests
             Assert.Equal(PackFirmware, SimulatedController.Default.Versions.Firmware);
         }
 
+        /// <summary>
+        /// Makes a pack of a firmware version, or of an application version.
+        /// </summary>
+        private static byte[] Pack(uint firmware, string application = null)
+        {
+            using var buffer = new MemoryStream();
+            using (var zip = new ZipArchive(buffer, ZipArchiveMode.Create))
+            {
+                void Add(string name, string text)
+                {
+                    using var writer = new StreamWriter(zip.CreateEntry(name).Open());
+                    writer.Write(text);
+                }
+                Add(SmartPacket.InfoFileName, application == null ? $"firmware={firmware}" : "");
+                Add(application == null ? "firmware.bin" : "application.bin", "SIM");
+                if (application != null)
+                    Add(CloudProjectInfo.FILE_NAME, $"<project><guid>{Guid.NewGuid()}</guid><version>{application}</version><name>SIM</name></project>");
+            }
+            return buffer.ToArray();
+        }
+
+        [Fact]
+        public void WithoutTheUpdatesPackTheOfferFlashesTheNewestPackAndNoOlderApplication()
+        {
+            ConnectByCable();
+            var folder = Workspace.Paths.FirmwareFolder;
+            var named = Path.Combine(folder, "sim-1.1.0.pack");
+            File.Move(named, named + ".bak");
+            try
+            {
+                // Each order of the folder's listing: the newer pack is flashed, not the last one read.
+                foreach (var newer in new[] { "a.pack", "b.pack" })
+                {
+                    foreach (var name in new[] { "a.pack", "b.pack" })
+                    {
+                        File.Delete(Path.Combine(folder, name));
+                        File.WriteAllBytes(Path.Combine(folder, name), Pack(name == newer ? PackFirmware : 0x01000000u));
+                    }
+                    OpenParameterList();
+                    Offer("UPDATE");
+                    Answer(ApplicaStrings.UpdateSuccessfull, "OK");
+                    Assert.Equal(PackFirmware, SimulatedController.Default.Versions.Firmware);
+                    ConnectByCable();
+                }
+
+                // An application older than the device's 1.0 is offered by no pack.
+                File.Delete(Path.Combine(folder, "b.pack"));
+                File.WriteAllBytes(Path.Combine(folder, "a.pack"), Pack(0, "0.9.9"));
+                OpenParameterList();
+                TestHost.WaitForScreen<VariableListViewModel>();
+                Thread.Sleep(1000);
+                Assert.IsNotType<ShowFirmwareUpdateViewModel>(TestHost.Shown.BindingContext);
+            }
+            finally
+            {
+                File.Delete(Path.Combine(folder, "a.pack"));
+                File.Delete(Path.Combine(folder, "b.pack"));
+                File.Move(named + ".bak", named);
+            }
+        }
+
         [Fact]
         public void ADeclinedOfferIsMadeAgainOnlyWhenPutOff()
         {
@@ -158,9 +223,24 @@ namespace ObvaVex.Tests
             Download("corrupt.pack", new byte[] { 1, 2, 3 });
             update = ManualUpdate();
             Choose(ApplicaStrings.Browse);
-            // The first commit shows the message twice when the verbose debug is off.
             Answer(ApplicaStrings.UpdateFileCorruptedOrNotValid, "OK");
-            Answer(ApplicaStrings.UpdateFileCorruptedOrNotValid, "OK");
+            Assert.True(update.Wait(20000));
+
+            // A pack that cannot be read stops this update, not the next ones.
+            var unreadable = Path.Combine(Workspace.Paths.FirmwareFolder, "unreadable.pack");
+            File.CreateSymbolicLink(unreadable, "missing.pack");
+            try
+            {
+                update = ManualUpdate();
+                Choose("unreadable.pack");
+                Assert.True(update.Wait(20000));
+            }
+            finally
+            {
+                File.Delete(unreadable);
+            }
+            update = ManualUpdate();
+            Choose(null);
             Assert.True(update.Wait(20000));
 
             Assert.Equal(0x01000000u, SimulatedController.Default.Versions.Firmware);

@@ -304,12 +304,11 @@ namespace ObvaVex.Commissioning.Mobile.Services
         /// <returns></returns>
         public bool CheckUpdatedPackVersion(SmartPacket packInfo)
         {
-            // Versions are compared by stripping the dots and parsing the digits as one integer,
-            // so "1.2.10" becomes 1210 and "1.3.0" becomes 130; a failed parse leaves 0, which
-            // makes any pack with a parsable version look newer.
-            int.TryParse(ApplicationInfo?.Version?.Replace(".", ""), out int appVersionNess);
+            // Versions are compared component by component ("1.3.0" is newer than "1.2.10"); a
+            // version that does not parse is older than any that does.
+            string appVersionNess = ApplicationInfo?.Version;
 
-            int.TryParse(packInfo.TryGetCommissioningInfo()?.Info?.Version?.Replace(".", ""), out int loadAppVersionNess);
+            string loadAppVersionNess = packInfo.TryGetCommissioningInfo()?.Info?.Version;
 
             // Bootloader and firmware are compared as raw unsigned integers against the connected
             // master's device versions; if CurrentTarget is null the lifted comparison is false,
@@ -318,7 +317,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 return true;
             else if (packInfo.ContainsFirmware && (uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version > CurrentTarget?.Master.DeviceVer.Firmware)
                 return true;
-            else if (packInfo.ContainsApplication && loadAppVersionNess > appVersionNess)
+            else if (packInfo.ContainsApplication && ApplicationUtils.CompareVersion(loadAppVersionNess, appVersionNess) > 0)
                 return true;
 
             return false;
@@ -371,10 +370,10 @@ namespace ObvaVex.Commissioning.Mobile.Services
                             int.TryParse(ApplicationInfo?.Version?.Replace(".", ""), out appVersioness);
                             uint boot = 0;
                             uint fw = 0;
-                            int app = 0;
+                            string app = null;
                             uint loadBoot = 0;
                             uint loadFw = 0;
-                            int loadApp = 0;
+                            string loadApp = null;
 
                             if (packFiles != null && packFiles.Length > 0)
                             {
@@ -385,14 +384,11 @@ namespace ObvaVex.Commissioning.Mobile.Services
                                 {
                                     foreach (string filepath in packFiles)
                                     {
-                                        // packFile and packInfo end up holding the last pack read,
-                                        // not necessarily the one in newFwPath, and that is the
-                                        // buffer sent to OnUpdate.
                                         packFile = File.ReadAllBytes(filepath);
                                         packInfo = new SmartPacket(packFile);
                                         loadBoot = (uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Boot).Version;
                                         loadFw = (uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version;
-                                        int.TryParse(packInfo.TryGetCommissioningInfo()?.Info?.Version?.Replace(".", ""), out loadApp);
+                                        loadApp = packInfo.TryGetCommissioningInfo()?.Info?.Version;
                                         
                                         // The first scanned pack sets the baseline versions and is
                                         // kept only if it is newer than the device; later packs
@@ -401,7 +397,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                                         // again.
                                         if (string.IsNullOrWhiteSpace(newFwPath))
                                         {
-                                            int.TryParse(packInfo.TryGetCommissioningInfo()?.Info?.Version?.Replace(".", ""), out app);
+                                            app = packInfo.TryGetCommissioningInfo()?.Info?.Version;
                                             boot = (uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Boot).Version;
                                             fw = (uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version;
                                             // Setting newFwPath to null here keeps the baseline
@@ -409,8 +405,15 @@ namespace ObvaVex.Commissioning.Mobile.Services
                                             // baseline.
                                             newFwPath = CheckUpdatedPackVersion(packInfo) ? filepath : null;
                                         }
-                                        else if (loadBoot > boot || loadFw > fw || loadApp > app)
+                                        else if (loadBoot > boot || loadFw > fw || ApplicationUtils.CompareVersion(loadApp, app) > 0)
                                             newFwPath = filepath;
+                                    }
+
+                                    // The pack chosen is read again, so its versions are shown and its bytes sent.
+                                    if (!string.IsNullOrWhiteSpace(newFwPath))
+                                    {
+                                        packFile = File.ReadAllBytes(newFwPath);
+                                        packInfo = new SmartPacket(packFile);
                                     }
                                 }
                                 else

@@ -160,7 +160,6 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    DialogService.ShowMessage(new Components.Services.DialogMessageSettings(ApplicaStrings.UpdateFileCorruptedOrNotValid, DialogMessageType.Error, DialogButton.Ok));
                     Commissioning.Utils.DebugLogsUtils.WriteLine(ApplicaStrings.UpdateFileCorruptedOrNotValid + ":" + ex.Message + Environment.NewLine + ex.StackTrace);
                     if (PlatformService.IsVerboseDebugEnabled)
                     {
@@ -198,6 +197,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             }
             catch (Exception)
             {
+                alreadyUpdating = false;
                 return;
             }
             finally
@@ -221,7 +221,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             _ = await LoadingService.ExecuteOperationAsync(loadingOperation, async () =>
               {
                   // Initializes the updating process
-                  ManualResetEvent waitHandle = new(false);
+                  using ManualResetEvent waitHandle = new(false);
 
                   _ = IoC.Instance.Resolve<Commissioning.Mobile.Services.Contracts.IUpdateService>().Update(MobileWorkspace, (s) =>
                   {
@@ -236,7 +236,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 
             if (string.IsNullOrWhiteSpace(error))
             {
-                DialogService.ShowMessage(new Components.Services.DialogMessageSettings(ApplicaStrings.UpdateSuccessfull, DialogMessageType.Error, DialogButton.Ok));
+                DialogService.ShowMessage(new Components.Services.DialogMessageSettings(ApplicaStrings.UpdateSuccessfull, DialogMessageType.Information, DialogButton.Ok));
             }
 
             return error;
