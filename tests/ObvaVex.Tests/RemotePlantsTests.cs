@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using ObvaVex.Commissioning;
 using ObvaVex.Commissioning.Mobile.Resources;
@@ -68,6 +70,58 @@ namespace ObvaVex.Tests
             TestHost.Click(RendarelStrings.Ok);
             connection.Appear();
             Dialog<RequestMultipleInputIoTViewModel>();
+        }
+
+        [Fact]
+        public void AFailedDeviceListIsToldAndASavedDeviceNoLongerListedIsLeftUnpicked()
+        {
+            TestHost.Start();
+            var demo = Path.Combine(TestHost.CloudData, "tera", "demo");
+            var list = Path.Combine(demo, "plants", "Plant-1", "devices.json");
+            string plants = File.ReadAllText(Path.Combine(demo, "plants.json")), devices = File.ReadAllText(list), saved = RemotePlantsViewModel.RemoteDeviceName;
+            try
+            {
+                // Reconnecting to the saved plant, whose device list the cloud fails to give.
+                File.Delete(list);
+                IoC.Instance.Resolve<IRegistryService>().TrySetValue(RegistryKeys.GetProductKey("Tenant", "plant"), "Plant-1");
+                var reconnect = MasterPageViewModel.ConnectPageViewModelFactory().RemotePlants.Init(false, new LoadingOperation("", ""), true);
+                SignedInUntil(() => TestHost.Dialogs().OfType<MessageDialogViewModel>().Any(m => m.Message == ApplicaStrings.DeviceListingFailed));
+                TestHost.Answer<MessageDialogViewModel>(m => m.Message == ApplicaStrings.DeviceListingFailed, RendarelStrings.Ok);
+                Assert.True(reconnect.Wait(20000));
+
+                // One plant of two devices, neither the one connected last.
+                File.WriteAllText(Path.Combine(demo, "plants.json"), "{ \"resources\": [ { \"id\": \"Plant-1\" } ] }");
+                File.WriteAllText(list, "{ \"resources\": [ { \"id\": \"Device-1\" }, { \"id\": \"Device-3\" } ] }");
+                RemotePlantsViewModel.RemoteDeviceName = "Device-9";
+                var remote = MasterPageViewModel.ConnectPageViewModelFactory().RemotePlants;
+                _ = remote.Init(false, null, false);
+                SignedInUntil(() => remote.IsListLoaded);
+                Assert.Equal(new[] { "Plant-1", " " }, remote.Options.Select(o => o.Value));
+            }
+            finally
+            {
+                File.WriteAllText(Path.Combine(demo, "plants.json"), plants);
+                File.WriteAllText(list, devices);
+                RemotePlantsViewModel.RemoteDeviceName = saved;
+            }
+        }
+
+        /// <summary>
+        /// Waits until a condition holds, signing in to the remote plants, as the user does, whenever they ask.
+        /// </summary>
+        private static void SignedInUntil(Func<bool> condition)
+        {
+            TestHost.WaitFor(() =>
+            {
+                var shown = TestHost.Shown;
+                if (shown?.BindingContext is RequestMultipleInputIoTViewModel)
+                {
+                    TestHost.Fill("demo", "user", "secret");
+                    TestHost.Click(RendarelStrings.Ok);
+                    TestHost.WaitFor(() => TestHost.Shown != shown);
+                }
+                return condition();
+            });
         }
 
         /// <summary>

@@ -724,19 +724,19 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                     if (Devices[SelectedPlant] == null)
                         plantsError = await UpdateDevices(SelectedPlant, operation);
 
-                    // This reads as "list missing" OR (count other than one AND not
-                    // auto-connecting), because && binds tighter than ||. A device list that
-                    // failed to load also lands here.
-                    if (Devices[SelectedPlant] == null || Devices[SelectedPlant].Count != 1 && !autoConnect)
+                    // Without a listing error, this reads as "list missing" OR (count other than
+                    // one AND not auto-connecting), because && binds tighter than ||. A device list
+                    // that failed to load goes on to its error below.
+                    if (string.IsNullOrWhiteSpace(plantsError) && (Devices[SelectedPlant] == null || Devices[SelectedPlant].Count != 1 && !autoConnect))
                     {
                         if (!string.IsNullOrWhiteSpace(RemoteDeviceName))
                         {
-                            // This looks up the device in the first plant of the map, not in
-                            // SelectedPlant.
-                            SelectedRemoteDevice = Devices.FirstOrDefault().Value.FirstOrDefault(d => d.ID == RemoteDeviceName);
+                            // The device is looked up in SelectedPlant; one no longer listed leaves
+                            // the option empty.
+                            SelectedRemoteDevice = Devices[SelectedPlant]?.FirstOrDefault(d => d.ID == RemoteDeviceName);
                             await DispatcherService.ExecuteOnUiThread(async () =>
                             {
-                                Options.Add(new OptionAdapter(DEVICE_KEY, ApplicaStrings.Devices, SelectedRemoteDevice.ID, ExecuteSelectDeviceOption, false));
+                                Options.Add(new OptionAdapter(DEVICE_KEY, ApplicaStrings.Devices, SelectedRemoteDevice?.ID ?? " ", ExecuteSelectDeviceOption, false));
                             });
                         }
                         else
@@ -749,8 +749,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                         return;
                     }
 
-                    // plantsError here holds the result of UpdateDevices. It is checked only after
-                    // the branch above has already returned for a missing list.
+                    // plantsError here holds the result of UpdateDevices.
                     if (!string.IsNullOrWhiteSpace(plantsError))
                     {
                         DebugLogsUtils.WriteLine(ApplicaStrings.Error + ":" + plantsError);
@@ -886,7 +885,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 
                     await DispatcherService.ExecuteOnUiThread(async () =>
                     {
-                        Options.Add(new OptionAdapter(DEVICE_KEY, ApplicaStrings.Devices, SelectedRemoteDevice.ID, ExecuteSelectDeviceOption, false));
+                        Options.Add(new OptionAdapter(DEVICE_KEY, ApplicaStrings.Devices, SelectedRemoteDevice?.ID ?? " ", ExecuteSelectDeviceOption, false));
                     });
                 }
             }
@@ -933,12 +932,16 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             if (operation.IsCanceled) return string.Empty;
 
             string response = null;
+            HttpResponseMessage httpResponse = null;
             try
             {
-                HttpResponseMessage httpResponse = await ArmillaAPI.GetTeraPlants(token, tenant);
+                httpResponse = await ArmillaAPI.GetTeraPlants(token, tenant);
                 // No token, or one the cloud refuses: the user signs in, then the plants are asked again.
                 if (httpResponse.StatusCode == HttpStatusCode.Unauthorized && await SignIn())
+                {
+                    httpResponse.Dispose();
                     httpResponse = await ArmillaAPI.GetTeraPlants(token, tenant);
+                }
                 if (httpResponse.StatusCode != HttpStatusCode.OK)
                 {
                     if (PlatformService.IsVerboseDebugEnabled)
@@ -951,6 +954,10 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             catch
             {
                 return ApplicaStrings.PlantListingFailed;
+            }
+            finally
+            {
+                httpResponse?.Dispose();
             }
 
             // The map is cleared before the body is parsed. If parsing fails, no plants remain,
