@@ -104,6 +104,7 @@ namespace ObvaVex.Tests
             var alarms = OpenAlarms();
 
             ParameterListTests.WithoutReportsFolder(workspace, () => TestHost.Click(ApplicaStrings.SendEmail));
+            TestHost.Answer<MessageDialogViewModel>(message => message.Message == ApplicaStrings.UnknownError, RendarelStrings.Ok);
             Assert.Same(alarms, TestHost.Screen.BindingContext);
         }
     }

@@ -6,7 +6,9 @@ using ObvaVex.Commissioning.BusinessModels;
 using ObvaVex.Commissioning.DataModels;
 using ObvaVex.Commissioning.Mobile.Core.CustomControls;
 using ObvaVex.Commissioning.Mobile.Resources;
+using ObvaVex.Commissioning.Mobile.UI.ViewModels;
 using ObvaVex.Commissioning.Mobile.Utils;
+using ObvaVex.Components.Services;
 using ObvaVex.Targeting;
 using Xamarin.Forms;
 using Xunit;
@@ -90,6 +92,23 @@ namespace ObvaVex.Tests
             Assert.Equal(new[] { 7 }, seen);
             var failed = new EventHandlerAwaiter<int>(h => throw new InvalidOperationException(), h => { }, args => Task.CompletedTask);
             await failed.WaitAsync().WaitAsync(TimeSpan.FromSeconds(5));
+
+            // Raised again while its action awaits, the action does not run again.
+            var release = new TaskCompletionSource();
+            var slow = new EventHandlerAwaiter<int>(h => handlers += h, h => handlers -= h, async args => { seen.Add(args); await release.Task; });
+            handlers(this, 8);
+            handlers?.Invoke(this, 9);
+            release.SetResult();
+            await slow.WaitAsync().WaitAsync(TimeSpan.FromSeconds(5));
+            Assert.Equal(new[] { 7, 8 }, seen);
+        }
+
+        [Fact]
+        public void ASelectionWithABlankTitleShowsItsMessageAsTheTitle()
+        {
+            var dialog = new SelectInputDialogViewModel(new DialogInputSettings("Pick a file", " ", new List<string> { "a.pack" }), null);
+
+            Assert.Equal("Pick a file", dialog.Title);
         }
 
         [Fact]
@@ -114,13 +133,17 @@ namespace ObvaVex.Tests
             var layout = new StackLayout { Children = { check, radio, other } };
             check.SetBinding(CustomCheckboxButton.CommandProperty, "Tap");
             radio.SetBinding(CustomRadioButton.CommandProperty, "Tap");
+            radio.SetBinding(CustomRadioButton.ButtonColorProperty, "Colour");
 
-            foreach (var tap in new[] { new Command(() => { }), new Command(() => { }) })
+            foreach (var (tap, colour) in new[] { (new Command(() => { }), Brush.Red), (new Command(() => { }), Brush.Green) })
             {
-                layout.BindingContext = new { Tap = tap };
+                layout.BindingContext = new { Tap = tap, Colour = colour };
                 Assert.Same(tap, check.Command);
                 Assert.Same(tap, radio.Command);
+                Assert.Same(colour, radio.ButtonColor);
             }
+            radio.ButtonColor = Brush.Blue;
+            Assert.Same(Brush.Blue, radio.ButtonColor);
             radio.IsChecked = true;
             Assert.False(other.IsChecked);
         }

@@ -79,11 +79,13 @@ namespace ObvaVex.Tests
             var demo = Path.Combine(TestHost.CloudData, "tera", "demo");
             var list = Path.Combine(demo, "plants", "Plant-1", "devices.json");
             string plants = File.ReadAllText(Path.Combine(demo, "plants.json")), devices = File.ReadAllText(list), saved = RemotePlantsViewModel.RemoteDeviceName;
+            var registry = IoC.Instance.Resolve<IRegistryService>();
+            registry.TryGetValue("Token", out string token);
             try
             {
                 // Reconnecting to the saved plant, whose device list the cloud fails to give.
                 File.Delete(list);
-                IoC.Instance.Resolve<IRegistryService>().TrySetValue(RegistryKeys.GetProductKey("Tenant", "plant"), "Plant-1");
+                registry.TrySetValue(RegistryKeys.GetProductKey("Tenant", "plant"), "Plant-1");
                 var reconnect = MasterPageViewModel.ConnectPageViewModelFactory().RemotePlants.Init(false, new LoadingOperation("", ""), true);
                 SignedInUntil(() => TestHost.Dialogs().OfType<MessageDialogViewModel>().Any(m => m.Message == ApplicaStrings.DeviceListingFailed));
                 TestHost.Answer<MessageDialogViewModel>(m => m.Message == ApplicaStrings.DeviceListingFailed, RendarelStrings.Ok);
@@ -103,6 +105,7 @@ namespace ObvaVex.Tests
                 File.WriteAllText(Path.Combine(demo, "plants.json"), plants);
                 File.WriteAllText(list, devices);
                 RemotePlantsViewModel.RemoteDeviceName = saved;
+                registry.TrySetValue("Token", token ?? string.Empty);
             }
         }
 

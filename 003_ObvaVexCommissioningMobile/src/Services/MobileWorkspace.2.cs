@@ -143,10 +143,10 @@ namespace ObvaVex.Commissioning.Mobile.Services
         {
             var filteredParameterList = LoadDisplayedParametersLists().FirstOrDefault(o => o.FileName == fileName);
             // Marks each filter row "yes" or "no" according to whether its name is still in the
-            // saved displayed list for this file. Throws if the state has no entry for the file,
-            // and if the saved lists hold no entry for it, since the list found is then null.
+            // saved displayed list for this file; with no saved list for the file every row is
+            // "no". Throws if the state has no entry for the file.
             foreach (var filterRow in this.UninstallationState.First(w => w.FileName == fileName).Parameters)
-                filterRow.Exists = filteredParameterList.Parameters.Any(x => x.Name == filterRow.Name) ? "yes" : "no";
+                filterRow.Exists = filteredParameterList?.Parameters.Any(x => x.Name == filterRow.Name) == true ? "yes" : "no";
 
             Editor.SelectedItem = null;
         }

@@ -38,10 +38,11 @@ namespace ObvaVex.Commissioning.Mobile.Utils
       this.ManualEvent = new ManualResetEvent(false);
 
       EventHandler<TEventArgs> handler = null;
-      // The handler detaches itself after its first call, so the action runs at most once per
-      // awaiter.
+      // The handler detaches itself on its first call, before the action runs, so the action runs
+      // at most once per awaiter, though the event is raised again while it awaits.
       handler = async (sender, args) =>
       {
+        detachEventHandler(handler);
         try
         {
           await actionToExecute(args);
@@ -49,7 +50,6 @@ namespace ObvaVex.Commissioning.Mobile.Utils
         finally
         {
           // In finally, so waiters are released even when the action throws.
-          detachEventHandler(handler);
           this.ManualEvent.Set();
         }
       };

@@ -10,7 +10,7 @@ namespace ObvaVex.Commissioning.Mobile.Core.CustomControls
         /// </summary>
         public static readonly BindableProperty CommandProperty = BindableProperty.Create("Command", typeof(ICommand), typeof(CustomRadioButton), null);
 
-        public static readonly BindableProperty ButtonColorProperty = BindableProperty.Create("ButtonColor", typeof(Color), typeof(CustomRadioButton));
+        public static readonly BindableProperty ButtonColorProperty = BindableProperty.Create("ButtonColor", typeof(Brush), typeof(CustomRadioButton));
 
         public ICommand Command
         {
@@ -20,9 +20,8 @@ namespace ObvaVex.Commissioning.Mobile.Core.CustomControls
 
         public Brush ButtonColor
         {
-            // The value is stored as a Color, and each read wraps it in a new SolidColorBrush. Two
-            // reads never return the same brush instance.
-            get => new SolidColorBrush((Color)GetValue(ButtonColorProperty));
+            // The brush is stored as it is given, from code or a binding.
+            get => (Brush)GetValue(ButtonColorProperty);
             set => SetValue(ButtonColorProperty, value);
         }
 

@@ -126,8 +126,8 @@ namespace ObvaVex.Commissioning.Mobile.Services.Atvise
         {
             try
             {
-                // A missing file is reported as false before any manual is built.
-                if (!File.Exists(targetFilePath))
+                // A missing file, or one of no kind a manual opens, is reported as false.
+                if (!File.Exists(targetFilePath) || ToManual(targetFilePath).Name == null)
                     return false;
 
                 //Open document in UI

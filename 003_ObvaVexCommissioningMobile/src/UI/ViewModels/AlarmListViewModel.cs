@@ -333,7 +333,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 
 			IEnumerable<Parameter> historyAlarmParameters = MobileWorkspace.Workspace.Parameters?
 				.Where(p => (p.HasAttribute(ParameterAttributes.Alarms) || p.HasAttribute(ParameterAttributes.AlarmsO) || p.HasAttribute(ParameterAttributes.AlarmsFirstOut)) && p.Watch != null);
-			historyAlarmParameters.ForEach(p => p.PropertyChanged += AlarmHistory_PropertyChanged);
+			historyAlarmParameters?.ForEach(p => p.PropertyChanged += AlarmHistory_PropertyChanged);
 
 			ProfileParameter releasePropActiveAlarm = MobileWorkspace.ActiveProfile.Parameters.FirstOrDefault(p => p.HasAttribute(ParameterAttributes.ResetProtectedParam));
 			// Alarm reset is offered only when the active profile contains a parameter marked
@@ -596,7 +596,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 				{
 					// Spaces in every part of the name, including localized strings, become
 					// underscores.
-					file_name = $"{deviceName}_{ApplicaStrings.ActiveAlarms}_{CommissioningStrings.Logs}_{machineCode}_{appVersion}_{fecha}.{reportExtension}".Replace(' ', '_');
+					file_name = $"{deviceName.RemoveInvalidCharacters()}_{ApplicaStrings.ActiveAlarms}_{CommissioningStrings.Logs}_{machineCode}_{appVersion}_{fecha}.{reportExtension}".Replace(' ', '_');
 					path = Path.Combine(MobileWorkspace.PersonalPaths.ReportsFolder, file_name);
 					// The reports folder is created on demand. CreateDirectory does nothing if it
 					// already exists.
@@ -608,7 +608,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 				}
 				else
 				{
-					file_name = $"{deviceName}_{ApplicaStrings.AlarmHistory}_{CommissioningStrings.Logs}_{machineCode}_{appVersion}_{fecha}.{reportExtension}".Replace(' ', '_');
+					file_name = $"{deviceName.RemoveInvalidCharacters()}_{ApplicaStrings.AlarmHistory}_{CommissioningStrings.Logs}_{machineCode}_{appVersion}_{fecha}.{reportExtension}".Replace(' ', '_');
 					path = Path.Combine(MobileWorkspace.PersonalPaths.ReportsFolder, file_name);
 					Directory.CreateDirectory(MobileWorkspace.PersonalPaths.ReportsFolder);
 					report_subject = ApplicaStrings.AlarmHistoryMailSubject;
@@ -626,8 +626,9 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 					MobileWorkspace.SendAttachmentsViaMail(subject, attachs);
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
+				_ = IoC.Instance.Resolve<IPopupService>().ShowMessage(new DialogMessageSettings(ApplicaStrings.UnknownError, ApplicaStrings.Error, DialogMessageType.Error, DialogButton.Ok));
 			}
 		}
 

@@ -136,10 +136,10 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                         // of them, as one char per byte, and parses the result as a date. If the
                         // response is null, or the text does not parse, DeviceDateTime stays null.
                         DeviceDateTime = DateTime.TryParse(new string(cmd69response?.MessageFrame.Slice(3, cmd69response.ByteCount).Select(b => (char)b).ToArray()), out System.DateTime dt) ? dt : null;
-                        // With no device date the row is removed, so the loop condition fails on
-                        // its next check and the background task ends. Removing it also hides the
-                        // "Loading" placeholder.
-                        if (DeviceDateTime == null) DeviceInfos.Remove(infoDateAdapter);
+                        // With no device date the row is removed, on the UI thread that the bound
+                        // collection belongs to, so the loop condition fails on its next check and
+                        // the background task ends. Removing it also hides the "Loading" placeholder.
+                        if (DeviceDateTime == null) await IoC.Instance.Resolve<IDispatcherService>().ExecuteOnUiThread(() => { DeviceInfos.Remove(infoDateAdapter); });
                     }
 
                     // Incrementa manualmente l'orario, visto che il dispositivo non aggiorna l'orario interno dal momento 

@@ -559,9 +559,10 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                 && !param.Attributes.Contains(ParameterAttributes.HideForRead)).Count() > 0)
             {
                 // This count covers all modified parameters that have a Watch, not just the
-                // filtered ones. It must exceed one to reach the changes list. For example, two
-                // writable changes with only one watched fall through to the NFC popup.
-                if (mw.ActiveProfile.Parameters.Count(param => param.Parameter.IsModified && param.Watch != null) > 1)
+                // filtered ones, and skips entries without a parameter. It must exceed one to reach
+                // the changes list. For example, two writable changes with only one watched fall
+                // through to the NFC popup.
+                if (mw.ActiveProfile.Parameters.Count(param => param.Parameter?.IsModified == true && param.Watch != null) > 1)
                 {
                     return IoC.Instance.Resolve<ChangesListViewModel>();
                 }

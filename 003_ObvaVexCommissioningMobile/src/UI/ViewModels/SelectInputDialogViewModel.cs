@@ -24,7 +24,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         /// <summary>
         /// Dialog title.
         /// </summary>
-        public string Title => DialogSettings?.Title ?? DialogSettings?.Message ?? string.Empty;
+        public string Title => !string.IsNullOrWhiteSpace(DialogSettings?.Title) ? DialogSettings.Title : DialogSettings?.Message ?? string.Empty;
 
         /// <summary>
         /// Is dialog title visible?

@@ -163,9 +163,8 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             _ = MobileWorkspace.ProcessParametersOperation(context: WorkspaceContext.ShowOnShortcuts);
 
             FilteredParameters = MobileWorkspace.VisibleParameters.ToList();
-            // The handler is removed in the finalizer, but the workspace holds this instance
-            // through the handler, so that finalizer cannot run while the subscription is still in
-            // place.
+            // The handler is removed when the page is discarded: the workspace holds this instance
+            // through the handler, so the finalizer cannot run while the subscription is in place.
             MobileWorkspace.VisibleParameters.ListChanged += VisibleParameters_ListChanged;
 
             MobileWorkspace.ShowNotifyFirmware();
@@ -174,6 +173,13 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         ~VariableListViewModel()
         {
             MobileWorkspace.VisibleParameters.ListChanged -= VisibleParameters_ListChanged;
+        }
+
+        /// <inheritdoc/>
+        protected override void OnDispose()
+        {
+            MobileWorkspace.VisibleParameters.ListChanged -= VisibleParameters_ListChanged;
+            base.OnDispose();
         }
 
         #endregion

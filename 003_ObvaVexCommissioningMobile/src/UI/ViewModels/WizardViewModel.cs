@@ -118,7 +118,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                         {
                             // Each matched name becomes a numbered placeholder, and the value at
                             // the same index in the list fills it later.
-                            expression = expression.Replace(p.Name, $"{{{cont++}}}");
+                            expression = expression.Replace(p.Name, $"{{{cont++}}}", System.StringComparison.InvariantCultureIgnoreCase);
                             Targeting.ValueUnion? value = null;
                             // A stored value wins; otherwise the live value is read from the
                             // watch, and "null" is used when it cannot be read.

@@ -179,6 +179,11 @@ namespace ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses
         #region Initialize
 
         /// <summary>
+        /// Whether Initialize pushed the root display, which OnFinalize then pops.
+        /// </summary>
+        private bool rootDisplayPushed;
+
+        /// <summary>
         /// Initializes the current view model and open content
         /// </summary>
         public override void Initialize()
@@ -194,6 +199,7 @@ namespace ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses
             {
                 AtviseManager.Clear();
                 AtviseManager.AddDisplayToStack("_ root _");
+                rootDisplayPushed = true;
             }
 
             // The developer button bar follows the current user's developer rights each time the
@@ -231,10 +237,11 @@ namespace ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses
         /// </summary>
         protected override void OnFinalize()
         {
-            // Pops the display this view model pushed, only when it manages the web service,
+            // Pops the display this view model pushed, only when its Initialize pushed one,
             // keeping the stack balanced with Initialize.
-            if (ManageWebService)
+            if (rootDisplayPushed)
             {
+                rootDisplayPushed = false;
                 AtviseManager.RemoveAndGetLastStackDisplay();
             }
             // Release runs here so the project-changed handler is detached before the base
