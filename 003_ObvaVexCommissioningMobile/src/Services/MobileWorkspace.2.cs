@@ -59,7 +59,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
             // Colons are turned into dots and invalid characters stripped so the timestamp can be
             // part of a file name. Spaces in the whole name become underscores below.
             string nowFormattedWithoutWrongChars = formatted.RemoveInvalidCharacters().Replace(':', '.');
-            string pdfPath = PathUtils.Combine(PersonalPaths.ReportsFolder, (string.Concat(deviceName, "_", ApplicaStrings.DeviceInfo, "_", machineCode, "_", version, "_", nowFormattedWithoutWrongChars, ".pdf")).Replace(' ', '_'));
+            string pdfPath = PathUtils.Combine(PersonalPaths.ReportsFolder, (string.Concat(deviceName.RemoveInvalidCharacters(), "_", ApplicaStrings.DeviceInfo, "_", machineCode, "_", version, "_", nowFormattedWithoutWrongChars, ".pdf")).Replace(' ', '_'));
 
             // The share-position answer is cached in the registry under a fixed key, so the
             // question is asked once; changing the key asks everyone again.

@@ -81,7 +81,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                     Directory.CreateDirectory(PersonalPaths.ReportsFolder);
                     string deviceName = !string.IsNullOrWhiteSpace(MenuTitle) ? MenuTitle : ApplicaStrings.NamelessDevice;
                     string date = DateTime.Now.ToString(DateUtils.DateTimeFormat).RemoveInvalidCharacters().Replace(':', '.');
-                    string path = PathUtils.Combine(PersonalPaths.ReportsFolder, $"{deviceName}_{ApplicaStrings.ParameterList}_{date}.csv".Replace(' ', '_'));
+                    string path = PathUtils.Combine(PersonalPaths.ReportsFolder, $"{deviceName.RemoveInvalidCharacters()}_{ApplicaStrings.ParameterList}_{date}.csv".Replace(' ', '_'));
                     CsvUtils.ToCsv(ActiveProfile.Parameters.Select(p => new { p.Name, p.Description, p.Value, Unit = p.UoMSymbol, p.ReadOnly }), path, CsvUtils.GetDefaultConfiguration());
                     return path;
                 }

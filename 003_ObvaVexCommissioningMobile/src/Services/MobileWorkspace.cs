@@ -77,7 +77,8 @@ namespace ObvaVex.Commissioning.Mobile.Services
             }
 
             string zipFilePath = null;
-            // MenuTitle is used as given; only the fallback name has its spaces replaced.
+            // MenuTitle is used as given, but file names leave out its invalid characters; only the
+            // fallback name has its spaces replaced.
             string deviceName = !string.IsNullOrWhiteSpace(MenuTitle) ? MenuTitle : ApplicaStrings.NamelessDevice.Replace(' ', '_');
             string applicationName = TargetOemInfo.OV_OemID.IsValid() ? TargetOemInfo.OV_MachineCode : TargetOemInfo.MachineCode;
             string applicationVersion = Workspace.Info?.Version;
@@ -100,7 +101,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 if (exportActiveAlarms)//Export of active alarms
                 {
                     //Build results
-                    fileName = $"{deviceName}_{ApplicaStrings.ActiveAlarms.Replace(' ', '_')}_{applicationName}_{applicationVersion}_{date}.{logExtension}";
+                    fileName = $"{deviceName.RemoveInvalidCharacters()}_{ApplicaStrings.ActiveAlarms.Replace(' ', '_')}_{applicationName}_{applicationVersion}_{date}.{logExtension}";
 
                     string fullName = Path.Combine(PersonalPaths.ReportsFolder, fileName);
                     Directory.CreateDirectory(PersonalPaths.ReportsFolder);
@@ -117,7 +118,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 if (exportHistoryAlarms)//Export of history alarms
                 {
                     //Build results
-                    fileName = $"{deviceName}_{ApplicaStrings.AlarmHistory.Replace(' ', '_')}_{applicationName}_{applicationVersion}_{date}.{logExtension}";
+                    fileName = $"{deviceName.RemoveInvalidCharacters()}_{ApplicaStrings.AlarmHistory.Replace(' ', '_')}_{applicationName}_{applicationVersion}_{date}.{logExtension}";
                     string fullName = Path.Combine(PersonalPaths.ReportsFolder, fileName);
                     Directory.CreateDirectory(PersonalPaths.ReportsFolder);
 
@@ -154,7 +155,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                     if (storedLogs != null)
                     {
                         //Build results
-                        fileName = $"{deviceName}_{CommissioningStrings.Logs.Replace(' ', '_')}_{applicationName}_{applicationVersion}_{date}.{logExtension}";
+                        fileName = $"{deviceName.RemoveInvalidCharacters()}_{CommissioningStrings.Logs.Replace(' ', '_')}_{applicationName}_{applicationVersion}_{date}.{logExtension}";
                         string fullName = Path.Combine(PersonalPaths.ReportsFolder, fileName);
                         Directory.CreateDirectory(PersonalPaths.ReportsFolder);
 
@@ -182,7 +183,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 // Paths that are empty or were never written are dropped so that the zip holds
                 // only real files.
                 results = results.Where(r => !string.IsNullOrWhiteSpace(r) && File.Exists(r)).ToList();
-                zipFilePath = PathUtils.Combine(PersonalPaths.ReportsFolder, $"{deviceName}_{applicationName}_{applicationVersion}_{date}.zip");
+                zipFilePath = PathUtils.Combine(PersonalPaths.ReportsFolder, $"{deviceName.RemoveInvalidCharacters()}_{applicationName}_{applicationVersion}_{date}.zip");
 
                 if (results.Count() > 0)
                 {
