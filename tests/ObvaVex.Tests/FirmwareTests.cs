@@ -63,6 +63,16 @@ namespace ObvaVex.Tests
         }
 
         /// <summary>
+        /// Waits for the parameter list, then a while for an offer that should not come.
+        /// </summary>
+        private static void NoOffer()
+        {
+            TestHost.WaitForScreen<VariableListViewModel>();
+            Thread.Sleep(1000);
+            Assert.IsNotType<ShowFirmwareUpdateViewModel>(TestHost.Shown.BindingContext);
+        }
+
+        /// <summary>
         /// Answers the firmware offer, as the user does.
         /// </summary>
         private static void Offer(string button) => TestHost.Answer<ShowFirmwareUpdateViewModel>(offer => true, button);
@@ -143,9 +153,7 @@ namespace ObvaVex.Tests
                 File.Delete(Path.Combine(folder, "b.pack"));
                 File.WriteAllBytes(Path.Combine(folder, "a.pack"), Pack(0, "0.9.9"));
                 OpenParameterList();
-                TestHost.WaitForScreen<VariableListViewModel>();
-                Thread.Sleep(1000);
-                Assert.IsNotType<ShowFirmwareUpdateViewModel>(TestHost.Shown.BindingContext);
+                NoOffer();
             }
             finally
             {
@@ -173,9 +181,7 @@ namespace ObvaVex.Tests
             TestHost.Click(ApplicaStrings.Cable);
             TestHost.WaitFor(() => TestHost.Screen.BindingContext is DynamicUIViewModel);
             OpenParameterList();
-            TestHost.WaitForScreen<VariableListViewModel>();
-            Thread.Sleep(1000);
-            Assert.IsNotType<ShowFirmwareUpdateViewModel>(TestHost.Shown.BindingContext);
+            NoOffer();
         }
 
         [Fact]
