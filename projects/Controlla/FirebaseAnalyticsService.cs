@@ -62,8 +62,7 @@ namespace Controlla.Droid
 
         public void LogEvent(string eventId)
         {
-            FirebaseAnalytics firebaseAnalytics = FirebaseAnalytics.GetInstance(Application.Context);
-            firebaseAnalytics.LogEvent(eventId, Bundle);
+            FirebaseAnalytics.GetInstance(Application.Context).LogEvent(eventId, Bundle);
 
             // Reset so the next event starts empty. A LogEvent with no Put calls before it passes
             // a null bundle.
@@ -72,8 +71,7 @@ namespace Controlla.Droid
 
         public void SetUserId(string userId)
         {
-            FirebaseAnalytics firebaseAnalytics = FirebaseAnalytics.GetInstance(Application.Context);
-            firebaseAnalytics.SetUserId(userId);
+            FirebaseAnalytics.GetInstance(Application.Context).SetUserId(userId);
         }
     }
 }
