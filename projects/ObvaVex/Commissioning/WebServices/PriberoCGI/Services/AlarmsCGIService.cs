@@ -55,7 +55,7 @@ namespace ObvaVex.Commissioning.WebServices.PriberoCGI.Services
             return new AlarmsGetHistoryResponse { result = result };
         }
 
-        private void WriteCsvReponse(AlarmsGetActiveResponse responseActive, AlarmsGetHistoryResponse responseHistory, TextWriter writer)
+        private void WriteCsvResponse(AlarmsGetActiveResponse responseActive, AlarmsGetHistoryResponse responseHistory, TextWriter writer)
         {
             var content = new StringBuilder();
 
@@ -124,9 +124,9 @@ namespace ObvaVex.Commissioning.WebServices.PriberoCGI.Services
 
                 context.Response.ContentType = "text/csv";
                 context.Response.ContentEncoding = Encoding.UTF8;
-                using (var writter = new StreamWriter(context.Response.OutputStream, Encoding.UTF8))
+                using (var writer = new StreamWriter(context.Response.OutputStream, Encoding.UTF8))
                 {
-                    WriteCsvReponse(alarmsActiveResponse, alarmsHistoryResponse, writter);
+                    WriteCsvResponse(alarmsActiveResponse, alarmsHistoryResponse, writer);
                 }
             }
         }

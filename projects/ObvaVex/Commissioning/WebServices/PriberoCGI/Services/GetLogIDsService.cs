@@ -31,9 +31,9 @@ namespace ObvaVex.Commissioning.WebServices.PriberoCGI.Services
             
             context.Response.ContentType = "text/csv";
             context.Response.ContentEncoding = encoding;
-            using (var writter = new StreamWriter(context.Response.OutputStream, encoding))
+            using (var writer = new StreamWriter(context.Response.OutputStream, encoding))
             {
-                writter.Write(content);
+                writer.Write(content);
             }
         }
 

@@ -55,21 +55,21 @@ namespace ObvaVex.Commissioning.WebServices.PriberoCGI.Services
             {
                 parameters = context.Request.RawUrl.Split(new char[] { '?' }).Last();
             }
-            foreach (string _parameter in parameters.Split(new char[] { '&' }))
+            foreach (string nameValue in parameters.Split(new char[] { '&' }))
             {
-                if (_parameter.IndexOf(VALUE_SEPARATOR) < 0)
+                if (nameValue.IndexOf(VALUE_SEPARATOR) < 0)
                     continue;
 
                 SetVarResult setvarResult;
-                // parse the url parameter, decoding it as URL and form encoding write it
-                string parameterValue = WebUtility.UrlDecode(_parameter.Substring(_parameter.IndexOf(VALUE_SEPARATOR) + 1));
+                // parse the url parameter, decoding its URL and form encoding
+                string parameterValue = WebUtility.UrlDecode(nameValue.Substring(nameValue.IndexOf(VALUE_SEPARATOR) + 1));
                 // search the parameter on the platform
                 ProfileParameter parameter;
-                if (!workspaceDesigner.ActiveProfile.TryGetParameter(_parameter.Substring(0, _parameter.IndexOf(VALUE_SEPARATOR)), out parameter))
+                if (!workspaceDesigner.ActiveProfile.TryGetParameter(nameValue.Substring(0, nameValue.IndexOf(VALUE_SEPARATOR)), out parameter))
                 {
                     // if the parameter was not found, search by id
                     int id = -1;
-                    if (int.TryParse(_parameter.Substring(0, _parameter.IndexOf(VALUE_SEPARATOR)), out id))
+                    if (int.TryParse(nameValue.Substring(0, nameValue.IndexOf(VALUE_SEPARATOR)), out id))
                     {
                         parameter = workspaceDesigner.ActiveProfile.Parameters.FirstOrDefault(param => PriberoCGIUtilities.GetParameterGeneratedId(param) == id);
                     }
