@@ -66,7 +66,7 @@ namespace ObvaVex.Components.Commands
         /// <inheritdoc />
         public void Execute(object parameter)
         {
-            execute(parameter is T value || parameter == null ? (T)parameter : (T)Convert.ChangeType(parameter, typeof(T), CultureInfo.InvariantCulture));
+            execute(parameter is T || parameter == null ? (T)parameter : (T)Convert.ChangeType(parameter, typeof(T), CultureInfo.InvariantCulture));
         }
     }
 }

@@ -44,9 +44,7 @@ namespace ObvaVex.Components.Views
                     message: dialogViewModel.Message,
                     title: dialogViewModel.Title,
                     messageType: DialogMessageType.Information,
-                    buttons: DialogButton.OkCancel)
-                {
-                }) == DialogResult.Ok)
+                    buttons: DialogButton.OkCancel)) == DialogResult.Ok)
                 {
                     // A null command is skipped, so a view model with no confirm handler simply
                     // closes the message.
