@@ -275,8 +275,7 @@ namespace ObvaVex.Targeting.BusinessModels
         {
             get
             {
-                var services = IoC.Instance.Resolve<ISerialService>();
-                return services.GetAvailablePorts(new string[0]);
+                return IoC.Instance.Resolve<ISerialService>().GetAvailablePorts(new string[0]);
             }
         }
 
@@ -828,7 +827,7 @@ namespace ObvaVex.Targeting.BusinessModels
                 return true;
             }
 
-            var targetInfo = new ApplicationSizesInfo(this.TargetsInfoManager.GetTargetInfo((int)this.Master.DeviceID.DevFamilyID, (int)this.Master.DeviceID.DevModelID));
+            var deviceSizes = new ApplicationSizesInfo(this.TargetsInfoManager.GetTargetInfo((int)this.Master.DeviceID.DevFamilyID, (int)this.Master.DeviceID.DevModelID));
             var compatible = true;
             var mgr = new CCFileManager();
             var contents = new List<string>();
@@ -860,7 +859,7 @@ namespace ObvaVex.Targeting.BusinessModels
             if(appSizes != null)
             {
                 var requiredSizes = new ApplicationSizesInfo(appSizes.Data);
-                if(requiredSizes.GreaterThan(targetInfo, out string info))
+                if(requiredSizes.GreaterThan(deviceSizes, out string info))
                 {
                     if(askToContinue)
                     {
@@ -878,7 +877,7 @@ namespace ObvaVex.Targeting.BusinessModels
 
             // A file larger than the device ROM is always severe. This check replaces any
             // collected messages and returns at once, even with askToContinue.
-            if(new FileInfo(fileName).Length > targetInfo.Rom)
+            if(new FileInfo(fileName).Length > deviceSizes.Rom)
             {
                 result = TargetingStrings.FileSizeExceedsDeviceMemory;
                 severe = true;
@@ -1091,17 +1090,17 @@ namespace ObvaVex.Targeting.BusinessModels
                                                                    bypassRequest = null;
                                                                }
 
-                                                               var settings2 = new DialogMessageSettings(string.Format(TargetingStrings.DownloadPermissionDenied, TargetingStrings.DownloadAbort, TargetingStrings.DownloadBypass),
+                                                               var deniedSettings = new DialogMessageSettings(string.Format(TargetingStrings.DownloadPermissionDenied, TargetingStrings.DownloadAbort, TargetingStrings.DownloadBypass),
                                                                                                          TargetingStrings.DownloadPermissionDeniedTitle, DialogMessageType.Question, DialogButton.YesNo, null,
                                                                                                          new[] { TargetingStrings.DownloadBypass, TargetingStrings.DownloadAbort });
-                                                               settings2.HasCloseButton = false;
+                                                               deniedSettings.HasCloseButton = false;
 
                                                                // This dialog is modal. Yes (bypass) returns true
                                                                // and skips the denial. Closing it or choosing abort
                                                                // returns false.
-                                                               var downloadAbort = this.InteractDialog(InteractDialogTypes.Message, settings2) as DialogResult?;
+                                                               var deniedAnswer = this.InteractDialog(InteractDialogTypes.Message, deniedSettings) as DialogResult?;
                                                                // Bypass permission request
-                                                               return downloadAbort.HasValue && downloadAbort.Value == DialogResult.Yes;
+                                                               return deniedAnswer.HasValue && deniedAnswer.Value == DialogResult.Yes;
                                                            case CommMasterTypes.DownloadStatus.Message:
                                                                if (operation != null)
                                                                {
@@ -1166,10 +1165,10 @@ namespace ObvaVex.Targeting.BusinessModels
                                                                break;
 
                                                            case CommMasterTypes.DownloadStatus.Fail:
-                                                               var settings3 = new DialogMessageSettings(
+                                                               var failedSettings = new DialogMessageSettings(
                                                                    string.Join(Environment.NewLine, TargetingStrings.FullDownloadFailedMsg, "", info.Message),
                                                                    TargetingStrings.FullDownloadFailedTitle, DialogMessageType.Warning, DialogButton.Ok);
-                                                               this.InteractDialog(InteractDialogTypes.Message, settings3);
+                                                               this.InteractDialog(InteractDialogTypes.Message, failedSettings);
                                                                break;
                                                        }
 
@@ -1230,7 +1229,7 @@ namespace ObvaVex.Targeting.BusinessModels
 
                 mgr.FileName = fileName;
                 // SaveFile returns an empty string on success.
-                if (string.IsNullOrEmpty((mgr.SaveFile(OutputType.Binary))))
+                if (string.IsNullOrEmpty(mgr.SaveFile(OutputType.Binary)))
                 {
                     var settings = new DialogMessageSettings(TargetingStrings.DumpOkMsg,
                         TargetingStrings.DumpOkTitle, DialogMessageType.Information, DialogButton.Ok);
@@ -1260,7 +1259,7 @@ namespace ObvaVex.Targeting.BusinessModels
             // Get the header, partial upload since we just want to retrieve the CRC and payload size
             var error = this.Master.FullUpload(CommMasterTypes.UploadTypes.BlockF, out var header,
                 () => false,
-                ProcessCall, ProcessCall, code, subcode, 0, 40);
+                ProcessCall, ProcessCall, code, subcode, 0, CompressionHeader.Size);
 
             // A cancel during the header upload returns null and nothing is cached.
             if (operation != null && operation.IsCanceled)
@@ -1284,11 +1283,11 @@ namespace ObvaVex.Targeting.BusinessModels
             // key, and an unchanged block reuses the stored file. Size and CRC are written as the
             // bytes BitConverter returns, not as a formatted number. For example, a 4-byte size of
             // 256 on a little-endian machine gives "00010000".
-            var cachehash = $"{compressionHeader.Guid}#{BitConverter.ToString(BitConverter.GetBytes(compressionHeader.SizePayload)).Replace("-", "")}#{BitConverter.ToString(BitConverter.GetBytes(compressionHeader.CrcPayload)).Replace("-", "")}{extension ?? ".cache"}";
-            var downloadDir = PathUtils.Combine(this.PlatformService.ApplicationDataDirectory, "FileCache");
+            var cacheKey = $"{compressionHeader.Guid}#{BitConverter.ToString(BitConverter.GetBytes(compressionHeader.SizePayload)).Replace("-", "")}#{BitConverter.ToString(BitConverter.GetBytes(compressionHeader.CrcPayload)).Replace("-", "")}{extension ?? ".cache"}";
+            var cacheDir = PathUtils.Combine(this.PlatformService.ApplicationDataDirectory, "FileCache");
 
-            var cacheMgr = new FileCacheManager(downloadDir, 30);
-            var cacheFile = cacheMgr.Retrieve(cachehash);
+            var cacheMgr = new FileCacheManager(cacheDir, 30);
+            var cacheFile = cacheMgr.Retrieve(cacheKey);
 
             if (!string.IsNullOrEmpty(cacheFile))
             {
@@ -1333,7 +1332,7 @@ namespace ObvaVex.Targeting.BusinessModels
                                            }
 
                                            return Err.OpCancelled;
-                                       }, code, subcode, 40, 0);
+                                       }, code, subcode, CompressionHeader.Size, 0);
 
                 if (operation != null && operation.IsCanceled)
                 {
@@ -1358,7 +1357,7 @@ namespace ObvaVex.Targeting.BusinessModels
                     return null;
                 }
 
-                cacheFile = cacheMgr.Store(cachehash, payload);
+                cacheFile = cacheMgr.Store(cacheKey, payload);
             }
             finally
             {
@@ -1688,10 +1687,10 @@ namespace ObvaVex.Targeting.BusinessModels
         /// <summary>
         /// Full download callback handler.
         /// </summary>
-        /// <param name="FullDownloadProcess">Function that receives the download status and returns if the downlaod shall be stopped.</param>
+        /// <param name="downloadProcess">Function that receives the download status and returns if the download shall be stopped.</param>
         /// <param name="fileName">Full path to binary application file.</param>
         /// <param name="doNotLoadApp">Flag to avoid application auto start.</param>
-        protected virtual string OnFullDownload(string fileName, CommMasterTypes.OnDownloadProcessDelegate FullDownloadProcess,
+        protected virtual string OnFullDownload(string fileName, CommMasterTypes.OnDownloadProcessDelegate downloadProcess,
             bool doNotLoadApp = false)
         {
             Messenger.Instance.Send(new TargetMessage(TargetOperation.BeforeFullDownload, this));
@@ -1706,9 +1705,9 @@ namespace ObvaVex.Targeting.BusinessModels
                     // The caller's callback runs first. The internal handling (monitoring stop and
                     // restart, sync) runs only if the caller did not bypass the status.
                     var bypass = false;
-                    if (FullDownloadProcess != null)
+                    if (downloadProcess != null)
                     {
-                        bypass = FullDownloadProcess(info);
+                        bypass = downloadProcess(info);
                     }
                     // Run the internal callback.
                     if (!bypass)
