@@ -24,7 +24,7 @@ namespace ObvaVex.Targeting
         /// <param name="min">The lowest value; with max, no limits unless min is below max.</param>
         /// <param name="dataType">A <see cref="Targeting.DataKind"/> value.</param>
         public ParameterInfo(string name, string description, object value, long displacement, long min, long max, string uomSymbol, int decimals,
-            string commentLocKey, UnitOfMeasure currentUnity, long alarmCode, long bit, long address, long dataType, long size, long access, uint attributes)
+            string commentLocKey, UnitOfMeasure currentUnit, long alarmCode, long bit, long address, long dataType, long size, long access, uint attributes)
         {
             Name = name;
             Description = description;
@@ -36,7 +36,7 @@ namespace ObvaVex.Targeting
             }
             UomSymbol = uomSymbol;
             Decimals = decimals;
-            CurrentUnity = currentUnity;
+            CurrentUnit = currentUnit;
             DataKind = (DataKind)dataType;
             Attributes = attributes;
             Address = (uint)address;
@@ -78,7 +78,7 @@ namespace ObvaVex.Targeting
         /// <summary>
         /// Gets or sets the unit of measure the value is in.
         /// </summary>
-        public UnitOfMeasure CurrentUnity { get; set; }
+        public UnitOfMeasure CurrentUnit { get; set; }
 
         /// <summary>
         /// Gets or sets the symbol of the unit of measure.

@@ -84,12 +84,12 @@ namespace ObvaVex.Commissioning.BusinessModels
         /// <summary>
         /// Gets or sets the unit of measure, if any.
         /// </summary>
-        public UnitOfMeasure Unity { get; set; }
+        public UnitOfMeasure Unit { get; set; }
 
         /// <summary>
         /// Gets the symbol of the unit of measure, or null.
         /// </summary>
-        public string UoMSymbol => Unity?.Symbol;
+        public string UoMSymbol => Unit?.Symbol;
 
         /// <summary>
         /// Gets or sets the names of the values of a multistate parameter, by value text; null for none.
@@ -189,7 +189,7 @@ namespace ObvaVex.Commissioning.BusinessModels
             ReadOnly = source.ReadOnly;
             Min = source.Min;
             Max = source.Max;
-            Unity = source.Unity;
+            Unit = source.Unit;
             States = source.States;
             Attributes = new List<ParameterAttributes>(source.Attributes);
         }

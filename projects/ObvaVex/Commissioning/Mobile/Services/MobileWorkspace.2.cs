@@ -269,9 +269,9 @@ namespace ObvaVex.Commissioning.Mobile.Services
 
                 // The parameter's current unit is aligned with the edited one before the OEM info
                 // is written.
-                if (commissioningParameter.CurrentUnity != parameter.Unity)
+                if (commissioningParameter.CurrentUnit != parameter.Unit)
                 {
-                    commissioningParameter.CurrentUnity = parameter.Unity;
+                    commissioningParameter.CurrentUnit = parameter.Unit;
                 }
 
                 // OEM info is refreshed from the device before changing one field, so the write

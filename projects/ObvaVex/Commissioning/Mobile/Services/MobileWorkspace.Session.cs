@@ -472,7 +472,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 ReadOnly = readOnly,
                 Min = string.IsNullOrEmpty(min) ? null : new Variable { Value = min },
                 Max = string.IsNullOrEmpty(max) ? null : new Variable { Value = max },
-                Unity = string.IsNullOrEmpty(unit) ? null : new UnitOfMeasure(unit),
+                Unit = string.IsNullOrEmpty(unit) ? null : new UnitOfMeasure(unit),
             };
         }
 
