@@ -49,7 +49,7 @@ namespace ObvaVex.Commissioning.BusinessModels
         /// <summary>
         /// Gets the name to sort by: the name with its numbers padded, so that "P2" comes before "P10".
         /// </summary>
-        public string OrdinableName => Regex.Replace(Name ?? string.Empty, @"\d+", m => m.Value.PadLeft(10, '0'));
+        public string SortableName => Regex.Replace(Name ?? string.Empty, @"\d+", m => m.Value.PadLeft(10, '0'));
 
         /// <summary>
         /// Gets or sets the description.
@@ -144,7 +144,7 @@ namespace ObvaVex.Commissioning.BusinessModels
         /// <summary>
         /// Gets the value of the parameter's type, or null when the text is not one.
         /// </summary>
-        public ValueUnion? ValueUnion => DataTypeConverter.TryParseValue(Value, DataKind, out var parsed) == null ? parsed : (ValueUnion?)null;
+        public ValueUnion? ValueUnion => DataTypeConverter.TryParseValue(Value, DataKind, out var parsed) == null ? parsed : null;
 
         #endregion
         #region Methods

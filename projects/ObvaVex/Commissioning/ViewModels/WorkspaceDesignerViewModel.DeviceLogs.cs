@@ -141,7 +141,7 @@ namespace ObvaVex.Commissioning.ViewModels
         /// Compares the cached log-variables table with the device: the cached variables whose values the
         /// device gives, with those values; the others are left out.
         /// </summary>
-        protected IEnumerable<ParameterInfo> CacheComparation(LogVarTEntry[] cache)
+        protected IEnumerable<ParameterInfo> CacheComparison(LogVarTEntry[] cache)
         {
             var result = new List<ParameterInfo>();
             foreach (LogVarTEntry log in cache)

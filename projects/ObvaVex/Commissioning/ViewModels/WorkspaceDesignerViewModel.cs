@@ -92,7 +92,7 @@ namespace ObvaVex.Commissioning.ViewModels
             alarmsHistory.Add(new Alarm
             {
                 Code = alarm.Code,
-                TimeStamp = new Variable { Value = now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), ValueUnion = new ValueUnion { DATE = now } },
+                TimeStamp = new Variable { Value = now.ToString(LogTimeFormat, CultureInfo.InvariantCulture), ValueUnion = new ValueUnion { DATE = now } },
                 Status = new Variable { Value = AlarmStatus.Deactive.ToString(), ValueUnion = new ValueUnion { INT = (int)AlarmStatus.Deactive } },
             });
         }

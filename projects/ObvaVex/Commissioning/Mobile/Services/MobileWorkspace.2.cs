@@ -546,7 +546,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                             0,
                             Convert.ToInt64(AccessType.ReadWrite),
                             0
-                )) : CacheComparation(cache);
+                )) : CacheComparison(cache);
                 // An empty result is reported as null so callers see one "nothing" value.
                 if (listCache.Count() == 0) return null;
 

@@ -671,7 +671,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
             return new Alarm
             {
                 Code = new Variable { Name = alarm.Name, Description = alarm.Name, Value = alarm.Code.ToString(CultureInfo.InvariantCulture) },
-                TimeStamp = new Variable { Value = alarm.TimeStamp.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), ValueUnion = new ValueUnion { DATE = alarm.TimeStamp } },
+                TimeStamp = new Variable { Value = alarm.TimeStamp.ToString(LogTimeFormat, CultureInfo.InvariantCulture), ValueUnion = new ValueUnion { DATE = alarm.TimeStamp } },
                 Status = new Variable { Value = status.ToString(), ValueUnion = new ValueUnion { INT = (int)status } },
             };
         }

@@ -96,7 +96,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             {
                 // With a filter set, only the named parameters are kept, in the filter's order;
                 // for example, a filter of {"B","A"} lists B before A. Otherwise the list is
-                // sorted by OrdinableName.
+                // sorted by SortableName.
                 if (OrderedParamFilter?.Length > 0)
                 {
                     IList<Parameter> parameters = filteredParameters?.Where(p => OrderedParamFilter.Contains(p.Name))
@@ -108,7 +108,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                 }
                 else
                 {
-                    IList<Parameter> parameters = filteredParameters?.OrderBy(p => p.OrdinableName)
+                    IList<Parameter> parameters = filteredParameters?.OrderBy(p => p.SortableName)
                                                         .ToList();
                     return parameters ??= filteredParameters = new List<Parameter>();
                 }
