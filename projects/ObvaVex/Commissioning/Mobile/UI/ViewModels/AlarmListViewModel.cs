@@ -567,7 +567,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 				//Check for the report extension
 				string reportExtension;
 				// Falls back to "xlsx" when the registry holds no LogMgmtExtension value.
-				MobileWorkspace.RegistryService.TryGetValue("LogMgmtExtension", out reportExtension, "xlsx");
+				MobileWorkspace.RegistryService.TryGetValue("LogMgmtExtension", out reportExtension, Constants.XLSX_EXTENSION);
 
 				//Create Event
 				IFirebaseAnalyticsService firebaseService = IoC.Instance.Resolve<IFirebaseAnalyticsService>();
@@ -585,18 +585,18 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 				string appVersion = MobileWorkspace.Workspace.Info?.Version;
 
 				//Generate file name
-				string fecha = DateTime.Now.ToString(DateUtils.DateTimeFormat);
+				string timestamp = DateTime.Now.ToString(DateUtils.DateTimeFormat);
 				string file_name = "";
 				string path = "";
 				string report_subject = "";
 				// Strips characters that are invalid in file names and turns ':' into '.', so a
 				// time such as 10:15:30 becomes 10.15.30 in the file name.
-				fecha = ApplicationUtils.RemoveInvalidCharacters(fecha).Replace(':', '.');
+				timestamp = ApplicationUtils.RemoveInvalidCharacters(timestamp).Replace(':', '.');
 				if (IsActiveSelected)
 				{
 					// Spaces in every part of the name, including localized strings, become
 					// underscores.
-					file_name = $"{deviceName.RemoveInvalidCharacters()}_{ApplicaStrings.ActiveAlarms}_{CommissioningStrings.Logs}_{machineCode}_{appVersion}_{fecha}.{reportExtension}".Replace(' ', '_');
+					file_name = $"{deviceName.RemoveInvalidCharacters()}_{ApplicaStrings.ActiveAlarms}_{CommissioningStrings.Logs}_{machineCode}_{appVersion}_{timestamp}.{reportExtension}".Replace(' ', '_');
 					path = Path.Combine(MobileWorkspace.PersonalPaths.ReportsFolder, file_name);
 					// The reports folder is created on demand. CreateDirectory does nothing if it
 					// already exists.
@@ -608,7 +608,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 				}
 				else
 				{
-					file_name = $"{deviceName.RemoveInvalidCharacters()}_{ApplicaStrings.AlarmHistory}_{CommissioningStrings.Logs}_{machineCode}_{appVersion}_{fecha}.{reportExtension}".Replace(' ', '_');
+					file_name = $"{deviceName.RemoveInvalidCharacters()}_{ApplicaStrings.AlarmHistory}_{CommissioningStrings.Logs}_{machineCode}_{appVersion}_{timestamp}.{reportExtension}".Replace(' ', '_');
 					path = Path.Combine(MobileWorkspace.PersonalPaths.ReportsFolder, file_name);
 					Directory.CreateDirectory(MobileWorkspace.PersonalPaths.ReportsFolder);
 					report_subject = ApplicaStrings.AlarmHistoryMailSubject;

@@ -231,16 +231,16 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             // export, nothing here blocks a second concurrent export.
             Task.Run(async () =>
             {
-                bool pos = false;
+                bool positionSet = false;
                 string path = null;
                 LoadingOperation loadingOperation = new LoadingOperation(ApplicaStrings.PleaseWait, ApplicaStrings.Loading);
                 await LoadingService.ExecuteOperationAsync(loadingOperation, async () => 
                 {
-                    (path, pos) = await MobileWorkspace.ExportDeviceInfo(DeviceInfos.ToList());
+                    (path, positionSet) = await MobileWorkspace.ExportDeviceInfo(DeviceInfos.ToList());
                 });
                 var firebase = IoC.Instance.Resolve<IFirebaseAnalyticsService>();
                 // The analytics event is logged whether or not the export produced a file.
-                firebase.PutString("pribero_InfoExport_position", pos.ToString());
+                firebase.PutString("pribero_InfoExport_position", positionSet.ToString());
                 firebase.LogEvent("Action_InfoExport");
                 // An empty path means there is nothing to send or share, so the export dialog is
                 // not shown.

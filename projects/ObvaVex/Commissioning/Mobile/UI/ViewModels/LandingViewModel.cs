@@ -56,7 +56,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         }
 
         DelegateCommand cancelCommand;
-        public ICommand Cancel => cancelCommand ?? (cancelCommand = new DelegateCommand(CancelCommand));
+        public ICommand Cancel => cancelCommand ?? (cancelCommand = new DelegateCommand(ExecuteCancel));
 
         public LandingViewModel() : base()
         {
@@ -127,12 +127,12 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                     IoC.Instance.Resolve<INotificationService>()?.Notify(
                         title: ApplicaStrings.UpdateAvailable,
                         body: string.Empty,
-                        notificationId: 2001,
-                        pageKey: 2001,
+                        notificationId: Constants.ContentUpdateAvailableNotificationID,
+                        pageKey: Constants.ContentUpdateAvailableNotificationID,
                         group: string.Empty,
                         new Dictionary<string, string>()
                         {
-                            {"NotificationLandingPageKey",nameof(PacketsManagerViewModel) }
+                            {Constants.NotificationLandingPageKey,nameof(PacketsManagerViewModel) }
                         });
                 }
 
@@ -180,8 +180,8 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                 {
                     var pageArgs = new Dictionary<string, string>
                     {
-                        { "NotificationLandingPageKey", nameof(NewsViewModel)},
-                        { "NotificationIDKey", item.Guid}
+                        { Constants.NotificationLandingPageKey, nameof(NewsViewModel)},
+                        { Constants.NotificationIDKey, item.Guid}
                     };
                     // The notification id comes from the item's Guid, so the same item keeps the
                     // same id; Guid.Parse throws on a malformed Guid and ends the loop.
@@ -189,7 +189,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                         title: item.Title,
                         body: string.IsNullOrWhiteSpace(item.Preview) ? item.Description : item.Preview,
                         notificationId: (int)Guid.Parse(item.Guid).CalculateCrc(),
-                        pageKey: 3001,
+                        pageKey: Constants.NewsFeedNotificationID,
                         group: ApplicaStrings.News,
                         parameters: pageArgs);
 
@@ -331,7 +331,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         /// <summary>
         /// Marks every pending operation as canceled, not only the reconnect.
         /// </summary>
-        private void CancelCommand()
+        private void ExecuteCancel()
         {
             (IoC.Instance.Resolve<ILoadingService>() as MobileLoadingService).Operations.ForEach(op => op.IsCanceled = true);
         }

@@ -124,8 +124,8 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         {
             logs = MobileWorkspace.ReadDeviceLogsAsync(null).GetAwaiter().GetResult() is var deviceLogs && deviceLogs != null
                 ? MobileWorkspace.GroupLogs(deviceLogs).ToList() : new List<LogsForTimestamp>();
-            string presets = PathUtils.Combine(MobileWorkspace.Paths?.RootFolder ?? string.Empty, Constants.DATA_INI_FILE_NAME);
-            var ini = new INIFile(File.Exists(presets) ? presets : null);
+            string presetsPath = PathUtils.Combine(MobileWorkspace.Paths?.RootFolder ?? string.Empty, Constants.DATA_INI_FILE_NAME);
+            var ini = new INIFile(File.Exists(presetsPath) ? presetsPath : null);
             Presets = ini.GetSections().Select(s => new IniDataFilter
             {
                 FilterKey = s.Key,
@@ -178,8 +178,8 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                 Name = s.key,
                 Label = s.association.Labels.TryGetValue(s.key, out var label) ? label : s.variable,
                 Color = s.association.Colors.TryGetValue(s.key, out var color) ? color : null,
-                Min = s.association.Mins.TryGetValue(s.key, out var min) && double.TryParse(min, NumberStyles.Float, CultureInfo.InvariantCulture, out var low) ? low : (double?)null,
-                Max = s.association.Maxs.TryGetValue(s.key, out var max) && double.TryParse(max, NumberStyles.Float, CultureInfo.InvariantCulture, out var high) ? high : (double?)null,
+                Min = s.association.Mins.TryGetValue(s.key, out var min) && double.TryParse(min, NumberStyles.Float, CultureInfo.InvariantCulture, out var low) ? low : null,
+                Max = s.association.Maxs.TryGetValue(s.key, out var max) && double.TryParse(max, NumberStyles.Float, CultureInfo.InvariantCulture, out var high) ? high : null,
                 Source = dataLogs.Where(d => d.l.LogName == s.variable).Select(d => (BaseDataPresentationItem)new WatchValuePresentationItem(d.Timestamp,
                     new ValueUnion { INT = int.Parse(d.l.Value, CultureInfo.InvariantCulture) }, DataKind.DINT, null, null)).ToList(),
             }).ToList();

@@ -37,7 +37,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         /// Gets the master page items.
         /// </summary>
         /// <value>The master page items.</value>
-        public virtual IEnumerable<DataModel.MasterPageItem> MasterPageItems => SetMasterPageItems();
+        public virtual IEnumerable<DataModel.MasterPageItem> MasterPageItems => BuildMasterPageItems();
 
         /// <summary>
         /// Gets the title.
@@ -58,7 +58,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         protected DataModel.MasterPageItem ConnectPageItem => new DataModel.MasterPageItem()
         {
             Title = ApplicaStrings.Connect,
-            IconSource = "ic_menu_connect.png",
+            IconSource = Constants.MENU_CONNECT_ICON,
             IsEnabled = true,
             ProduceTargetViewModel = ConnectPageViewModelFactory,
         };
@@ -70,7 +70,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         protected DataModel.MasterPageItem SettingsPageItem => new DataModel.MasterPageItem()
         {
             Title = ApplicaStrings.Settings,
-            IconSource = "ic_menu_settings.png",
+            IconSource = Constants.MENU_SETTINGS_ICON,
             IsEnabled = true,
             ProduceTargetViewModel = () =>
             {
@@ -87,7 +87,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         protected DataModel.MasterPageItem PacketsManagerPageItem => new DataModel.MasterPageItem()
         {
             Title = ApplicaStrings.PacketsManager,
-            IconSource = "ic_menu_content.png",
+            IconSource = Constants.MENU_CONTENT_ICON,
             IsEnabled = true,
             ProduceTargetViewModel = () =>
             {
@@ -104,7 +104,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         protected DataModel.MasterPageItem DynamicPageItem => new DataModel.MasterPageItem()
         {
             Title = ApplicaStrings.ConfigurationWizard,
-            IconSource = "ic_menu_home.png",
+            IconSource = Constants.MENU_HOME_ICON,
             IsEnabled = true,
             ProduceTargetViewModel = HomeViewModelFactory,
         };
@@ -117,7 +117,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         {
             Title = ApplicaStrings.ParameterList,
             IsEnabled = true,
-            IconSource = "ic_menu_list.png",
+            IconSource = Constants.MENU_LIST_ICON,
             ProduceTargetViewModel = ParametersListViewModelFactory,
         };
 
@@ -129,7 +129,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         {
             Title = ApplicaStrings.Configurations,
             IsEnabled = true,
-            IconSource = "ic_menu_configuration.png",
+            IconSource = Constants.MENU_CONFIGURATIONS_ICON,
             ProduceTargetViewModel = () =>
             {
                 var vm = IoC.Instance.Resolve<ConfigurationsListViewModel>();
@@ -142,7 +142,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         {
             Title = ApplicaStrings.Share,
             IsEnabled = true,
-            IconSource = "ic_menu_share.png",
+            IconSource = Constants.MENU_SHARE_ICON,
             ProduceTargetViewModel = () =>
             {
                 var vm = IoC.Instance.Resolve<ShareConfigurationViewModel>();
@@ -159,7 +159,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         {
             Title = ApplicaStrings.Alarms,
             IsEnabled = true,
-            IconSource = "ic_menu_bell.png",
+            IconSource = Constants.MENU_ALARMS_ICON,
             ProduceTargetViewModel = () =>
             {
                 var vm = IoC.Instance.Resolve<AlarmListViewModel>();
@@ -176,7 +176,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         {
             Title = ApplicaStrings.LogFeatureUnitData,
             IsEnabled = true,
-            IconSource = "ic_menu_data.png",
+            IconSource = Constants.MENU_DATA_ICON,
             ProduceTargetViewModel = () =>
             {
                 var vm = IoC.Instance.Resolve<LogManagementViewModel>();
@@ -193,7 +193,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         {
             Title = ApplicaStrings.Manuals,
             IsEnabled = true,
-            IconSource = "ic_menu_documents.png",
+            IconSource = Constants.MENU_DOCUMENTS_ICON,
             ProduceTargetViewModel = () =>
             {
                 var vm = IoC.Instance.Resolve<ManualsListViewModel>();
@@ -212,7 +212,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         protected DataModel.MasterPageItem InfoPageItem => new DataModel.MasterPageItem()
         {
             Title = ApplicaStrings.Info,
-            IconSource = "ic_menu_info.png",
+            IconSource = Constants.MENU_INFO_ICON,
             IsEnabled = true,
             ProduceTargetViewModel = () =>
             {
@@ -229,7 +229,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         protected DataModel.MasterPageItem DisconnectPageItem => new DataModel.MasterPageItem()
         {
             Title = ApplicaStrings.Disconnect,
-            IconSource = "ic_menu_disconnect.png",
+            IconSource = Constants.MENU_DISCONNECT_ICON,
             IsEnabled = true,
             ProduceTargetViewModel = () =>
             {
@@ -242,7 +242,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         protected DataModel.MasterPageItem ChangeDevicePageItem => new DataModel.MasterPageItem()
         {
             Title = ApplicaStrings.Disconnect,
-            IconSource = "ic_menu_disconnect.png",
+            IconSource = Constants.MENU_DISCONNECT_ICON,
             IsEnabled = true,
             ProduceTargetViewModel = () =>
             {
@@ -274,7 +274,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                 var item = new DataModel.MasterPageItem()
                 {
                     Title = ApplicaStrings.News,
-                    IconSource = "ic_menu_news.png",
+                    IconSource = Constants.MENU_NEWS_ICON,
                     IsEnabled = true,
                     HasBadge = (cachedNews != null && cachedNews?.LastUpdate != lastReadDate) || (cachedBroadcast != null && cachedBroadcast.LastUpdate != lastReadBroadcastDate)
                 };
@@ -316,10 +316,10 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         }
 
         /// <summary>
-        /// Sets the master page items.
+        /// Builds the master page items.
         /// </summary>
         /// <returns>The master page items.</returns>
-        protected IEnumerable<DataModel.MasterPageItem> SetMasterPageItems()
+        protected IEnumerable<DataModel.MasterPageItem> BuildMasterPageItems()
         {
             // A new list with new item instances is built on every call, because each item
             // property constructs a fresh MasterPageItem. Items from an earlier read are never the
@@ -356,10 +356,8 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                     // Alarms appear in two cases. The first needs workspace alarms plus at least
                     // one watched profile parameter marked Alarm, Warning or Fault. The second
                     // needs any of: legacy alarm names, OS alarms in the commissioning info, or a
-                    // watched ResponseAlarm parameter. The casts need every active-profile
-                    // parameter to be a Parameter; any other element makes Any throw
-                    // InvalidCastException.
-                    if(MobileWorkspace.Workspace.Alarms?.Count > 0 && MobileWorkspace.ActiveProfile.Parameters.Any(p => (((Parameter)p).HasAttribute(ParameterAttributes.Alarm) || ((Parameter)p).HasAttribute(ParameterAttributes.Warning) || ((Parameter)p).HasAttribute(ParameterAttributes.Fault)) && ((Parameter)p).Watch != null)
+                    // watched ResponseAlarm parameter.
+                    if(MobileWorkspace.Workspace.Alarms?.Count > 0 && MobileWorkspace.ActiveProfile.Parameters.Any(p => (p.HasAttribute(ParameterAttributes.Alarm) || p.HasAttribute(ParameterAttributes.Warning) || p.HasAttribute(ParameterAttributes.Fault)) && p.Watch != null)
                         || (MobileWorkspace.LegacyAlarmsName?.Count > 0 || MobileWorkspace.CurrentCommissioningInfo?.AlarmsOS?.Length > 0 || MobileWorkspace.Workspace.Parameters.Any(p => p.HasAttribute(ParameterAttributes.ResponseAlarm) && p.Watch != null)))
                     {
                         masterPageItemList.Add(AlarmsPageItem);
@@ -421,9 +419,9 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                 // wizard-status name that is true. A cached ValueUnion is used first; only when
                 // there is none is the value read through Watch. A failed read counts as not
                 // active.
-                var isWizzardActive = mobileWorkspace.ActiveProfile?.Parameters?.FirstOrDefault(p => p.Name == mobileWorkspace.Wizard.Global.WizardStatus && p.DataKind.MatchWith(DataKind.DATA_KIND_BOOL) &&
+                var wizardStatusParameter = mobileWorkspace.ActiveProfile?.Parameters?.FirstOrDefault(p => p.Name == mobileWorkspace.Wizard.Global.WizardStatus && p.DataKind.MatchWith(DataKind.DATA_KIND_BOOL) &&
                 (p.ValueUnion?.BOOL == true || (p.ValueUnion == null && p.Watch != null && p.Watch.Read(out var v) && v?.BOOL == true)));
-                if (isWizzardActive != null)
+                if (wizardStatusParameter != null)
                 {
                     // Logged each time the home type resolves to the wizard, so repeated home
                     // navigation logs repeated events.
@@ -588,7 +586,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         };
 
         /// <summary>
-        /// Selecteds the page item.
+        /// Opens the screen of the page item tapped.
         /// </summary>
         /// <param name="masterPageItem">The master page item.</param>
         public void SelectedPageItem(DataModel.MasterPageItem masterPageItem)
@@ -599,7 +597,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         }
 
         /// <summary>
-        /// Mobiles the workspace_ load completed.
+        /// Rebuilds the menu once the workspace has loaded.
         /// </summary>
         /// <param name="sender">Sender.</param>
         void MobileWorkspace_LoadCompleted(object sender, EventArgs e)
@@ -609,7 +607,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         }
 
         /// <summary>
-        /// Mobiles the workspace_ disconnected.
+        /// Rebuilds the menu once the workspace has disconnected.
         /// </summary>
         /// <param name="sender">Sender.</param>
         void MobileWorkspace_Disconnected(object sender, EventArgs e)
@@ -619,7 +617,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         }
 
         /// <summary>
-        /// Mobiles the workspace_ title changed.
+        /// Tells that the title changed.
         /// </summary>
         /// <param name="sender">Sender.</param>
         void MobileWorkspace_TitleChanged(object sender, EventArgs e)
@@ -628,7 +626,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         }
 
         /// <summary>
-        /// Mobiles the workspace_ sub title changed.
+        /// Tells that the subtitle changed.
         /// </summary>
         /// <param name="sender">Sender.</param>
         void MobileWorkspace_SubTitleChanged(object sender, EventArgs e)

@@ -173,17 +173,13 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         /// </summary>
         private void GetLoginInfo()
         {
-            RegistryService.TryGetValue("Token", out string tokenTmp, string.Empty);
-            token = tokenTmp;
+            RegistryService.TryGetValue("Token", out token, string.Empty);
 
-            RegistryService.TryGetValue(RegistryKeys.GetProductKey("Tenant", TENANT_KEY), out string tenantTmp, string.Empty);
-            tenant = tenantTmp;
+            RegistryService.TryGetValue(RegistryKeys.GetProductKey("Tenant", TENANT_KEY), out tenant, string.Empty);
 
-            RegistryService.TryGetValue(RegistryKeys.GetProductKey("Tenant", USER_KEY), out string userTmp, string.Empty);
-            username = userTmp;
+            RegistryService.TryGetValue(RegistryKeys.GetProductKey("Tenant", USER_KEY), out username, string.Empty);
 
-            RegistryService.TryGetValue(RegistryKeys.GetProductKey("Tenant", PASSWORD_KEY), out string passwordTmp, string.Empty);
-            password = passwordTmp;
+            RegistryService.TryGetValue(RegistryKeys.GetProductKey("Tenant", PASSWORD_KEY), out password, string.Empty);
 
         }
 
@@ -369,10 +365,10 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                         // SelectedPlant. If the option is missing or holds the placeholder,
                         // nothing happens.
                         OptionAdapter adapterPlant = Options.FirstOrDefault(option => option.Key == PLANT_KEY);
-                        Plant selectedPlantO = Devices.Keys.FirstOrDefault(p => p.ID == adapterPlant?.Value);
-                        if (selectedPlantO != null)
+                        Plant plant = Devices.Keys.FirstOrDefault(p => p.ID == adapterPlant?.Value);
+                        if (plant != null)
                         {
-                            await SelectDevice(selectedPlantO, adapter, operation);
+                            await SelectDevice(plant, adapter, operation);
                             if (isChanging)
                             {
                                 ChangeButtonState();
@@ -407,7 +403,6 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 
         private async Task SelectDevice(Plant plant, OptionAdapter adapter, LoadingOperation operation, bool isTapped = true)
         {
-            string error = string.Empty;
             // Devices are fetched only when this plant's list is still null. A cached empty list
             // skips straight to the "no device" message.
             if (Devices[plant] == null)
@@ -655,13 +650,13 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
         {
             #region Update Plants
             if (operation.IsCanceled) return;
-            string plantsError = await UpdatePlants(operation);
-            if (!string.IsNullOrWhiteSpace(plantsError))
+            string error = await UpdatePlants(operation);
+            if (!string.IsNullOrWhiteSpace(error))
             {
-                DebugLogsUtils.WriteLine(ApplicaStrings.Error + ":" + plantsError);
+                DebugLogsUtils.WriteLine(ApplicaStrings.Error + ":" + error);
                 if (PlatformService.IsVerboseDebugEnabled)
                 {
-                    DialogService.ShowMessage(new DialogMessageSettings(plantsError,
+                    DialogService.ShowMessage(new DialogMessageSettings(error,
                         "Diagnosis: Login API response",
                         new Action[] { null,
                         () =>
@@ -674,7 +669,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                 }
                 else
                 {
-                    DialogService.ShowMessage(new DialogMessageSettings(plantsError,
+                    DialogService.ShowMessage(new DialogMessageSettings(error,
                         ApplicaStrings.Error, DialogMessageType.Error, DialogButton.OK));
                 }
                 return;
@@ -722,12 +717,12 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                     });
 
                     if (Devices[SelectedPlant] == null)
-                        plantsError = await UpdateDevices(SelectedPlant, operation);
+                        error = await UpdateDevices(SelectedPlant, operation);
 
                     // Without a listing error, this reads as "list missing" OR (count other than
                     // one AND not auto-connecting), because && binds tighter than ||. A device list
                     // that failed to load goes on to its error below.
-                    if (string.IsNullOrWhiteSpace(plantsError) && (Devices[SelectedPlant] == null || Devices[SelectedPlant].Count != 1 && !autoConnect))
+                    if (string.IsNullOrWhiteSpace(error) && (Devices[SelectedPlant] == null || Devices[SelectedPlant].Count != 1 && !autoConnect))
                     {
                         if (!string.IsNullOrWhiteSpace(RemoteDeviceName))
                         {
@@ -749,11 +744,11 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                         return;
                     }
 
-                    // plantsError here holds the result of UpdateDevices.
-                    if (!string.IsNullOrWhiteSpace(plantsError))
+                    // error here holds the result of UpdateDevices.
+                    if (!string.IsNullOrWhiteSpace(error))
                     {
-                        DebugLogsUtils.WriteLine(ApplicaStrings.Error + ":" + plantsError);
-                        DialogService.ShowMessage(new DialogMessageSettings(plantsError,
+                        DebugLogsUtils.WriteLine(ApplicaStrings.Error + ":" + error);
+                        DialogService.ShowMessage(new DialogMessageSettings(error,
                             ApplicaStrings.Error, DialogMessageType.Error, DialogButton.OK));
                         return;
                     }
@@ -779,12 +774,12 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                         });
 
                         //Update Models
-                        plantsError = await UpdateModels(SelectedPlant, SelectedRemoteDevice, operation);
-                        if (!string.IsNullOrWhiteSpace(plantsError))
+                        error = await UpdateModels(SelectedPlant, SelectedRemoteDevice, operation);
+                        if (!string.IsNullOrWhiteSpace(error))
                         {
                             if (PlatformService.IsVerboseDebugEnabled)
                             {
-                                DialogService.ShowMessage(new DialogMessageSettings(plantsError,
+                                DialogService.ShowMessage(new DialogMessageSettings(error,
                                     ApplicaStrings.Error,
                                     new Action[] { null,
                                     () =>
@@ -797,18 +792,18 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                             }
                             else
                             {
-                                DialogService.ShowMessage(new DialogMessageSettings(plantsError,
+                                DialogService.ShowMessage(new DialogMessageSettings(error,
                                     ApplicaStrings.Error, DialogMessageType.Error, DialogButton.OK));
                             }
                             return;
                         }
 
                         //Update Metrics
-                        plantsError = await UpdateMetrics(SelectedPlant, SelectedRemoteDevice, operation);
-                        if (!string.IsNullOrWhiteSpace(plantsError))
+                        error = await UpdateMetrics(SelectedPlant, SelectedRemoteDevice, operation);
+                        if (!string.IsNullOrWhiteSpace(error))
                         {
-                            DebugLogsUtils.WriteLine(ApplicaStrings.Error + ":" + plantsError);
-                            DialogService.ShowMessage(new DialogMessageSettings(plantsError,
+                            DebugLogsUtils.WriteLine(ApplicaStrings.Error + ":" + error);
+                            DialogService.ShowMessage(new DialogMessageSettings(error,
                                 ApplicaStrings.Error, DialogMessageType.Error, DialogButton.OK));
                             return;
                         }
@@ -835,13 +830,13 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             #region CHANGING is TRUE
             else if (!string.IsNullOrWhiteSpace(PlantName))
             {
-                plantsError = await UpdatePlants(operation);
-                if (!string.IsNullOrWhiteSpace(plantsError))
+                error = await UpdatePlants(operation);
+                if (!string.IsNullOrWhiteSpace(error))
                 {
-                    DebugLogsUtils.WriteLine(ApplicaStrings.Error + ":" + plantsError);
+                    DebugLogsUtils.WriteLine(ApplicaStrings.Error + ":" + error);
                     if (PlatformService.IsVerboseDebugEnabled)
                     {
-                        DialogService.ShowMessage(new DialogMessageSettings(plantsError,
+                        DialogService.ShowMessage(new DialogMessageSettings(error,
                             ApplicaStrings.Error,
                             new Action[] { null,
                             () =>
@@ -854,7 +849,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                     }
                     else
                     {
-                        DialogService.ShowMessage(new DialogMessageSettings(plantsError,
+                        DialogService.ShowMessage(new DialogMessageSettings(error,
                             ApplicaStrings.Error, DialogMessageType.Error, DialogButton.OK));
                     }
                     return;
@@ -872,11 +867,11 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                 if (!string.IsNullOrWhiteSpace(RemoteDeviceName))
                 {
                     // Devices are always refetched here, even if the list was loaded before.
-                    plantsError = await UpdateDevices(SelectedPlant, operation);
-                    if (!string.IsNullOrWhiteSpace(plantsError))
+                    error = await UpdateDevices(SelectedPlant, operation);
+                    if (!string.IsNullOrWhiteSpace(error))
                     {
-                        DebugLogsUtils.WriteLine(ApplicaStrings.Error + ":" + plantsError);
-                        DialogService.ShowMessage(new DialogMessageSettings(plantsError,
+                        DebugLogsUtils.WriteLine(ApplicaStrings.Error + ":" + error);
+                        DialogService.ShowMessage(new DialogMessageSettings(error,
                             ApplicaStrings.Error, DialogMessageType.Error, DialogButton.OK));
                         return;
                     }

@@ -121,7 +121,6 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                 _ = SetProperty(ref filteredParameters, CurrentConfiguration != null ? CurrentConfiguration.Parameters
                                                                                                             .Where(configurationParameter => value
                                                                                                                 .Any(parameter => parameter.Name.Equals(configurationParameter.Name)))
-                                                                                                            .Select(p => (Parameter)p)
                                                                                                             .ToList() : value);
             }
         }
@@ -184,7 +183,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
 
         #endregion
 
-        #region NavgationMethod
+        #region NavigationMethod
 
         void ExecuteOpenFiltersPage()
         {

@@ -126,11 +126,11 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                     string name = !string.IsNullOrWhiteSpace(MobileWorkspace.MenuTitle) ? MobileWorkspace.MenuTitle : ApplicaStrings.NamelessDevice;
                     // The machine code is taken from the override values when the override OEM ID
                     // is valid, otherwise from the base values.
-                    string oemID = MobileWorkspace.TargetOemInfo.OV_OemID.IsValid() ? MobileWorkspace.TargetOemInfo.OV_MachineCode : MobileWorkspace.TargetOemInfo.MachineCode;
+                    string machineCode = MobileWorkspace.TargetOemInfo.OV_OemID.IsValid() ? MobileWorkspace.TargetOemInfo.OV_MachineCode : MobileWorkspace.TargetOemInfo.MachineCode;
                     string version = MobileWorkspace.Workspace.Info?.Version;
                     // The subject reads the formatted title, then the device name, then the OEM
                     // code and version in brackets.
-                    string subject = string.Format(ApplicaStrings.ImportConfigurationErrorEmailSubject, configuration.Name) + " " + name + " [" + oemID + "  v" + version + "]";
+                    string subject = string.Format(ApplicaStrings.ImportConfigurationErrorEmailSubject, configuration.Name) + " " + name + " [" + machineCode + "  v" + version + "]";
 
                     MobileWorkspace.SendAttachmentsViaMail(subject, attachments);
                 }

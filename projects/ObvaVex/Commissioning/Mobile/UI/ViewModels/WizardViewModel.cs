@@ -69,7 +69,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
             }
 
 
-            public string Parameter { get { return (this.Element as WizardPageParam)?.Parameter ?? null; } }
+            public string Parameter { get { return (this.Element as WizardPageParam)?.Parameter; } }
             public string ParameterName { get { return GetLocalizedTextFromKey(this.CurrentLanguage, this.Parameter); } }
 
             public string ParameterValue
@@ -111,14 +111,14 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                     List<ProfileParameter> sortedParameters = parameters.OrderByDescending(p => p.Name.Length).ToList();
 
                     List<string> values = new List<string>();
-                    int cont = 0;
+                    int placeholderIndex = 0;
                     sortedParameters.ForEach(p =>
                     {
                         if (expression.Contains(p.Name, System.StringComparison.InvariantCultureIgnoreCase))
                         {
                             // Each matched name becomes a numbered placeholder, and the value at
                             // the same index in the list fills it later.
-                            expression = expression.Replace(p.Name, $"{{{cont++}}}", System.StringComparison.InvariantCultureIgnoreCase);
+                            expression = expression.Replace(p.Name, $"{{{placeholderIndex++}}}", System.StringComparison.InvariantCultureIgnoreCase);
                             Targeting.ValueUnion? value = null;
                             // A stored value wins; otherwise the live value is read from the
                             // watch, and "null" is used when it cannot be read.
@@ -159,7 +159,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                             return false;
                         });
 
-                    return parameter != null ? true : false;
+                    return parameter != null;
                 }
             }
 
@@ -385,7 +385,7 @@ namespace ObvaVex.Commissioning.Mobile.UI.ViewModels
                 CompareElements = parametersCompareViewModel.Changes ?? new List<ParametersCompareViewModel.ChangeAdapter>();
 
                 // An empty difference list shows the empty message instead.
-                IsVisibleEmptyMessage = CompareElements.Count() == 0 ? true : false;
+                IsVisibleEmptyMessage = CompareElements.Count() == 0;
             }
 
             Buttons = Page?.Buttons?.Select(e => new WizardElementAdapter(e, MobileWorkspace, CurrentLanguage))?.Where(e => e.IsVisible)?.ToList() ?? new List<WizardElementAdapter>();
