@@ -216,9 +216,9 @@ namespace ObvaVex.Commissioning.Mobile
 
         public const string BOTTOMBAR_CONTROLLER = "ic_bottombar_controller.png";
 
-        public const string CONFIGURTION_LIST_FOLDER_ICON = "ic_folder.png";
+        public const string CONFIGURATION_LIST_FOLDER_ICON = "ic_folder.png";
 
-        public const string CONFIGURTION_LIST_FILE_ICON = "ic_configuration.png";
+        public const string CONFIGURATION_LIST_FILE_ICON = "ic_configuration.png";
 
         public const string CONFIGURATION_LIST_BACK_FOLDER_ICON = "ic_parent_folder.png";
 

@@ -41,7 +41,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
 {
     public partial class MobileWorkspace : WorkspaceDesignerViewModel
     {
-        private async Task<(string content, bool positionSet)> CreateDeviceInfoContentAsync(IList<UI.ViewModels.InfoViewModel.InfoAdapter> deviceInfo)
+        private async Task<(string path, bool positionSet)> CreateDeviceInfoContentAsync(IList<UI.ViewModels.InfoViewModel.InfoAdapter> deviceInfo)
         {
             var resourcesDict = IoC.Instance.Resolve<IResourcesDictionaryService>();
 
@@ -54,11 +54,9 @@ namespace ObvaVex.Commissioning.Mobile.Services
             string machineCode = TargetOemInfo.OV_OemID.IsValid() ? TargetOemInfo.OV_MachineCode : TargetOemInfo.MachineCode;
             string version = Workspace.Info.Version;
 
-            DateTime now = DateTime.Now;
-            string formatted = now.ToString(DateUtils.DateTimeFormat);
             // Colons are turned into dots and invalid characters stripped so the timestamp can be
             // part of a file name. Spaces in the whole name become underscores below.
-            string nowFormattedWithoutWrongChars = formatted.RemoveInvalidCharacters().Replace(':', '.');
+            string nowFormattedWithoutWrongChars = DateTime.Now.ToString(DateUtils.DateTimeFormat).RemoveInvalidCharacters().Replace(':', '.');
             string pdfPath = PathUtils.Combine(PersonalPaths.ReportsFolder, (string.Concat(deviceName.RemoveInvalidCharacters(), "_", ApplicaStrings.DeviceInfo, "_", machineCode, "_", version, "_", nowFormattedWithoutWrongChars, ".pdf")).Replace(' ', '_'));
 
             // The share-position answer is cached in the registry under a fixed key, so the
@@ -190,7 +188,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
 
         protected override ProgrammingReportInfo CreateProgrammingReport(Parameter parameter, ParameterInfo commissioningParameter, eOperationResult result)
         {
-            var profileName = ((IEnumerable<ProfileData>)Workspace.Profiles)
+            var profileName = Workspace.Profiles
                 .Where(p => p.ProfileParameters.Any(pp => pp.Name == commissioningParameter.Name))
                 .Select(p => p.Name)
                 .FirstOrDefault() ?? string.Empty;
@@ -246,8 +244,8 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 var profileName = Workspace.Profiles.Where(p => p.ProfileParameters.Any(pp => pp.Name.Equals(profileParameter.Name))).Select(p => p.Name).First();
                 // The index is relative to the profile's own parameter list, not the workspace
                 // list. Single throws if two profiles share the name.
-                var parameterIndex = ((IEnumerable<ProfileParameter>)((IEnumerable<ProfileData>)Workspace.Profiles).Single(p => p.Name.Equals(profileName)).ProfileParameters)
-                    .IndexOf(((IEnumerable<ProfileParameter>)((IEnumerable<ProfileData>)Workspace.Profiles).Single(p => p.Name.Equals(profileName)).ProfileParameters).FirstOrDefault(p => p.Name.Equals(profileParameter.Name)));
+                var parameterIndex = ((IEnumerable<ProfileParameter>)Workspace.Profiles.Single(p => p.Name.Equals(profileName)).ProfileParameters)
+                    .IndexOf(Workspace.Profiles.Single(p => p.Name.Equals(profileName)).ProfileParameters.FirstOrDefault(p => p.Name.Equals(profileParameter.Name)));
 
                 return ReportLog.AddProfileReportLog(SerialNumber.Value, profileName, profileParameter.Description, profileParameter.Name, (uint)parameterIndex, profileParameter.Value, profileParameter.OldValue);
             }
@@ -345,7 +343,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 // Only alarms after AlarmHours and up to EndOfYear are kept. Event types 3 and 6
                 // are dropped, as are ids not in the alarm table.
                 var alarmsData = datalogs.Alarms.Where(a => a.TimeStamp > this.AlarmHours && a.TimeStamp <= EndOfYear)
-                    .Where(w => w.EventType != 3 && w.EventType != 6 && ((IEnumerable<ParametersAlarmInfo>)CurrentCommissioningInfo.AlarmsOS).Any(a => a.Id == w.ID)).ToArray();
+                    .Where(w => w.EventType != 3 && w.EventType != 6 && CurrentCommissioningInfo.AlarmsOS.Any(a => a.Id == w.ID)).ToArray();
 
                 // Non-active events are applied first and active ones second, each group in time
                 // order, so for the same alarm id the active entries are applied last. Event type
@@ -354,14 +352,14 @@ namespace ObvaVex.Commissioning.Mobile.Services
                     codeGroup
                         .OrderBy(alarm => alarm.TimeStamp)
                         .ThenBy(alarm => alarm.EventType)
-                        .ToList().ForEach(Alarm =>
+                        .ToList().ForEach(alarm =>
                         {
                             this.FindIfExistingOnListAndUpdateIt(result,
-                                Alarm.EventType == 0 ? AlarmStatus.Deactive : AlarmStatus.Active,
-                                Alarm.TimeStamp.ToLocalTime(),
-                                Alarm.ID.ToString(),
+                                alarm.EventType == 0 ? AlarmStatus.Deactive : AlarmStatus.Active,
+                                alarm.TimeStamp.ToLocalTime(),
+                                alarm.ID.ToString(),
                                 string.Empty,
-                                this.LegacyAlarmsName.TryGetValue(Alarm.ID.ToString(), out string value)
+                                this.LegacyAlarmsName.TryGetValue(alarm.ID.ToString(), out string value)
                                     ? this.ActiveLanguage?.GetValue(value)
                                     : string.Empty);
                         }));
@@ -370,13 +368,13 @@ namespace ObvaVex.Commissioning.Mobile.Services
                     codeGroup
                         .OrderBy(alarm => alarm.TimeStamp)
                         .ThenBy(alarm => alarm.EventType)
-                        .ToList().ForEach(Alarm =>
+                        .ToList().ForEach(alarm =>
                         {
-                            ParametersAlarmInfo parameter = CurrentCommissioningInfo.AlarmsOS.FirstOrDefault(a => a.Id == Alarm.ID);
+                            ParametersAlarmInfo parameter = CurrentCommissioningInfo.AlarmsOS.FirstOrDefault(a => a.Id == alarm.ID);
                             FindIfExistingOnListAndUpdateIt(result,
-                                Alarm.EventType == 0 ? AlarmStatus.Deactive : AlarmStatus.Active,
-                                Alarm.TimeStamp.ToLocalTime(),
-                                Alarm.ID.ToString(),
+                                alarm.EventType == 0 ? AlarmStatus.Deactive : AlarmStatus.Active,
+                                alarm.TimeStamp.ToLocalTime(),
+                                alarm.ID.ToString(),
                                 parameter?.Name ?? string.Empty,
                                 parameter?.Name != null ? ActiveLanguage?.GetValue(parameter.Name) : string.Empty);
                         }));
@@ -467,10 +465,10 @@ namespace ObvaVex.Commissioning.Mobile.Services
         {
             try
             {
-                Pribero.Compiler.DataModel.ISAI_section_list tmpResult = SpecificIsaSections.First().File.PublicVariables.section_list;
+                Pribero.Compiler.DataModel.ISAI_section_list sectionList = SpecificIsaSections.First().File.PublicVariables.section_list;
                 // The flash stream uses the first specific section only; it throws if there is
                 // none, and that is caught below.
-                IStream stream = new FlashStream(tmpResult, AvalonDevice, MobilePaths.LogVar, 25, 16);
+                IStream stream = new FlashStream(sectionList, AvalonDevice, MobilePaths.LogVar, 25, 16);
                 return await stream.Stream<ISAI_LogVarT>(value => true, IoC.Instance.Resolve<ITaskManager>().CreateProgressCompleteToken("Programming.ReadLogVar", Token.Value, "UI_READING_LOG_VARIABLES_TABLE"));
             }
             catch { }
@@ -484,17 +482,17 @@ namespace ObvaVex.Commissioning.Mobile.Services
 
             if (applicaOptionalSection.Sections.Count() > 0)
             {
-                var tmpResult = applicaOptionalSection.Sections.First().File.PublicVariables.section_list;
+                var sectionList = applicaOptionalSection.Sections.First().File.PublicVariables.section_list;
                 var logVar = await GetLogVar();
                 // A null cache with no device table returns null; with a table, the parameters are
                 // built fresh from the device.
-                LogVarTEntry[] cache = LoadListVarLog()?.ToArray() ?? null;
+                LogVarTEntry[] cache = LoadListVarLog()?.ToArray();
                 if (cache == null)
                 {
                     if (logVar != null)
                     {
-                        var varLog = (from s in new SingleBitParameterData(new MobileCompilerSection(tmpResult), logVar) select s).ToList();
-                        var inst = new VarLogParameterData(new MobileCompilerSection(tmpResult), logVar, AvalonDevice);
+                        var varLog = (from s in new SingleBitParameterData(new MobileCompilerSection(sectionList), logVar) select s).ToList();
+                        var inst = new VarLogParameterData(new MobileCompilerSection(sectionList), logVar, AvalonDevice);
                         await inst.GetParameterDataAsync(LoadingOperation, this);
                         warnings = inst.CheckedWarnings;
                         varLog.AddRange(inst);
@@ -550,12 +548,11 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 // An empty result is reported as null so callers see one "nothing" value.
                 if (listCache.Count() == 0) return null;
 
-                var result = new ParameterInfo()
+                return new ParameterInfo()
                 {
                     GroupName = "Test",
                     VarLog = listCache.ToList()
                 };
-                return result;
             }
             return null;
         }

@@ -93,7 +93,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 string fileName = null;
                 List<string> results = new List<string>();
 
-                RegistryService.TryGetValue("LogMgmtExtension", out string logExtension, defaultVal: "xlsx");
+                RegistryService.TryGetValue("LogMgmtExtension", out string logExtension, defaultVal: Constants.XLSX_EXTENSION);
 				
                 if(exportParametersList)
                     results.Add(await ExportParametersList());
@@ -189,8 +189,8 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 {
                     using (var zipStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(zipFilePath)))
                     {
-                        foreach (string info in results)
-                            ZipUtils.CompressFile(zipStream, info);
+                        foreach (string file in results)
+                            ZipUtils.CompressFile(zipStream, file);
                     }
 
                     // The source files are deleted once they are inside the zip; only the zip
@@ -213,11 +213,11 @@ namespace ObvaVex.Commissioning.Mobile.Services
             {
                 await TaskUtils.DoActionDelayed(500, async () =>
                 {
-                    var megeredExport = await IoC.Instance.Resolve<IPopupService>().ShowExport(new ExportRequest());
-                    if (megeredExport == null)
+                    var exportAnswer = await IoC.Instance.Resolve<IPopupService>().ShowExport(new ExportRequest());
+                    if (exportAnswer == null)
                         return;
 
-                    var exportType = megeredExport?.Item2;
+                    var exportType = exportAnswer?.Item2;
 
                     if (exportType != null)
                     {
@@ -269,7 +269,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                 logFileLines.AddRange(diagLogList);
                 File.WriteAllLines(fileName, logFileLines);
 
-                if (await ApplicationUtils.TryUploadFile(fileName, PathUtils.Combine("diagnostic-logs", Path.GetFileName(fileName))))
+                if (await ApplicationUtils.TryUploadFile(fileName, PathUtils.Combine(Constants.S3_FOLDER_DIAGNOSTIC_LOGS, Path.GetFileName(fileName))))
                 {
                     // This message is not awaited, so the file is deleted while it is still on
                     // screen.
@@ -307,18 +307,18 @@ namespace ObvaVex.Commissioning.Mobile.Services
         {
             // Versions are compared component by component ("1.3.0" is newer than "1.2.10"); a
             // version that does not parse is older than any that does.
-            string appVersionNess = ApplicationInfo?.Version;
+            string appVersion = ApplicationInfo?.Version;
 
-            string loadAppVersionNess = packInfo.TryGetCommissioningInfo()?.Info?.Version;
+            string packAppVersion = packInfo.TryGetCommissioningInfo()?.Info?.Version;
 
             // Bootloader and firmware are compared as raw unsigned integers against the connected
             // master's device versions; if CurrentTarget is null the lifted comparison is false,
             // so only the application branch can return true.
-            if (packInfo.ContainsBoot && (uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Boot).Version > CurrentTarget?.Master.DeviceVer.Bootloader)
+            if (packInfo.ContainsBoot && packInfo.TryGetBinaryInfo(SmartPacketBinary.Boot).Version > CurrentTarget?.Master.DeviceVer.Bootloader)
                 return true;
-            else if (packInfo.ContainsFirmware && (uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version > CurrentTarget?.Master.DeviceVer.Firmware)
+            else if (packInfo.ContainsFirmware && packInfo.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version > CurrentTarget?.Master.DeviceVer.Firmware)
                 return true;
-            else if (packInfo.ContainsApplication && ApplicationUtils.CompareVersion(loadAppVersionNess, appVersionNess) > 0)
+            else if (packInfo.ContainsApplication && ApplicationUtils.CompareVersion(packAppVersion, appVersion) > 0)
                 return true;
 
             return false;
@@ -363,12 +363,10 @@ namespace ObvaVex.Commissioning.Mobile.Services
                             }
                             
                             string[] packFiles = Directory.GetFiles(Paths.FirmwareFolder, "*.pack");
-                            List<string> newFiles = new List<string>();
-                            List<string> files = new List<string>();
-                            int appVersioness;
+                            List<string> deviceVersions = new List<string>();
+                            List<string> packVersions = new List<string>();
 
                             SmartPacket packInfo = null;
-                            int.TryParse(ApplicationInfo?.Version?.Replace(".", ""), out appVersioness);
                             uint boot = 0;
                             uint fw = 0;
                             string app = null;
@@ -387,8 +385,8 @@ namespace ObvaVex.Commissioning.Mobile.Services
                                     {
                                         packFile = File.ReadAllBytes(filepath);
                                         packInfo = new SmartPacket(packFile);
-                                        loadBoot = (uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Boot).Version;
-                                        loadFw = (uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version;
+                                        loadBoot = packInfo.TryGetBinaryInfo(SmartPacketBinary.Boot).Version;
+                                        loadFw = packInfo.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version;
                                         loadApp = packInfo.TryGetCommissioningInfo()?.Info?.Version;
                                         
                                         // The first scanned pack sets the baseline versions and is
@@ -399,8 +397,8 @@ namespace ObvaVex.Commissioning.Mobile.Services
                                         if (string.IsNullOrWhiteSpace(newFwPath))
                                         {
                                             app = packInfo.TryGetCommissioningInfo()?.Info?.Version;
-                                            boot = (uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Boot).Version;
-                                            fw = (uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version;
+                                            boot = packInfo.TryGetBinaryInfo(SmartPacketBinary.Boot).Version;
+                                            fw = packInfo.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version;
                                             // Setting newFwPath to null here keeps the baseline
                                             // branch active, so the next pack becomes the new
                                             // baseline.
@@ -432,24 +430,23 @@ namespace ObvaVex.Commissioning.Mobile.Services
                             // stands in when the device does not report a version.
                             if (packInfo?.ContainsBoot == true)
                             {
-                                string packBootVer = CommMasterTypes.DevVer.Format((uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Boot).Version);
+                                string packBootVer = CommMasterTypes.DevVer.Format(packInfo.TryGetBinaryInfo(SmartPacketBinary.Boot).Version);
                                 string bootVer = DeviceInfo?.BootloaderVersion ?? "----";
 
-                                // files holds the pack versions and newFiles holds the device
-                                // versions, passed to the dialog in that order.
-                                files.Add(ApplicaStrings.Bootloader + ": " + packBootVer);
+                                // The dialog shows the device versions before the pack versions.
+                                packVersions.Add(ApplicaStrings.Bootloader + ": " + packBootVer);
                                 
-                                newFiles.Add(ApplicaStrings.Bootloader + ": " + bootVer);
+                                deviceVersions.Add(ApplicaStrings.Bootloader + ": " + bootVer);
                             }
 
                             if (packInfo?.ContainsFirmware == true)
                             {
-                                string packFwVer = CommMasterTypes.DevVer.Format((uint)packInfo.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version);
+                                string packFwVer = CommMasterTypes.DevVer.Format(packInfo.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version);
                                 string fwVer = DeviceInfo?.FirmwareVersion ?? "----";
 
-                                files.Add(ApplicaStrings.FirmwareA + ": " + packFwVer);
+                                packVersions.Add(ApplicaStrings.FirmwareA + ": " + packFwVer);
                                 
-                                newFiles.Add(ApplicaStrings.FirmwareA + ": " + fwVer);
+                                deviceVersions.Add(ApplicaStrings.FirmwareA + ": " + fwVer);
                             }
 
                             if (packInfo?.ContainsApplication == true)
@@ -457,9 +454,9 @@ namespace ObvaVex.Commissioning.Mobile.Services
                                 string packAppVer = packInfo.TryGetCommissioningInfo().Info.Version;
                                 string appVer = ApplicationInfo?.Version ?? "----";
 
-                                files.Add(ApplicaStrings.FirmwareB + ": " + packAppVer);
+                                packVersions.Add(ApplicaStrings.FirmwareB + ": " + packAppVer);
                                 
-                                newFiles.Add(ApplicaStrings.FirmwareB + ": " + appVer);
+                                deviceVersions.Add(ApplicaStrings.FirmwareB + ": " + appVer);
                             }
 
                             if (!string.IsNullOrWhiteSpace(newFwPath))
@@ -470,7 +467,7 @@ namespace ObvaVex.Commissioning.Mobile.Services
                                 switch (await IoC.Instance.Resolve<IPopupService>().ShowFirmwareUpdate(new DialogFirmwareUpdateSettings(
                                     ApplicaStrings.UpdateFirmwareMessage,
                                     ApplicaStrings.UpdateFirmware,
-                                    ApplicaStrings.AreYouSure, newFiles, files, releaseNote)))
+                                    ApplicaStrings.AreYouSure, deviceVersions, packVersions, releaseNote)))
                                 {
                                     case Components.Services.DialogResult.No:
                                         // No keeps the remind flag set, so the offer returns next
@@ -514,12 +511,12 @@ namespace ObvaVex.Commissioning.Mobile.Services
         /// </summary>
         /// <param name="offset"></param>
         /// <param name="size"></param>
-        private (string, byte[]) HandleReadLegacyLogData(uint offset, uint size, LoadingOperation operation, long operationOffset, long operationTot)
+        private (string, byte[]) HandleReadLegacyLogData(uint offset, uint size, LoadingOperation operation, long operationOffset, long operationTotal)
         {
             try
             {
                 // The legacy log is read with a timeout of 1000, while the alarms log uses 3000.
-                byte[] data = LegacyManager.ReadLog((int)size, (int)offset, CurrentSlaveIdResponse.SlaveAddress, 1000, operation, operationOffset, operationTot);
+                byte[] data = LegacyManager.ReadLog((int)size, (int)offset, CurrentSlaveIdResponse.SlaveAddress, 1000, operation, operationOffset, operationTotal);
                 // A null read is reported as a communication error; an exception is reported as a
                 // log file error.
                 return (data != null ? null : ApplicaStrings.CommunicationError, data);
@@ -535,11 +532,11 @@ namespace ObvaVex.Commissioning.Mobile.Services
         /// </summary>
         /// <param name="offset"></param>
         /// <param name="size"></param>
-        public (string, byte[]) HandleReadLegacyAlarmsLogData(uint offset, uint size, LoadingOperation operation, long operationOffset, long operationTot)
+        public (string, byte[]) HandleReadLegacyAlarmsLogData(uint offset, uint size, LoadingOperation operation, long operationOffset, long operationTotal)
         {
             try
             {
-                byte[] data = LegacyManager.ReadLog((int)size, (int)offset, CurrentSlaveIdResponse.SlaveAddress, 3000, operation, operationOffset, operationTot);
+                byte[] data = LegacyManager.ReadLog((int)size, (int)offset, CurrentSlaveIdResponse.SlaveAddress, 3000, operation, operationOffset, operationTotal);
                 return (data != null ? null : ApplicaStrings.CommunicationError, data);
             }
             catch (Exception)

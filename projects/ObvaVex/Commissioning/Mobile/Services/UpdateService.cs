@@ -48,9 +48,9 @@ namespace ObvaVex.Commissioning.Mobile.Services
 
             var error = string.Empty;
             if (packet.ContainsBoot)
-                error = master.UpdateFirmware(CommMasterTypes.FirmwareKinds.Bootloader, (uint)packet.TryGetBinaryInfo(SmartPacketBinary.Boot).Version, packet.TryGetBinaryInfo(SmartPacketBinary.Boot).Data, Progress);
+                error = master.UpdateFirmware(CommMasterTypes.FirmwareKinds.Bootloader, packet.TryGetBinaryInfo(SmartPacketBinary.Boot).Version, packet.TryGetBinaryInfo(SmartPacketBinary.Boot).Data, Progress);
             if (string.IsNullOrEmpty(error) && packet.ContainsFirmware)
-                error = master.UpdateFirmware(CommMasterTypes.FirmwareKinds.Firmware, (uint)packet.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version, packet.TryGetBinaryInfo(SmartPacketBinary.Firmware).Data, Progress);
+                error = master.UpdateFirmware(CommMasterTypes.FirmwareKinds.Firmware, packet.TryGetBinaryInfo(SmartPacketBinary.Firmware).Version, packet.TryGetBinaryInfo(SmartPacketBinary.Firmware).Data, Progress);
             if (string.IsNullOrEmpty(error) && packet.ContainsApplication)
                 error = target.FullDownloadSmart(packet.TryGetBinaryInfo(SmartPacketBinary.Application).Data, operation);
             return error;

@@ -44,7 +44,7 @@ namespace ObvaVex.Commissioning.Mobile.Utils
         // A preset list such as "a;b" becomes the filter {"a","b"}; null or blank leaves the
         // filter unchanged.
         if (!string.IsNullOrWhiteSpace(presetList))
-          viewModel.PresetFilter = presetList.Split(new char[] { ';' })?.ToArray();
+          viewModel.PresetFilter = presetList.Split(new char[] { ';' });
          
         viewModel.IsFirstLoad = false;
         viewModel.ExecuteFullscreen();
@@ -113,11 +113,11 @@ namespace ObvaVex.Commissioning.Mobile.Utils
 
             var connectivityService = new DefaultConnectivityProfilesService();
             if (WorkspaceDesignerViewModel.IsEnabledAutoPacketUpdate(registryService, connectivityService)) {
-              var operation = IoC.Instance.Resolve<WorkspaceDesignerViewModel>();
+              var workspace = IoC.Instance.Resolve<WorkspaceDesignerViewModel>();
               // When automatic update is enabled and either the caller skips the check or there is
               // no machine connection, the package is downloaded now and no notification is
               // needed.
-              if (skipCheck || operation.ConnectionType == ConnectionType.None) {
+              if (skipCheck || workspace.ConnectionType == ConnectionType.None) {
                 shouldNotify = false;
                 await WorkspacePackageProvider.EnsureWorkspacePackage(platformService, path, null, true, ApplicationUtils.GetDeviceIdiom(), MobileWorkspace.CustomGetCategoryTargetToDownload(), MobileWorkspace.CustomGetCategoriesToDownload(), MobileWorkspace.CustomGetLanguagesToDownload(),
                   environment, tenant, token);
@@ -133,7 +133,7 @@ namespace ObvaVex.Commissioning.Mobile.Utils
     public static async Task<bool> UploadCrashLogs()
     {
       // Get list of logs and upload them one by one
-      string rootDir = PathUtils.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "CrashLogsQueue");
+      string rootDir = PathUtils.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), Constants.FOLDER_CRASH_LOGS);
       if (!Directory.Exists(rootDir))
         return true;
 
@@ -148,7 +148,7 @@ namespace ObvaVex.Commissioning.Mobile.Utils
       {
         // The remote path keeps the subfolder layout, for example "root/a/x.txt" becomes
         // "crash-logs/a/x.txt".
-        if (await TryUploadFile(logFilePath, PathUtils.Combine("crash-logs", logFilePath.Substring(rootDir.Length + 1))))
+        if (await TryUploadFile(logFilePath, PathUtils.Combine(Constants.S3_FOLDER_CRASH_LOGS, logFilePath.Substring(rootDir.Length + 1))))
         {
           // After a successful upload, every file with the same base name, for example "x.txt" and
           // "x.dmp", is removed with it.
@@ -179,7 +179,7 @@ namespace ObvaVex.Commissioning.Mobile.Utils
       bool success = true;
       foreach (string deviceSystemError in logFiles)
       {
-        if (!await TryUploadFile(deviceSystemError, PathUtils.Combine("device-system-errors", Path.GetFileName(deviceSystemError))))
+        if (!await TryUploadFile(deviceSystemError, PathUtils.Combine(Constants.S3_FOLDER_DEV_SYS_ERRS, Path.GetFileName(deviceSystemError))))
         {
           success = false;
           continue;
@@ -240,13 +240,11 @@ namespace ObvaVex.Commissioning.Mobile.Utils
 
         // On iOS the PDF is generated directly; elsewhere it runs under a loading indicator.
         if (DeviceInfo.Platform == DevicePlatform.iOS) {
-          string file = await IoC.Instance.Resolve<IToPdfService>()?.ToPdfAsync(html, path, PageSize.IsoA4, PageMargin.CreateInMillimeters(10));
-          path = file;
+          path = await IoC.Instance.Resolve<IToPdfService>()?.ToPdfAsync(html, path, PageSize.IsoA4, PageMargin.CreateInMillimeters(10));
         } else {
           LoadingOperation loading = new LoadingOperation(ApplicaStrings.PleaseWait, ApplicaStrings.Loading, 0, -1);
           await IoC.Instance.Resolve<ILoadingService>()?.ExecuteOperationAsync(loading, async () => {
-               string file = await IoC.Instance.Resolve<IToPdfService>()?.ToPdfAsync(html, path, PageSize.IsoA4, PageMargin.CreateInMillimeters(10));
-              path = file;
+               path = await IoC.Instance.Resolve<IToPdfService>()?.ToPdfAsync(html, path, PageSize.IsoA4, PageMargin.CreateInMillimeters(10));
             });
         }
 
@@ -273,18 +271,18 @@ namespace ObvaVex.Commissioning.Mobile.Utils
         }
       }, "ExportDocument");
     }
-    public static int CompareVersion(string param1, string param2)
+    public static int CompareVersion(string version1, string version2)
     {
       //Test the obvious case - equal strings
-      if (param1 == param2)
+      if (version1 == version2)
       {
         return 0;
       }
 
       // An unparsable version is treated as lower than any parsable one; two unparsable versions
       // compare equal.
-      System.Version.TryParse(param1, out Version v1);
-      System.Version.TryParse(param2, out Version v2);
+      System.Version.TryParse(version1, out Version v1);
+      System.Version.TryParse(version2, out Version v2);
 
       if (v1 == null && v2 == null)
       {

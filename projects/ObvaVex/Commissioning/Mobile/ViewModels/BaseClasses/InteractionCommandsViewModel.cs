@@ -61,7 +61,7 @@ namespace ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses
             base.Initialize();
             // Release must remove this same handler, or the view model stays subscribed after it
             // is gone.
-            NFCManager.ProjectChanged += NfcService_ProjectChanged;
+            NFCManager.ProjectChanged += NFCManager_ProjectChanged;
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses
         /// </summary>
         public override void Release()
         {
-            NFCManager.ProjectChanged -= this.NfcService_ProjectChanged;
+            NFCManager.ProjectChanged -= this.NFCManager_ProjectChanged;
             base.Release();
         }
 
@@ -143,11 +143,11 @@ namespace ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses
         /// </summary>
         /// <param name="sender">Sender.</param>
         /// <param name="e">Args.</param>
-        private void NfcService_ProjectChanged(object sender, NFCHeaderEventArg e)
+        private void NFCManager_ProjectChanged(object sender, NFCHeaderEventArg e)
         {
             // Unsubscribing first keeps a second project change from opening another dialog while
             // this one is shown.
-            NFCManager.ProjectChanged -= this.NfcService_ProjectChanged;
+            NFCManager.ProjectChanged -= this.NFCManager_ProjectChanged;
 
             if (DialogService.ShowMessage(new DialogMessageSettings(ApplicaStrings.ProjectChanged, null, DialogMessageType.Information, DialogButton.OK)) == DialogResult.OK)
             {
@@ -158,7 +158,7 @@ namespace ObvaVex.Commissioning.Mobile.ViewModels.BaseClasses
             {
                 // Any answer other than OK subscribes again so the next project change is still
                 // caught.
-                NFCManager.ProjectChanged += this.NfcService_ProjectChanged;
+                NFCManager.ProjectChanged += this.NFCManager_ProjectChanged;
             }
         }
 
